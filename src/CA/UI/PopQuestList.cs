@@ -3,7 +3,6 @@ namespace CA.UI
   using Zenbenia;
   using Zenbenia.Unity;
   using Zenbenia.Util;
-  using ScriptableObjectArchitecture;
   using System;
   using System.Collections.Generic;
   using UnityEngine;
