@@ -15,7 +15,7 @@ using CA;
 using CA.Act;
 using CA.UI;
 using CA.Service;
-using CaGameLib.CONSTANT;
+using static CaGameLib.CONSTANT;
 
 public class CANet : GMonoBehaviour
 {

@@ -40,8 +40,7 @@ namespace CA.Act
 		
 		public override GADBuffAdd[] add_buff{
 			get{ 
-				// The null check is on factor, but fx is the one read.
-				return (factor == null)?null:fx.add_buff;
+				return (fx == null)?null:fx.add_buff;
 			}
 		}
 		

@@ -1,0 +1,24 @@
+namespace CA.Act
+{
+	/// <summary>
+	/// A frame event's damage formula (GADFormula text), evaluated against the invoker's stats with
+	/// the extra dps and tech added. A frame event has no act object, so `factor` reads 1.
+	/// </summary>
+	public class ACCalculator
+	{
+		public readonly GActData.GADFormula formula;
+
+		public ACCalculator(string text)
+		{
+			formula = new GActData.GADFormula(text);
+		}
+
+		/// <summary>
+		/// a and b are given 0 by the only caller and are not read.
+		/// </summary>
+		public int Caculate(ChrState invoker, int a, int addDps, int addTech, int b)
+		{
+			return formula.Evaluate(invoker.level, invoker.dps + addDps, invoker.tech + addTech, 1);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace CA.Act
+{
+	/// <summary>
+	/// The stun a pulling hit leaves. No member is read yet.
+	/// </summary>
+	public class PullingStun
+	{
+	}
+}
