@@ -97,7 +97,7 @@ namespace Zenbenia.Unity
 		public void InitWithLoader( GLoaderTexture gtx, int i_pixels_to_unit = 1, bool pointFilter = false )
 		{
 			this.SetPixelsToUnit( i_pixels_to_unit );
-			this.SetLoader( gtx );
+			this.SetLoader( gtx, null );
 			if( pointFilter )
 			{
 				gtx.SetFilterPoint();

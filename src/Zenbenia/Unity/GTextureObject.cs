@@ -103,9 +103,7 @@ namespace Zenbenia.Unity
 		public void InitWithLoader( GLoaderTexture gtx, int i_pixels_to_unit = 1, bool pointFilter = false ) 
 		{
 			SetPixelsToUnit( i_pixels_to_unit );
-			// This resolves to the one-argument overload, so Load is not started here and no
-			// callback is stored; Update only waits for isComplete.
-			SetLoader( gtx );
+			SetLoader( gtx, null );
 
 			if( pointFilter )
 			{

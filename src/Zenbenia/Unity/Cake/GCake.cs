@@ -4,10 +4,8 @@ using System.Diagnostics;
 using UnityEngine;
 
 using Zenbenia.Unity.Dic;
-using Zenbenia.Unity.Events;
 using Zenbenia.Unity.IO;
 using Zenbenia.Xml;
-using Zenbenia.Unity.Draw;
 
 namespace Zenbenia.Unity.Cake
 {

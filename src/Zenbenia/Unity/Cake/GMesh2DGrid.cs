@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Zenbenia.Unity.Events;
 using Zenbenia.Unity.IO;
 
 namespace Zenbenia.Unity.Cake

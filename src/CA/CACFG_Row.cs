@@ -1,0 +1,12 @@
+namespace CA
+{
+	/// <summary>
+	/// Base of every config row. config_type is the table the row was loaded from.
+	/// </summary>
+	public class CACFG_Row
+	{
+		public string		Tid;
+		public string		Name;
+		public CACFG.Type	config_type;
+	}
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using Zenbenia.Unity;
+
+namespace CA
+{
+	/// <summary>
+	/// Collects the events of one server reply, in the order they happen. CAUser.ParseServerData
+	/// dispatches the list on the user once the whole reply is applied.
+	/// </summary>
+	public static class CAEvent
+	{
+		/// <summary>
+		/// Appends evt to the batch. Without a batch (a change made outside packet parsing) the
+		/// event goes straight to CAPlay.user, as RemoveReport does.
+		/// </summary>
+		public static void Add(List<GEvent> evt_record, GEvent evt)
+		{
+			if(evt == null) return;
+			if(evt_record != null)
+			{
+				evt_record.Add(evt);
+				return;
+			}
+			if(CAPlay.user != null)
+				CAPlay.user.dispatchEvent(evt);
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+using CA.UI;
+
+namespace CA
+{
+	/// <summary>
+	/// Stands in for the game's prefab assets that the code opens by path
+	/// (GMonoBehaviour.New&lt;T&gt;(path, …)): each builder makes the inactive GameObject the asset
+	/// holds, components and wired fields included. The host registers them with the engine
+	/// stand-in before the game opens them. Windows the game builds in code are not here.
+	/// </summary>
+	public static class CAPrefabs
+	{
+		public static void RegisterAll()
+		{
+			StandIn.RegisterPrefab( PopQuestList.PREFAB, BuildPopQuestList );
+			StandIn.RegisterPrefab( SelectorQuest.PREFAB, BuildSelectorQuest );
+		}
+
+		/// <summary>The quest list window: title, close button and background wired.</summary>
+		public static GameObject BuildPopQuestList()
+		{
+			GameObject go = new GameObject( "PopQuestList" );
+			go.SetActive( false );
+			go.AddComponent<UIPanel>();
+			PopQuestList pop = go.AddComponent<PopQuestList>();
+			pop.tx_bg = CAUIBuild.Texture( "tx_bg", go.transform, 0, 0, 1280, 720 );
+			pop.lb_title = CAUIBuild.Label( "lb_title", go.transform, 0, 300, CAText.Get( "POP_TITLE_QUEST" ) );
+			pop.btn_close = CAButton.New( "btn_close", go.transform, 560, 300, 80, 80, "X" );
+			return go;
+		}
+
+		/// <summary>The quest selector: its list root wired.</summary>
+		public static GameObject BuildSelectorQuest()
+		{
+			GameObject go = new GameObject( "SelectorQuest" );
+			go.SetActive( false );
+			go.AddComponent<UIPanel>();
+			SelectorQuest sel = go.AddComponent<SelectorQuest>();
+			sel.list_root = CAUIBuild.Child( "list", go.transform ).transform;
+			return go;
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+using Zenbenia.Unity;
+
+namespace CA
+{
+	/// <summary>
+	/// A gladia of a haven, worn by an agent. Row: {Id, Tid, IsDeleted, AgentId, AgentSlotNo}.
+	/// </summary>
+	public class CAUO_Gladia : CAUO_InHaven
+	{
+		public CACFG_Row config;
+
+		/// <summary>
+		/// The agent wearing it (0 for none) and its slot, 1 to CAUO_Agent.SLOT_ITEM_MAX.
+		/// </summary>
+		public long AgentId;
+		public int AgentSlotNo;
+
+		public static CAUO_Gladia New(string tid)
+		{
+			CACFG_Row cfg = CACFG.GetConfig(tid, CACFG.Type.gladia);
+			if(cfg == null) return null;
+			CAUO_Gladia gl = new CAUO_Gladia();
+			gl.Tid = tid;
+			gl.config = cfg;
+			return gl;
+		}
+
+		protected override bool SetConfig(string tid)
+		{
+			CACFG_Row cfg = CACFG.GetConfig(tid, CACFG.Type.gladia);
+			if(cfg == null) return false;
+			config = cfg;
+			return true;
+		}
+
+		public override void SetFromServerJS(JToken jt, List<GEvent> evt_record)
+		{
+			base.SetFromServerJS(jt, evt_record);
+			CAServerJS.Read(ref AgentId, jt, "AgentId");
+			CAServerJS.Read(ref AgentSlotNo, jt, "AgentSlotNo");
+		}
+	}
+}

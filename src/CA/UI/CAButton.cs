@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace CA.UI
+{
+	/// <summary>
+	/// The game's button: a GSimpleButton (EVENT_CLICK on a tap inside it) with its caption.
+	/// </summary>
+	public class CAButton : Zenbenia.Unity.GSimpleButton
+	{
+		public UILabel	lb_text		= null;
+
+		/// <summary>
+		/// A button of the given size at (x, y) under parent, its caption in a label child.
+		/// </summary>
+		public static CAButton New( string name, Transform parent, float x, float y, float width, float height, string text )
+		{
+			GameObject go = new GameObject( name );
+			if ( parent != null )
+				go.transform.SetParent( parent, false );
+			go.transform.localPosition = new Vector3( x, y, 0 );
+			CAButton btn = go.AddComponent<CAButton>();
+			btn.SetSize( width, height );
+			btn.lb_text = CAUIBuild.Label( "lb_text", go.transform, 0, 0, text );
+			return btn;
+		}
+	}
+}

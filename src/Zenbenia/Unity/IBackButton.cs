@@ -1,0 +1,7 @@
+namespace Zenbenia.Unity
+{
+	public interface IBackButton
+	{
+		void OnBackButton();
+	}
+}

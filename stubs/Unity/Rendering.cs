@@ -1,0 +1,193 @@
+// Stand-in of the Unity engine (Shader, Material, Mesh, MeshFilter, the renderers and Camera). Nothing is
+// drawn: each keeps the state the code gives it.
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+	public sealed class Shader : Object
+	{
+		private Shader()
+		{
+		}
+
+		// One Shader per name until StandIn.Reset.
+		public static Shader Find( string name )
+		{
+			Shader s;
+			if( !StandIn.__shaders.TryGetValue( name, out s ) || s == null )
+			{
+				s = new Shader();
+				s.name = name;
+				StandIn.__shaders[name] = s;
+			}
+			return s;
+		}
+	}
+
+	public class Material : Object
+	{
+		public Material( Shader shader )
+		{
+			this.shader = shader;
+		}
+
+		public Material( Material source )
+		{
+			shader = source.shader;
+			mainTexture = source.mainTexture;
+			color = source.color;
+			name = source.name + " (Instance)";
+		}
+
+		public Shader shader { get; set; }
+		public Texture mainTexture { get; set; }
+		public Color color { get; set; } = Color.white;
+	}
+
+	// Setters copy the arrays and getters return copies. A vertex count change resizes uv and colors;
+	// triangles, uv and colors that do not fit the vertices are refused with an error, as in Unity.
+	public sealed class Mesh : Object
+	{
+		private Vector3[] _vertices = new Vector3[0];
+		private int[] _triangles = new int[0];
+		private Vector2[] _uv = new Vector2[0];
+		private Color[] _colors = new Color[0];
+
+		public void Clear()
+		{
+			_vertices = new Vector3[0];
+			_triangles = new int[0];
+			_uv = new Vector2[0];
+			_colors = new Color[0];
+		}
+
+		public Vector3[] vertices
+		{
+			get { return Copy( _vertices ); }
+			set
+			{
+				Vector3[] v = Copy( value );
+				if( !Fits( _triangles, v.Length ) )
+				{
+					Debug.LogError( "Mesh.vertices is too small. An index references a vertex out of bounds." );
+					return;
+				}
+				_vertices = v;
+				if( _uv.Length > 0 ) System.Array.Resize( ref _uv, v.Length );
+				if( _colors.Length > 0 ) System.Array.Resize( ref _colors, v.Length );
+			}
+		}
+
+		public int[] triangles
+		{
+			get { return Copy( _triangles ); }
+			set
+			{
+				int[] t = Copy( value );
+				if( !Fits( t, _vertices.Length ) )
+				{
+					Debug.LogError( "Failed setting triangles. Some indices are referencing out of bounds vertices." );
+					return;
+				}
+				_triangles = t;
+			}
+		}
+
+		public Vector2[] uv
+		{
+			get { return Copy( _uv ); }
+			set { _uv = Channel( value, _uv, "uv" ); }
+		}
+
+		public Color[] colors
+		{
+			get { return Copy( _colors ); }
+			set { _colors = Channel( value, _colors, "colors" ); }
+		}
+
+		private T[] Channel<T>( T[] value, T[] old, string what )
+		{
+			T[] v = Copy( value );
+			if( v.Length == 0 || v.Length == _vertices.Length ) return v;
+			Debug.LogError( "Mesh." + what + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array." );
+			return old;
+		}
+
+		private static bool Fits( int[] triangles, int vertexCount )
+		{
+			foreach( int i in triangles )
+			{
+				if( i < 0 || i >= vertexCount ) return false;
+			}
+			return true;
+		}
+
+		private static T[] Copy<T>( T[] a ) { return a == null ? new T[0] : (T[])a.Clone(); }
+	}
+
+	public class MeshFilter : Component
+	{
+		private Mesh _mesh;
+
+		// A mesh is made on first read when none was set.
+		public Mesh mesh
+		{
+			get
+			{
+				if( _mesh == null ) _mesh = new Mesh();
+				return _mesh;
+			}
+			set { _mesh = value; }
+		}
+	}
+
+	public class Renderer : Component
+	{
+		private Material _material;
+		private bool _ownsMaterial;
+
+		// Reading gives this renderer its own copy of the material it was given (made once).
+		public Material material
+		{
+			get
+			{
+				if( _material != null && !_ownsMaterial )
+				{
+					_material = new Material( _material );
+					_ownsMaterial = true;
+				}
+				return _material;
+			}
+			set
+			{
+				_material = value;
+				_ownsMaterial = false;
+			}
+		}
+
+		public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
+		public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
+		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+		public bool receiveShadows { get; set; } = true;
+		public bool allowOcclusionWhenDynamic { get; set; } = true;
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public SpriteRenderer()
+		{
+			material = new Material( Shader.Find( "Sprites/Default" ) );
+		}
+
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
+	}
+
+	public class Camera : Behaviour
+	{
+	}
+}

@@ -1,0 +1,250 @@
+using System;
+using CA;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// J13: CAPlayConst read from a client-data root, its getters and the gates on the user.
+	/// </summary>
+	public class PlayConstTests : IDisposable
+	{
+		static JObject Root( params string[] keyValues )
+		{
+			JArray arr = new JArray ();
+			for ( int i = 0; i + 1 < keyValues.Length; i += 2 )
+				arr.Add (new JObject { { "Key", keyValues [i] }, { "Value", keyValues [i + 1] } });
+			return new JObject { { "app_setting", arr } };
+		}
+
+		public PlayConstTests()
+		{
+			CAPlay.ResetUser ();
+		}
+		public void Dispose()
+		{
+			CAPlay.ResetUser ();
+			CAPlayConst.InitClass (new JObject ());
+		}
+
+		[Fact]
+		public void AppSettingsAreReadFromTheClientData()
+		{
+			CAPlayConst.InitClass (Root ("TidResearchHunt", "RS010", "MaxSlot", "12", "Flags", "1,3,5"));
+
+			Assert.Equal ("RS010", CAPlayConst.TidResearchHunt);
+			Assert.Equal (12, CAPlayConst.GetInt ("MaxSlot"));
+			Assert.Equal (new[] { 1, 3, 5 }, CAPlayConst.GetInts ("Flags"));
+		}
+
+		[Fact]
+		public void MissingOrBadValuesReadAsEmptyOrZero()
+		{
+			CAPlayConst.InitClass (Root ("Word", "abc"));
+
+			Assert.Equal (string.Empty, CAPlayConst.Get ("Nothing"));
+			Assert.Equal (0, CAPlayConst.GetInt ("Word"));
+			Assert.Empty (CAPlayConst.GetInts ("Nothing"));
+			Assert.Null (CAPlayConst.GetStrings ("Nothing"));
+			Assert.Equal (string.Empty, CAPlayConst.GetMusPub ());
+		}
+
+		[Fact]
+		public void InitClassReplacesTheStoreAndSkipsNonObjectRows()
+		{
+			CAPlayConst.InitClass (Root ("TidResearchBout", "RS001"));
+			JObject root = Root ("mus_pub", "pub.ogg");
+			((JArray)root ["app_setting"]).Add (5);
+			CAPlayConst.InitClass (root);
+
+			Assert.Equal (string.Empty, CAPlayConst.TidResearchBout);
+			Assert.Equal ("pub.ogg", CAPlayConst.GetMusPub ());
+		}
+
+		[Fact]
+		public void FlagFollowsTheUsersQuestFlag()
+		{
+			CAPlayConst.InitClass (Root ("ShowShop", "2,4"));
+			CAPlay.InitUser ();
+
+			CAPlay.user.QuestFlag = 4;
+			Assert.True (CAPlayConst.CheckFlag ("ShowShop"));
+			CAPlay.user.QuestFlag = 3;
+			Assert.False (CAPlayConst.CheckFlag ("ShowShop"));
+			Assert.False (CAPlayConst.CheckFlag ("NoSuchKey"));
+		}
+
+		[Fact]
+		public void HavenMusicFallsBackToTheNearestLowerTier()
+		{
+			CAPlayConst.InitClass (Root ("mus_haven_tier1", "t1.ogg", "mus_haven_tier3", "t3.ogg"));
+
+			Assert.Equal ("t1.ogg", CAPlayConst.GetMusHaven (2));
+			Assert.Equal ("t3.ogg", CAPlayConst.GetMusHaven (3));
+			Assert.Equal ("t3.ogg", CAPlayConst.GetMusHaven (7));
+			Assert.Equal (string.Empty, CAPlayConst.GetMusHaven (0));
+		}
+
+		[Fact]
+		public void RandomStringPicksOneOfTheList()
+		{
+			CAPlayConst.InitClass (Root ("mus_trade", "a.ogg,b.ogg"));
+
+			Assert.Equal (new[] { "a.ogg", "b.ogg" }, CAPlayConst.GetStrings ("mus_trade"));
+			for ( int i = 0; i < 10; ++i )
+				Assert.Contains (CAPlayConst.GetRandomString ("mus_trade"), new[] { "a.ogg", "b.ogg" });
+		}
+
+		[Fact]
+		public void FeatureGateFollowsTheUsersResearch()
+		{
+			CAPlayConst.InitClass (Root ("TidResearchHunt", "RS010", "TidResearchBout", "RS011", "TidResearchStorage", "RS012"));
+			CAPlay.InitUser ();
+
+			// No research tid set: the feature is open.
+			Assert.True (CAPlayConst.isEnableGladia);
+			Assert.False (CAPlayConst.isEnableHunt);
+
+			// Done research (no end time) opens the gate; a running one does not.
+			CAPlay.user.research.Add ("RS010", new CAUO_Research ("RS010"));
+			CAPlay.user.research.Add ("RS011", new CAUO_Research ("RS011") { EndDt = DateTime.MaxValue });
+			Assert.True (CAPlayConst.isEnableHunt);
+			Assert.False (CAPlayConst.isEnableBout);
+
+			// The bank gate reads the storage research.
+			Assert.False (CAPlayConst.isEnableBuildBank);
+			CAPlay.user.research.Add ("RS012", new CAUO_Research ("RS012"));
+			Assert.True (CAPlayConst.isEnableBuildBank);
+			Assert.True (CAPlayConst.isEnableBuildStorage);
+		}
+	}
+
+	/// <summary>
+	/// J14: CAResourceSet and CAResourceSetBool.
+	/// </summary>
+	public class ResourceSetTests
+	{
+		[Fact]
+		public void ResourceSetsAreParsedCombinedAndAdded()
+		{
+			CAResourceSet a = CAResourceSet.NewFromJson (JArray.Parse ("[1,2,3,4]"));
+			CAResourceSet b = CAResourceSet.NewFromString ("10&20&30&40");
+
+			CAResourceSet c = CAResourceSet.Combine (a, b);
+			Assert.Equal (new long[] { 11, 22, 33, 44 }, new[] { c.A, c.B, c.C, c.D });
+			a.Add (b);
+			Assert.Equal (110, a.sum);
+		}
+
+		[Fact]
+		public void JsonParsingKeepsValuesAShortArrayOrANonArrayDoesNotReach()
+		{
+			CAResourceSet rs = new CAResourceSet (5, 6, 7, 8);
+			rs.ParseJson (JArray.Parse ("[1,2]"));
+			Assert.Equal (new long[] { 1, 2, 7, 8 }, new[] { rs.A, rs.B, rs.C, rs.D });
+			rs.ParseJson (JObject.Parse ("{\"A\":9}"));
+			rs.ParseJson (null);
+			Assert.Equal (18, rs.sum);
+		}
+
+		[Fact]
+		public void StringParsingUsesTheDelimiterAndZeroesBadTokens()
+		{
+			CAResourceSet rs = CAResourceSet.NewFromString ("5&7");
+			Assert.Equal (new long[] { 5, 7, 0, 0 }, new[] { rs.A, rs.B, rs.C, rs.D });
+
+			rs = CAResourceSet.NewFromString ("x,3,4,2", ',');
+			Assert.Equal (new long[] { 0, 3, 4, 2 }, new[] { rs.A, rs.B, rs.C, rs.D });
+
+			rs = new CAResourceSet (1, 1, 1, 1);
+			rs.ParseString ("   ");
+			Assert.Equal (4, rs.sum);
+		}
+
+		[Fact]
+		public void CombineSharesTheOnlyNonNullInputAndZeroesTwoNulls()
+		{
+			CAResourceSet a = new CAResourceSet (1, 2, 3, 4);
+
+			Assert.Same (a, CAResourceSet.Combine (a, null));
+			Assert.Same (a, CAResourceSet.Combine (null, a));
+			Assert.Equal (0, CAResourceSet.Combine (null, null).sum);
+		}
+
+		[Fact]
+		public void ReadOnlySetIgnoresSettersAndParsingButNotAdd()
+		{
+			CAResourceSet rs = new CAResourceSet (1, 2, 3, 4) { isReadOnly = true };
+			rs.A = 100;
+			rs.SetAt (3, 100);
+			rs.ParseJson (JArray.Parse ("[9,9,9,9]"));
+			rs.ParseString ("9&9");
+			Assert.Equal (10, rs.sum);
+
+			rs.Add (new CAResourceSet (1, 1, 1, 1));
+			Assert.Equal (14, rs.sum);
+			rs.Add (null);
+			Assert.Equal (14, rs.sum);
+		}
+
+		[Fact]
+		public void IndexAccessRowCountAndItemTypes()
+		{
+			CAResourceSet rs = new CAResourceSet (3, 0, -1, 2);
+			rs.SetAt (7, 50);
+			Assert.Equal (-1, rs.GetAt (2));
+			Assert.Equal (0, rs.GetAt (7));
+			Assert.Equal (2, rs.rowCount);
+
+			Assert.Equal (CAItemType.rscB, CAResourceSet.GetItemType (CAResourceSet.IDX_B, false));
+			Assert.Equal (CAItemType.rscD_raw, CAResourceSet.GetItemType (CAResourceSet.IDX_D, true));
+			Assert.Equal (CAItemType.none, CAResourceSet.GetItemType (4, true));
+		}
+
+		[Fact]
+		public void ResourceSetBoolReadsRawAndRefinedFlagsInOrder()
+		{
+			CAResourceSetBool rsb = CAResourceSetBool.NewFromJson (JObject.Parse ("{\"Raw\":[true,false,true],\"Refined\":[false,true]}"));
+
+			Assert.Equal (new[] { true, false, true, false }, new[] { rsb.rawA, rsb.rawB, rsb.rawC, rsb.rawD });
+			Assert.Equal (new[] { false, true, false, false }, new[] { rsb.A, rsb.B, rsb.C, rsb.D });
+
+			CAResourceSetBool none = CAResourceSetBool.NewFromJson (new JObject ());
+			Assert.False (none.rawA || none.A);
+		}
+	}
+
+	/// <summary>
+	/// J15: CAHavenReport.Parse of a spy report.
+	/// </summary>
+	public class HavenReportTests
+	{
+		[Fact]
+		public void SpyReportReadsTurnsFoodNyangAndResources()
+		{
+			CAHavenReport r = new CAHavenReport ();
+			r.Parse (JObject.Parse ("{\"Turn\":[3,5],\"Food\":120,\"Nyang\":40,\"Resource\":[1,2,3,4]}"));
+
+			Assert.Equal (3, r.turn_before);
+			Assert.Equal (5, r.turn_current);
+			Assert.Equal (120, r.Food);
+			Assert.Equal (40, r.Nyang);
+			Assert.Equal (new long[] { 1, 2, 3, 4 }, new[] { r.rsc_Refined.A, r.rsc_Refined.B, r.rsc_Refined.C, r.rsc_Refined.D });
+		}
+
+		[Fact]
+		public void MissingOrMisshapedFieldsKeepTheEarlierValues()
+		{
+			CAHavenReport r = new CAHavenReport ();
+			r.Parse (JObject.Parse ("{\"Turn\":[3,5],\"Food\":120,\"Nyang\":40,\"Resource\":[1,2,3,4]}"));
+			r.Parse (JObject.Parse ("{\"Turn\":[7,8,9],\"Nyang\":0,\"Resource\":[10]}"));
+
+			Assert.Equal (3, r.turn_before);
+			Assert.Equal (5, r.turn_current);
+			Assert.Equal (120, r.Food);
+			Assert.Equal (0, r.Nyang);
+			Assert.Equal (new long[] { 10, 2, 3, 4 }, new[] { r.rsc_Refined.A, r.rsc_Refined.B, r.rsc_Refined.C, r.rsc_Refined.D });
+		}
+	}
+}
