@@ -35,26 +35,36 @@ namespace ZenbeniaTests
 		public void J1_StageFitFollowsScreenOnce()
 		{
 			StandIn.Reset();
-			typeof( GScreen ).GetField( "__hasInited", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, false );
-			StandIn.SetScreen( 1080, 2400 );
-			GScreen.InitClass( 720, 1280 );
+			// GScreen keeps its first fit for the process; this test starts and ends it unfitted so
+			// other tests read the pointer unscaled.
+			FieldInfo inited = typeof( GScreen ).GetField( "__hasInited", BindingFlags.NonPublic | BindingFlags.Static );
+			inited.SetValue( null, false );
+			try
+			{
+				StandIn.SetScreen( 1080, 2400 );
+				GScreen.InitClass( 720, 1280 );
 
-			float ratio = Math.Max( 720f / 1080, 1280f / 2400 );
-			Assert.Equal( ratio, GScreen.ratio, 5 );
-			Assert.Equal( (int)( 2400 - 1280 / ratio ), GScreen.margin_height );
-			Assert.Equal( (int)( 2400 - 1280 / ratio ) / 2f * ratio, GScreen.margin_height_half_with_ratio, 3 );
-			Vector3 v = GScreen.ConvertAsRatio( new Vector3( 30, -60, 7 ) );
-			Assert.Equal( 30 * ratio, v.x, 4 );
-			Assert.Equal( -60 * ratio, v.y, 4 );
-			Assert.Equal( 7f, v.z );
-			Vector3 back = GScreen.DeconvertAsRatio( v );
-			Assert.Equal( 30f, back.x, 4 );
-			Assert.Equal( -60f, back.y, 4 );
+				float ratio = Math.Max( 720f / 1080, 1280f / 2400 );
+				Assert.Equal( ratio, GScreen.ratio, 5 );
+				Assert.Equal( (int)( 2400 - 1280 / ratio ), GScreen.margin_height );
+				Assert.Equal( (int)( 2400 - 1280 / ratio ) / 2f * ratio, GScreen.margin_height_half_with_ratio, 3 );
+				Vector3 v = GScreen.ConvertAsRatio( new Vector3( 30, -60, 7 ) );
+				Assert.Equal( 30 * ratio, v.x, 4 );
+				Assert.Equal( -60 * ratio, v.y, 4 );
+				Assert.Equal( 7f, v.z );
+				Vector3 back = GScreen.DeconvertAsRatio( v );
+				Assert.Equal( 30f, back.x, 4 );
+				Assert.Equal( -60f, back.y, 4 );
 
-			StandIn.SetScreen( 500, 500 );
-			GScreen.InitClass( 100, 300 );
-			Assert.Equal( ratio, GScreen.ratio, 5 );
-			Assert.Equal( 720, GScreen.width );
+				StandIn.SetScreen( 500, 500 );
+				GScreen.InitClass( 100, 300 );
+				Assert.Equal( ratio, GScreen.ratio, 5 );
+				Assert.Equal( 720, GScreen.width );
+			}
+			finally
+			{
+				inited.SetValue( null, false );
+			}
 		}
 
 		[Fact]
