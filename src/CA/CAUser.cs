@@ -201,6 +201,11 @@ namespace CA
 					if(ja == null) break;
 					RefreshList_Haven(ja, evt_record, touched);
 					break;
+
+				case CONSTANT.PACKET_CODE.JA_DATA_HAVEN_QUEST_REFRESH:
+					if(ja == null) break;
+					ServerData.CASD_Quest.ParseList(ja);
+					break;
 				}
 			}
 

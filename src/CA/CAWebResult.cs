@@ -30,12 +30,6 @@ namespace CA
 					result = null;
 				}
 			}
-			// The quest rows are not part of the user model; CASD_Quest keeps those of the latest
-			// reply that carries them, before the request's callbacks run.
-			if ( result != null )
-			{
-				CA.ServerData.CASD_Quest.ParseList( result );
-			}
 		}
 
 		int		errorCode

@@ -90,15 +90,11 @@ namespace CA.ServerData
 		}
 
 		/// <summary>
-		/// Replaces `list` with the rows of the reply's quest block; a reply without the block
-		/// changes nothing. Rows that are not objects or have no Tid are skipped.
+		/// Replaces `list` with the rows of the reply's quest block (CAUser.ParseServerData hands
+		/// it on). Rows that are not objects or have no Tid are skipped.
 		/// </summary>
-		public static void ParseList( JToken reply )
+		public static void ParseList( JArray ja )
 		{
-			JObject jo = reply as JObject;
-			JArray ja = jo != null ? jo[KEY_LIST] as JArray : null;
-			if ( ja == null )
-				return;
 			List<CASD_Quest> l = new List<CASD_Quest>();
 			foreach ( JToken jt in ja )
 			{
