@@ -32,7 +32,7 @@ namespace CA.Tests
 		public NetTests()
 		{
 			StandIn.Reset();
-			StandIn.RegisterPrefab( CAPlay.PREFAB, BuildCAPlay );
+			GameKit.RegisterCAPlay();
 			CAPlay.InitClass();
 			CAText.InitClass( JToken.Parse( @"{ ""text"": [
 				{ ""Key"": ""MSG_SVR_STOP_RESERVE"", ""Value"": ""stop in {0} min until {1}"" },
@@ -55,29 +55,7 @@ namespace CA.Tests
 			StandIn.Reset();
 		}
 
-		// The Scenes/Login/CAPlay prefab as the asset holds it.
-		static GameObject BuildCAPlay()
-		{
-			var go = new GameObject( "CAPlay" );
-			go.SetActive( false );
-			var play = go.AddComponent<CAPlay>();
-			var ui = new GameObject( "UIRoot" );
-			ui.transform.SetParent( go.transform, false );
-			play.root = ui.AddComponent<UIRoot>();
-			play.screen_mask = new GameObject( "screen_mask" );
-			play.screen_mask.transform.SetParent( go.transform, false );
-			return go;
-		}
 
-		// Steps frames (the WWW is a real POST on another thread) until cond holds; bounded.
-		static void StepUntil( Func<bool> cond )
-		{
-			for ( int i = 0; i < 3000 && !cond(); i++ ) {
-				StandIn.Step();
-				Thread.Sleep( 2 );
-			}
-			Assert.True( cond(), "no answer in time" );
-		}
 
 		int RequestCount()
 		{
@@ -120,7 +98,7 @@ namespace CA.Tests
 			// Nothing is finished inside the call: the answer comes on a later frame.
 			Assert.Empty( responses );
 
-			StepUntil( () => renamed != null );
+			GameKit.StepUntil( () => renamed != null );
 
 			Assert.Equal( new[] { CANet.REQ.USER_GET, CANet.REQ.USER_CHANGE_NAME }, responses );
 			Assert.Equal( 1, sentAtFirstAnswer );
@@ -155,7 +133,7 @@ namespace CA.Tests
 				""POPUP"": [ { ""Message"": ""popup one"", ""Sphere"": 3 }, { ""Message"": ""popup two"" } ] }" ) );
 			bool answered = false;
 			CAPlay.net.Req_User_NameChange( "neo" ).Add( ( wr ) => { answered = true; } );
-			StepUntil( () => answered && OpenPops().Count > 0 );
+			GameKit.StepUntil( () => answered && OpenPops().Count > 0 );
 
 			Assert.Equal( new[] { "first toast", "second toast" }, CAToast.list.Select( t => t.message ) );
 
@@ -185,7 +163,7 @@ namespace CA.Tests
 				""StartDt"": ""edf067c80"", ""EndDt"": ""edf068a90"", ""Message"": ""maintenance"" } }" ) );
 			bool called = false;
 			CAPlay.net.Req_User_NameChange( "neo" ).Add( ( wr ) => { called = true; } );
-			StepUntil( () => OpenPops().Count > 0 );
+			GameKit.StepUntil( () => OpenPops().Count > 0 );
 			StandIn.Step( 3 );
 
 			Assert.False( called );
@@ -203,7 +181,7 @@ namespace CA.Tests
 				""SERVICE_STATUS"": { ""Status"": ""stop_reserve"", ""StartDt"": ""edf0691b6"", ""EndDt"": ""edf06a6b0"", ""Message"": """" } }" ) );
 			bool called = false;
 			CAPlay.net.Req_User_NameChange( "neo" ).Add( ( wr ) => { called = true; } );
-			StepUntil( () => called );
+			GameKit.StepUntil( () => called );
 
 			Assert.Equal( CASvr_ServiceStatus.STATUS.stop_reserve, CAPlay.svr_status.status );
 			Assert.Equal( "stop in 90 min until " + CAPlay.svr_status.EndDtAsText, CAToast.last.message );
@@ -216,7 +194,7 @@ namespace CA.Tests
 			_svr.SetResponse( "user/rename", JObject.Parse( @"{ ""ERROR"": { ""Code"": 41, ""Message"": ""name taken"" } }" ) );
 			CAWebResult res = null;
 			CAPlay.net.Req_User_NameChange( "neo" ).Add( ( wr ) => { res = wr; } );
-			StepUntil( () => res != null );
+			GameKit.StepUntil( () => res != null );
 
 			Assert.Empty( OpenPops() );
 			Assert.True( res.CheckError( true, false ) );
@@ -237,7 +215,7 @@ namespace CA.Tests
 
 			CAPlay.net.Req_Act_DataFile( CAPlay.view_haven_Id, "quest/stage1.json" );
 			CAPlay.net.Req_Act_DataFile( CAPlay.view_haven_Id, "quest/none.json" );
-			StepUntil( () => got.Count == 2 );
+			GameKit.StepUntil( () => got.Count == 2 );
 
 			Assert.True( JToken.DeepEquals( JToken.Parse( @"{ ""stage"": 1, ""mobs"": [ ""a"", ""b"" ] }" ), JToken.Parse( got[0] ) ) );
 			Assert.Equal( string.Empty, got[1] );
@@ -254,7 +232,7 @@ namespace CA.Tests
 			CAPlay.net.addEventListener( CANet.EVENT_ACT_RESPONSE_STRINGS, ( e ) => { af = e.GetValue<CsLoadingManager.ActFiles>(); } );
 
 			CAPlay.net.Req_Act_DataFiles( CAPlay.view_haven_Id, "quest" );
-			StepUntil( () => af != null );
+			GameKit.StepUntil( () => af != null );
 
 			Assert.Equal( new[] { "a.json", "b.json" }, af.actFiles.Keys.OrderBy( k => k, StringComparer.Ordinal ) );
 			Assert.True( JToken.DeepEquals( JToken.Parse( @"{ ""a"": 1 }" ), JToken.Parse( af.actFiles["a.json"] ) ) );

@@ -28,7 +28,7 @@ namespace CA.Tests
 		public QuestTests()
 		{
 			StandIn.Reset();
-			StandIn.RegisterPrefab( CAPlay.PREFAB, BuildCAPlay );
+			GameKit.RegisterCAPlay();
 			CAPrefabs.RegisterAll();
 			CAPlay.InitClass();
 			JToken data = JToken.Parse( @"{
@@ -58,27 +58,7 @@ namespace CA.Tests
 			StandIn.Reset();
 		}
 
-		static GameObject BuildCAPlay()
-		{
-			var go = new GameObject( "CAPlay" );
-			go.SetActive( false );
-			var play = go.AddComponent<CAPlay>();
-			var ui = new GameObject( "UIRoot" );
-			ui.transform.SetParent( go.transform, false );
-			play.root = ui.AddComponent<UIRoot>();
-			play.screen_mask = new GameObject( "screen_mask" );
-			play.screen_mask.transform.SetParent( go.transform, false );
-			return go;
-		}
 
-		static void StepUntil( Func<bool> cond )
-		{
-			for ( int i = 0; i < 3000 && !cond(); i++ ) {
-				StandIn.Step();
-				Thread.Sleep( 2 );
-			}
-			Assert.True( cond(), "no answer in time" );
-		}
 
 		// The haven as a haven/info reply gives it: ship 101 crewed by AG_A (power 500), ship 102
 		// by AG_B (power 300); item limit `limitItem` with `havenItems` stacks of IM_ROCK; the
@@ -108,7 +88,7 @@ namespace CA.Tests
 			_svr.SetResponse( QUESTS_PATH, JObject.Parse( "{ \"" + CASD_Quest.KEY_LIST + "\": [" + string.Join( ",", quests ) + "] }" ) );
 			var pop = GMonoBehaviour.New<PopQuestList>( PopQuestList.PREFAB, CAPlay.trans );
 			pop.Init();
-			StepUntil( () => pop.GetComponentsInChildren<SelectorQuest>().Length > 0 );
+			GameKit.StepUntil( () => pop.GetComponentsInChildren<SelectorQuest>().Length > 0 );
 			return ( pop, pop.GetComponentsInChildren<SelectorQuest>().Single() );
 		}
 
@@ -166,7 +146,7 @@ namespace CA.Tests
 			bool actStarted = false;
 			CAPlay.instance.addEventListener( CAPlay.EVENT_ACT_START, ( e ) => { actStarted = true; } );
 			ships.SelectShip( Ship( 101 ) );
-			StepUntil( () => actStarted );
+			GameKit.StepUntil( () => actStarted );
 
 			var start = Sent( START_PATH ).Single();
 			Assert.Equal( "QU_1", (string)start["tid"] );
@@ -201,7 +181,7 @@ namespace CA.Tests
 
 			sel.SelectQuest( Quest( sel, "QU_NOACT" ) );
 			Assert.Null( ShipSelector( pop ) );
-			StepUntil( () => pop.isDisposed );
+			GameKit.StepUntil( () => pop.isDisposed );
 
 			var start = Sent( START_PATH ).Single();
 			Assert.Equal( "QU_NOACT", (string)start["tid"] );
@@ -249,7 +229,7 @@ namespace CA.Tests
 			// AG_A of group GG_A sails on 101: the open ship selector now starts the other quest.
 			sel.SelectQuest( Quest( sel, "QU_GG" ) );
 			ShipSelector( pop ).SelectShip( Ship( 101 ) );
-			StepUntil( () => CAPlay.preparedActID == 7 );
+			GameKit.StepUntil( () => CAPlay.preparedActID == 7 );
 			Assert.Equal( "QU_GG", (string)Sent( START_PATH ).Single()["tid"] );
 		}
 
@@ -285,7 +265,7 @@ namespace CA.Tests
 			Assert.Empty( Sent( START_PATH ) );
 			power.OnYes();
 
-			StepUntil( () => CAPlay.preparedActID == 55 );
+			GameKit.StepUntil( () => CAPlay.preparedActID == 55 );
 			Assert.Empty( Pops() );
 			Assert.Single( Sent( START_PATH ) );
 		}
@@ -316,7 +296,7 @@ namespace CA.Tests
 			ships.SelectShip( Ship( 102 ) );
 			ships.SelectShip( Ship( 101 ) );
 			ships.SendMultiSelect();
-			StepUntil( () => CAPlay.preparedActID == 31 );
+			GameKit.StepUntil( () => CAPlay.preparedActID == 31 );
 
 			var start = Sent( START_PATH ).Single();
 			Assert.Equal( "QU_R", (string)start["tid"] );
@@ -333,13 +313,13 @@ namespace CA.Tests
 
 			sel.SelectQuest( Quest( sel, "QU_1" ) );
 			ShipSelector( pop ).SelectShip( Ship( 101 ) );
-			StepUntil( () => Pops().Count == 1 );
+			GameKit.StepUntil( () => Pops().Count == 1 );
 			Assert.Equal( "busy", Pops().Single().lb_msg.text );
 			Pops().Single().OnOK();
 
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ACT_ENTER"": { ""ActType"": ""quest"", ""ActId"": 77, ""Tid"": ""QU_1"" } }" ) );
 			ShipSelector( pop ).SelectShip( Ship( 101 ) );
-			StepUntil( () => CAPlay.preparedActID == 77 );
+			GameKit.StepUntil( () => CAPlay.preparedActID == 77 );
 			Assert.Equal( 2, Sent( START_PATH ).Count );
 		}
 	}

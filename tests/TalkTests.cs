@@ -9,22 +9,6 @@ using Zenbenia.Unity;
 public class TalkTests
 {
 	// Stage units are screen pixels centred on the screen (GScreen is not initialised here).
-	static void Boot()
-	{
-		StandIn.Reset();
-		StandIn.RegisterPrefab( CAPlay.PREFAB, () =>
-		{
-			GameObject go = new GameObject( "CAPlay" );
-			go.SetActive( false );
-			CAPlay play = go.AddComponent<CAPlay>();
-			GameObject root = new GameObject( "UIRoot" );
-			root.transform.SetParent( go.transform, false );
-			play.root = root.AddComponent<UIRoot>();
-			return go;
-		} );
-		CAPlay.InitClass();
-	}
-
 	static CATalk Play( string tid, string scripts, string subs = "" )
 	{
 		string dir = CAPath.data_path + "talk/";
@@ -68,7 +52,7 @@ public class TalkTests
 	[Fact]
 	public void Lines_RevealByFrame_FastOnTap_NextOnTap_Log_DisposeAtEnd()
 	{
-		Boot();
+		GameKit.Boot();
 		CATalk talk = Play( "TK_LINES", "<r index='1' name='alice' text='Hello, [ffcc00]captain[-]!'/><r index='2' name='bob' text='Bye {{ok}}\\nnow'/>" );
 		int disposed = 0;
 		talk.addEventListener( GEvent.EVENT_DISPOSE, ( e ) => { disposed++; } );
@@ -113,7 +97,7 @@ public class TalkTests
 	[Fact]
 	public void MissingTalk_DisposesOnALaterFrame()
 	{
-		Boot();
+		GameKit.Boot();
 		CATalk talk = CATalk.New( "TK_NONE", false );
 		Assert.NotNull( talk );
 		int disposed = 0;
@@ -128,7 +112,7 @@ public class TalkTests
 	[Fact]
 	public void Selection_JumpsToTheChosenIndex()
 	{
-		Boot();
+		GameKit.Boot();
 		CATalk talk = Play( "TK_SEL", "<r index='1' text='Go?'/>" + SEL_LINES, SEL );
 		StandIn.Step( 10 );
 		Tap( talk, "btn_next" );
@@ -148,7 +132,7 @@ public class TalkTests
 	[Fact]
 	public void Skip_RunsToTheNextSelection()
 	{
-		Boot();
+		GameKit.Boot();
 		CATalk talk = Play( "TK_SKIP", "<r index='1' text='One line'/><r index='2' text='Two line'/>" + SEL_LINES, SEL );
 		StandIn.Step();
 		Tap( talk, "btn_skip" );
@@ -179,7 +163,7 @@ public class TalkTests
 	[Fact]
 	public void Commands_Reserve_Sound_Music_Background_Characters_Focus_Remove()
 	{
-		Boot();
+		GameKit.Boot();
 		WriteData( "se/ok" );
 		WriteData( "bgm/town" );
 		CATalk talk = Play( "TK_CMD",
@@ -221,7 +205,7 @@ public class TalkTests
 	[Fact]
 	public void SubScripts_AddChr_AddImg_Set_Place()
 	{
-		Boot();
+		GameKit.Boot();
 		CATalk talk = Play( "TK_SUB", "<r index='1' text='{c1}{i1}{s1}{p1}Hi'/>",
 			"<r cd_subID='c1' type='ADD_CHR' name='alice' value_of_chr='alice01' pos='1' pos_max='4' scale='0.5' y='-50'/>" +
 			"<r cd_subID='i1' type='ADD_IMG' layer='front' file='img/star' name='star' x='100' y='50' scale='2'/>" +
@@ -252,7 +236,7 @@ public class TalkTests
 	[Fact]
 	public void Movie_HoldsTheTalk_Spine_RemovedAfterItsLoop()
 	{
-		Boot();
+		GameKit.Boot();
 		string skel = CAPath.data_path + "spine/fx.json";
 		Directory.CreateDirectory( Path.GetDirectoryName( skel ) );
 		File.WriteAllText( skel, "{\"animations\":{\"hit\":{\"bones\":{\"b\":{\"rotate\":[{\"time\":0},{\"time\":0.5}]}}}}}" );
@@ -277,7 +261,7 @@ public class TalkTests
 	[Fact]
 	public void Motions_Steps_Slider_Vibrate()
 	{
-		Boot();
+		GameKit.Boot();
 		CATalk talk = Play( "TK_MOT", "<r index='1' text='{a}{b}{mv}{sl}{vb}X'/>",
 			"<r cd_subID='a' type='ADD_IMG' layer='front' file='img/a' name='a'/>" +
 			"<r cd_subID='b' type='ADD_IMG' layer='front' file='img/b' name='b' x='-50' y='20'/>" +

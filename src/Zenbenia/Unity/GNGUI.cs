@@ -32,9 +32,10 @@ namespace Zenbenia.Unity
 		}
 
 		/// <summary>
-		/// Raises the NGUI depth of c's panel (else widget) just above the highest depth found
-		/// among its siblings and their children. With bWithChildren the panels and widgets under
-		/// c move up by the same amount, so their order among themselves is kept.
+		/// Raises the NGUI depth of c just above the highest depth found among its siblings and
+		/// their children. Without bWithChildren only c's own panel (else widget) moves; with it,
+		/// every panel and widget under c moves up by the same amount, so the lowest of them ends
+		/// above the siblings and their order among themselves is kept.
 		/// </summary>
 		public static void BringForward( Component c, bool bWithChildren )
 		{
@@ -43,23 +44,26 @@ namespace Zenbenia.Unity
 			Transform parent = t.parent;
 			if( parent == null ) return;
 
-			bool hasOwn;
-			int own = GetDepth( c.gameObject, out hasOwn );
-			if( !hasOwn ) return;
+			int own, ownMax;
+			UIPanel ownPanel = c.GetComponent<UIPanel>();
+			UIWidget ownWidget = c.GetComponent<UIWidget>();
+			if( bWithChildren )
+			{
+				if( !GetDepthRange( t, out own, out ownMax ) ) return;
+			}
+			else if( ownPanel != null ) own = ownPanel.depth;
+			else if( ownWidget != null ) own = ownWidget.depth;
+			else return;
 
 			bool hasOther = false;
 			int max = int.MinValue;
 			for( int i = 0, imax = parent.childCount; i < imax; i++ )
 			{
 				Transform s = parent.GetChild( i );
-				if( s == t ) continue;
-				bool has;
-				int d = GetMaxDepthInChildren( s, out has );
-				if( has && d > max )
-				{
-					max = d;
-					hasOther = true;
-				}
+				int smin, smax;
+				if( s == t || !GetDepthRange( s, out smin, out smax ) ) continue;
+				if( smax > max ) max = smax;
+				hasOther = true;
 			}
 			if( !hasOther || own > max ) return;
 
@@ -69,50 +73,26 @@ namespace Zenbenia.Unity
 				foreach( UIPanel p in t.GetComponentsInChildren<UIPanel>() ) p.depth += shift;
 				foreach( UIWidget w in t.GetComponentsInChildren<UIWidget>() ) w.depth += shift;
 			}
-			else
-			{
-				UIPanel p = c.GetComponent<UIPanel>();
-				if( p != null )
-				{
-					p.depth += shift;
-				}
-				else
-				{
-					c.GetComponent<UIWidget>().depth += shift;
-				}
-			}
+			else if( ownPanel != null ) ownPanel.depth += shift;
+			else ownWidget.depth += shift;
 		}
 
-		// A panel's depth orders it among panels; an object without a panel is ordered by its
-		// widget.
-		private static int GetDepth( GameObject go, out bool has )
+		// Lowest and highest depth of the panels and widgets in t and under it; false when none.
+		private static bool GetDepthRange( Transform t, out int min, out int max )
 		{
-			UIPanel p = go.GetComponent<UIPanel>();
-			if( p != null )
-			{
-				has = true;
-				return p.depth;
-			}
-			UIWidget w = go.GetComponent<UIWidget>();
-			has = w != null;
-			return has ? w.depth : 0;
-		}
-
-		private static int GetMaxDepthInChildren( Transform t, out bool has )
-		{
-			has = false;
-			int max = int.MinValue;
+			min = int.MaxValue;
+			max = int.MinValue;
 			foreach( UIPanel p in t.GetComponentsInChildren<UIPanel>() )
 			{
-				if( p.depth > max ) max = p.depth;
-				has = true;
+				min = System.Math.Min( min, p.depth );
+				max = System.Math.Max( max, p.depth );
 			}
 			foreach( UIWidget w in t.GetComponentsInChildren<UIWidget>() )
 			{
-				if( w.depth > max ) max = w.depth;
-				has = true;
+				min = System.Math.Min( min, w.depth );
+				max = System.Math.Max( max, w.depth );
 			}
-			return max;
+			return max != int.MinValue;
 		}
 	}
 }
