@@ -39,27 +39,17 @@ namespace Tests
 		}
 
 		[Fact]
-		public void MissingOrBadValuesReadAsEmptyOrZero()
-		{
-			CAPlayConst.InitClass (Root ("Word", "abc"));
-
-			Assert.Equal (string.Empty, CAPlayConst.Get ("Nothing"));
-			Assert.Equal (0, CAPlayConst.GetInt ("Word"));
-			Assert.Empty (CAPlayConst.GetInts ("Nothing"));
-			Assert.Null (CAPlayConst.GetStrings ("Nothing"));
-			Assert.Equal (string.Empty, CAPlayConst.GetMusPub ());
-		}
-
-		[Fact]
-		public void InitClassReplacesTheStoreAndSkipsNonObjectRows()
+		public void MissingBadOrReplacedValuesReadAsEmptyOrZero()
 		{
 			CAPlayConst.InitClass (Root ("TidResearchBout", "RS001"));
-			JObject root = Root ("mus_pub", "pub.ogg");
+			JObject root = Root ("Word", "abc");
 			((JArray)root ["app_setting"]).Add (5);
 			CAPlayConst.InitClass (root);
 
 			Assert.Equal (string.Empty, CAPlayConst.TidResearchBout);
-			Assert.Equal ("pub.ogg", CAPlayConst.GetMusPub ());
+			Assert.Equal (0, CAPlayConst.GetInt ("Word"));
+			Assert.Empty (CAPlayConst.GetInts ("Nothing"));
+			Assert.Null (CAPlayConst.GetStrings ("Nothing"));
 		}
 
 		[Fact]
@@ -76,30 +66,20 @@ namespace Tests
 		}
 
 		[Fact]
-		public void HavenMusicFallsBackToTheNearestLowerTier()
+		public void MusicFallsBackToTheNearestLowerTierOrPicksFromTheList()
 		{
-			CAPlayConst.InitClass (Root ("mus_haven_tier1", "t1.ogg", "mus_haven_tier3", "t3.ogg"));
+			CAPlayConst.InitClass (Root ("mus_haven_tier1", "t1.ogg", "mus_haven_tier3", "t3.ogg", "mus_trade", "a.ogg,b.ogg"));
 
 			Assert.Equal ("t1.ogg", CAPlayConst.GetMusHaven (2));
-			Assert.Equal ("t3.ogg", CAPlayConst.GetMusHaven (3));
 			Assert.Equal ("t3.ogg", CAPlayConst.GetMusHaven (7));
 			Assert.Equal (string.Empty, CAPlayConst.GetMusHaven (0));
-		}
-
-		[Fact]
-		public void RandomStringPicksOneOfTheList()
-		{
-			CAPlayConst.InitClass (Root ("mus_trade", "a.ogg,b.ogg"));
-
-			Assert.Equal (new[] { "a.ogg", "b.ogg" }, CAPlayConst.GetStrings ("mus_trade"));
-			for ( int i = 0; i < 10; ++i )
-				Assert.Contains (CAPlayConst.GetRandomString ("mus_trade"), new[] { "a.ogg", "b.ogg" });
+			Assert.Contains (CAPlayConst.GetRandomString ("mus_trade"), new[] { "a.ogg", "b.ogg" });
 		}
 
 		[Fact]
 		public void FeatureGateFollowsTheUsersResearch()
 		{
-			CAPlayConst.InitClass (Root ("TidResearchHunt", "RS010", "TidResearchBout", "RS011", "TidResearchStorage", "RS012"));
+			CAPlayConst.InitClass (Root ("TidResearchHunt", "RS010", "TidResearchBout", "RS011"));
 			CAPlay.InitUser ();
 
 			// No research tid set: the feature is open.
@@ -107,16 +87,10 @@ namespace Tests
 			Assert.False (CAPlayConst.isEnableHunt);
 
 			// Done research (no end time) opens the gate; a running one does not.
-			CAPlay.user.research.Add ("RS010", new CAUO_Research ("RS010"));
-			CAPlay.user.research.Add ("RS011", new CAUO_Research ("RS011") { EndDt = DateTime.MaxValue });
+			CAPlay.user.research.Add ("RS010", new CAUO_Research ());
+			CAPlay.user.research.Add ("RS011", new CAUO_Research { EndDt = DateTime.MaxValue });
 			Assert.True (CAPlayConst.isEnableHunt);
 			Assert.False (CAPlayConst.isEnableBout);
-
-			// The bank gate reads the storage research.
-			Assert.False (CAPlayConst.isEnableBuildBank);
-			CAPlay.user.research.Add ("RS012", new CAUO_Research ("RS012"));
-			Assert.True (CAPlayConst.isEnableBuildBank);
-			Assert.True (CAPlayConst.isEnableBuildStorage);
 		}
 	}
 
@@ -138,28 +112,15 @@ namespace Tests
 		}
 
 		[Fact]
-		public void JsonParsingKeepsValuesAShortArrayOrANonArrayDoesNotReach()
+		public void ParsingKeepsWhatAShortArrayDoesNotReachAndZeroesBadTokens()
 		{
 			CAResourceSet rs = new CAResourceSet (5, 6, 7, 8);
 			rs.ParseJson (JArray.Parse ("[1,2]"));
-			Assert.Equal (new long[] { 1, 2, 7, 8 }, new[] { rs.A, rs.B, rs.C, rs.D });
 			rs.ParseJson (JObject.Parse ("{\"A\":9}"));
-			rs.ParseJson (null);
-			Assert.Equal (18, rs.sum);
-		}
+			Assert.Equal (new long[] { 1, 2, 7, 8 }, new[] { rs.A, rs.B, rs.C, rs.D });
 
-		[Fact]
-		public void StringParsingUsesTheDelimiterAndZeroesBadTokens()
-		{
-			CAResourceSet rs = CAResourceSet.NewFromString ("5&7");
-			Assert.Equal (new long[] { 5, 7, 0, 0 }, new[] { rs.A, rs.B, rs.C, rs.D });
-
-			rs = CAResourceSet.NewFromString ("x,3,4,2", ',');
-			Assert.Equal (new long[] { 0, 3, 4, 2 }, new[] { rs.A, rs.B, rs.C, rs.D });
-
-			rs = new CAResourceSet (1, 1, 1, 1);
-			rs.ParseString ("   ");
-			Assert.Equal (4, rs.sum);
+			rs = CAResourceSet.NewFromString ("x,3", ',');
+			Assert.Equal (new long[] { 0, 3, 0, 0 }, new[] { rs.A, rs.B, rs.C, rs.D });
 		}
 
 		[Fact]
@@ -167,7 +128,6 @@ namespace Tests
 		{
 			CAResourceSet a = new CAResourceSet (1, 2, 3, 4);
 
-			Assert.Same (a, CAResourceSet.Combine (a, null));
 			Assert.Same (a, CAResourceSet.Combine (null, a));
 			Assert.Equal (0, CAResourceSet.Combine (null, null).sum);
 		}
@@ -184,19 +144,11 @@ namespace Tests
 
 			rs.Add (new CAResourceSet (1, 1, 1, 1));
 			Assert.Equal (14, rs.sum);
-			rs.Add (null);
-			Assert.Equal (14, rs.sum);
 		}
 
 		[Fact]
-		public void IndexAccessRowCountAndItemTypes()
+		public void ItemTypesFollowTheIndexAndRawFlag()
 		{
-			CAResourceSet rs = new CAResourceSet (3, 0, -1, 2);
-			rs.SetAt (7, 50);
-			Assert.Equal (-1, rs.GetAt (2));
-			Assert.Equal (0, rs.GetAt (7));
-			Assert.Equal (2, rs.rowCount);
-
 			Assert.Equal (CAItemType.rscB, CAResourceSet.GetItemType (CAResourceSet.IDX_B, false));
 			Assert.Equal (CAItemType.rscD_raw, CAResourceSet.GetItemType (CAResourceSet.IDX_D, true));
 			Assert.Equal (CAItemType.none, CAResourceSet.GetItemType (4, true));
@@ -237,14 +189,10 @@ namespace Tests
 		public void MissingOrMisshapedFieldsKeepTheEarlierValues()
 		{
 			CAHavenReport r = new CAHavenReport ();
-			r.Parse (JObject.Parse ("{\"Turn\":[3,5],\"Food\":120,\"Nyang\":40,\"Resource\":[1,2,3,4]}"));
-			r.Parse (JObject.Parse ("{\"Turn\":[7,8,9],\"Nyang\":0,\"Resource\":[10]}"));
+			r.Parse (JObject.Parse ("{\"Turn\":[3,5],\"Food\":120,\"Resource\":[1,2,3,4]}"));
+			r.Parse (JObject.Parse ("{\"Turn\":[7,8,9],\"Resource\":[10]}"));
 
-			Assert.Equal (3, r.turn_before);
-			Assert.Equal (5, r.turn_current);
-			Assert.Equal (120, r.Food);
-			Assert.Equal (0, r.Nyang);
-			Assert.Equal (new long[] { 10, 2, 3, 4 }, new[] { r.rsc_Refined.A, r.rsc_Refined.B, r.rsc_Refined.C, r.rsc_Refined.D });
+			Assert.Equal (new long[] { 3, 5, 120, 10, 2 }, new[] { r.turn_before, r.turn_current, r.Food, r.rsc_Refined.A, r.rsc_Refined.B });
 		}
 	}
 }

@@ -53,7 +53,7 @@ public class HavenTests
 			'APP_VERSION': { 'ServerDt': '0' },
 			'JO_DATA_USER': { 'Sphere': 50, 'FamePoint': 7, 'TimePoint': 3, 'ChanllengePoint': 1, 'tier': 2, 'QuestFlag': 4,
 				'AgentTid': 'AG001', 'MaxBuildConstruct': 2, 'MaxBuildMedical': 1 },
-			'JO_DATA_HAVEN': { 'Id': 10, 'Name': 'Home', 'Size': 6, 'tier': 2, 'Shield': false, 'UserAgentTid': 'AG002' },
+			'JO_DATA_HAVEN': { 'Id': 10, 'Size': 6, 'tier': 2, 'Shield': false, 'UserAgentTid': 'AG002' },
 			'JO_DATA_STORAGE': { 'Turn': 4, 'Nyang': 100, 'Food': 50, 'Resource': { 'Raw': [ 1, 2, 3, 4 ], 'Refined': [ 5, 5, 5, 5 ] },
 				'Total': [ 1000, 500, 200, 100, 12 ], 'Limit': [ 10, 5, 3, 50, 5000 ], 'Altitude': 700, 'UpdateDt': 'UPD', 'Exists': 2 },
 			'JA_DATA_AGENT_REFRESH': [ { 'Id': 1, 'Tid': 'AG001', 'Level': 3, 'ShipId': 100, 'ShipSlotNo': 1, 'Score': 40 },
@@ -87,10 +87,10 @@ public class HavenTests
 	}
 
 	static readonly string[] EVENTS = {
-		"OnUserUpdateBaseInfo", "OnHavenAdd", "OnHavenUpdateBaseInfo", "OnHavenUpdateTurn", "OnHavenUpdateStorageHold",
+		"OnUserUpdateBaseInfo", "OnHavenUpdateBaseInfo", "OnHavenUpdateTurn", "OnHavenUpdateStorageHold",
 		"OnHavenUpdateStorageLimit", "OnHavenUpdateRaidExist", "OnHavenUpdateShopExist", "OnHavenUpdateStorage",
 		"OnAgentAdd", "OnAgentUpdate", "OnAgentRemove", "OnAgentChangeList", "OnBuildAdd", "OnBuildUpdate", "OnBuildRemove",
-		"OnBuildChangeList", "OnItemAdd", "OnItemUpdate", "OnItemRemove", "OnItemChangeList", "OnItemUserAdd", "OnItemUserChangeList",
+		"OnBuildChangeList", "OnItemAdd", "OnItemUpdate", "OnItemRemove", "OnItemChangeList", "OnItemUserChangeList",
 		"OnShipUpdate", "OnShipChangeList", "OnOperateWorkAdd", "OnOperateWorkChangeList", "OnOperateActingChangeList" };
 
 	// Records the events the user dispatches, in order.
@@ -115,10 +115,9 @@ public class HavenTests
 		CAHaven hv = CAPlay.view_haven;
 
 		Assert.Equal( 10, CAPlay.view_haven_Id );
-		Assert.Same( hv, user.GetHaven( 10 ) );
 		Assert.Equal( new object[] { 50L, 7L, 3L, 1L, 2, 4, "AG001", 2, 1 },
 			new object[] { user.Sphere, user.FamePoint, user.TimePoint, user.ChanllengePoint, user.tier, user.QuestFlag, user.AgentTid, user.MaxBuildConstruct, user.MaxBuildMedical } );
-		Assert.Equal( new object[] { "Home", 6, 2, false, "AG001" }, new object[] { hv.Name, hv.Size, hv.tier, hv.Shield, hv.UserAgentTid } );
+		Assert.Equal( new object[] { 6, 2, false, "AG001" }, new object[] { hv.Size, hv.tier, hv.Shield, hv.UserAgentTid } );
 
 		// Storage, limits and weight: 100 nyang + 50 food + raw 10 + refined 20.
 		Assert.Equal( new long[] { 4, 100, 50, 1000, 500, 200, 100, 12, 5000 },
@@ -139,33 +138,23 @@ public class HavenTests
 		Assert.Equal( 4, hv.GetItemCount( "IU001" ) );
 		Assert.Equal( 300, hv.GetShip( 100 ).Hp );
 		Assert.Equal( 500, hv.GetShip( 100 ).Hp_max );
-		Assert.Equal( 1, hv.GetShipCountNeedRepair() );
-		Assert.Same( hv.GetAgent( 1 ), CAPlay.GetObject( new CATIDID( "AG001", 1 ) ) );
+		Assert.Same( hv.GetAgent( 1 ), CAPlay.GetObject( new CATIDID { tid = "AG001", id = 1 } ) );
 
 		// Works per building; cures share the hospital, the cocoon release takes it, the HOL runs none.
 		Assert.Null( hv.GetBuilding( 20 ).works );
 		Assert.Equal( new long[] { 40 }, hv.GetBuilding( 21 ).works.Select( w => w.Id ) );
 		Assert.Equal( new long[] { 42, 43 }, hv.GetBuilding( 23 ).works.Select( w => w.Id ) );
 		Assert.True( hv.GetBuilding( 21 ).isWorking );
-		Assert.Equal( 0, hv.GetBuildCountFreeHospital() );
-		Assert.Equal( CAOP_Work.TYPE.build_upgrade, hv.op_works[0].type_simple );
-		Assert.Same( hv.op_works[0], hv.GetWorkUpgradeBuild( hv.GetBuilding( 20 ) ) );
 		Assert.False( hv.op_works[0].isComplete );
-		Assert.True( hv.GetAgentInMedical( 2 ) );
 		// Stop flags: building 22 is destroyed (Hp 0), the others have food.
 		Assert.Equal( new bool[] { false, true, false, false }, hv.op_works.Select( w => w.isStop ) );
 
-		// Equipment and ship seats: agent 1 (40) wears the equip (15) in ship 100.
+		// Agent 1 (40) wears the equip (15).
 		Assert.Equal( 55, hv.GetAgent( 1 ).TotalScore );
-		Assert.Equal( 55, hv.GetShipTotalPower( hv.GetShip( 100 ) ) );
-		Assert.Equal( new long[] { 0, 30, 0, 0, 0, 0 }, hv.GetItemIdsInAgent( 1 ) );
-		Assert.Same( hv.GetAgent( 2 ), hv.GetAgentBuildManager( 21 ) );
-		Assert.False( hv.HasBuildManagable( BUILD_TGROUP.BUILDER ) );
 
 		// The listener heard the reply in order, once the links were made.
 		List<string> types = seen.Select( e => e.type ).ToList();
 		Assert.Equal( "OnUserUpdateBaseInfo", types[0] );
-		Assert.True( types.IndexOf( "OnHavenAdd" ) < types.IndexOf( "OnHavenUpdateBaseInfo" ) );
 		Assert.Equal( 2, types.Count( t => t == "OnAgentAdd" ) );
 		Assert.Equal( 4, types.Count( t => t == "OnOperateWorkAdd" ) );
 		Assert.Contains( "OnItemUserChangeList", types );

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using CA.Act;
 using CA.Service;
 using CA.UI;
@@ -54,8 +53,6 @@ namespace CA.Tests
 			CAPlay.ResetUser();
 			StandIn.Reset();
 		}
-
-
 
 		int RequestCount()
 		{
@@ -135,7 +132,7 @@ namespace CA.Tests
 			CAPlay.net.Req_User_NameChange( "neo" ).Add( ( wr ) => { answered = true; } );
 			GameKit.StepUntil( () => answered && OpenPops().Count > 0 );
 
-			Assert.Equal( new[] { "first toast", "second toast" }, CAToast.list.Select( t => t.message ) );
+			Assert.Equal( new[] { "first toast", "second toast" }, CAToast.list.Select( t => t.lb_msg.text ) );
 
 			var pops = OpenPops();
 			Assert.Single( pops );
@@ -184,7 +181,7 @@ namespace CA.Tests
 			GameKit.StepUntil( () => called );
 
 			Assert.Equal( CASvr_ServiceStatus.STATUS.stop_reserve, CAPlay.svr_status.status );
-			Assert.Equal( "stop in 90 min until " + CAPlay.svr_status.EndDtAsText, CAToast.last.message );
+			Assert.Equal( "stop in 90 min until " + CAPlay.svr_status.EndDtAsText, CAToast.list.Single().lb_msg.text );
 			Assert.Empty( OpenPops() );
 		}
 
@@ -242,8 +239,6 @@ namespace CA.Tests
 		[Fact]
 		public void J25_UniqueId_MadeOnceKeptEncrypted()
 		{
-			Assert.Equal( string.Empty, CA.common.security.CAEnc.LoadStringEnc( "UID" ) );
-
 			string id = CAPlay.net.GetUniqueID();
 			string stored = PlayerPrefs.GetString( "UID" );
 

@@ -58,8 +58,6 @@ namespace CA.Tests
 			StandIn.Reset();
 		}
 
-
-
 		// The haven as a haven/info reply gives it: ship 101 crewed by AG_A (power 500), ship 102
 		// by AG_B (power 300); item limit `limitItem` with `havenItems` stacks of IM_ROCK; the
 		// user holds 95 IM_GEM (stack of 100) and 10 spheres.
@@ -85,16 +83,11 @@ namespace CA.Tests
 		// Opens the popup from its prefab, as the game does, and waits for the quest list.
 		(PopQuestList pop, SelectorQuest sel) Open( params string[] quests )
 		{
-			_svr.SetResponse( QUESTS_PATH, JObject.Parse( "{ \"" + CASD_Quest.KEY_LIST + "\": [" + string.Join( ",", quests ) + "] }" ) );
+			_svr.SetResponse( QUESTS_PATH, JObject.Parse( "{ \"JA_DATA_HAVEN_QUEST_REFRESH\": [" + string.Join( ",", quests ) + "] }" ) );
 			var pop = GMonoBehaviour.New<PopQuestList>( PopQuestList.PREFAB, CAPlay.trans );
 			pop.Init();
 			GameKit.StepUntil( () => pop.GetComponentsInChildren<SelectorQuest>().Length > 0 );
 			return ( pop, pop.GetComponentsInChildren<SelectorQuest>().Single() );
-		}
-
-		static CASD_Quest Quest( SelectorQuest sel, string tid )
-		{
-			return sel.quests.Single( q => q.Tid == tid );
 		}
 
 		static SelectorShip ShipSelector( PopQuestList pop )
@@ -102,9 +95,15 @@ namespace CA.Tests
 			return pop.GetComponentsInChildren<SelectorShip>().SingleOrDefault( s => !s.isDisposed );
 		}
 
-		static CAUO_Ship Ship( long id )
+		// A tap on the button `name` under owner, as GSimpleButton reports it.
+		static void Click( Component owner, string name )
 		{
-			return CAPlay.view_haven.GetShip( id );
+			owner.GetComponentsInChildren<CAButton>().Single( b => b.name == name ).dispatchEvent( GMonoBehaviour.EVENT_CLICK );
+		}
+
+		static IEnumerable<string> Buttons( Component owner )
+		{
+			return owner.GetComponentsInChildren<CAButton>().Select( b => b.name ).OrderBy( n => n );
 		}
 
 		static List<PopBasic> Pops()
@@ -135,17 +134,17 @@ namespace CA.Tests
 
 			var asked = Sent( QUESTS_PATH ).Single();
 			Assert.Equal( HAVEN, (long)asked["HolId"] );
-			Assert.Equal( new[] { "QU_1", "QU_2" }, sel.quests.Select( q => q.Tid ) );
+			Assert.Equal( new[] { "quest_QU_1", "quest_QU_2" }, Buttons( sel ) );
 
-			sel.SelectQuest( Quest( sel, "QU_1" ) );
+			Click( sel, "quest_QU_1" );
 			SelectorShip ships = ShipSelector( pop );
 			Assert.NotNull( ships );
 			Assert.Equal( "Ships for Pirates", pop.lb_title.text );
-			Assert.Equal( new long[] { 101, 102 }, ships.ships.Select( s => s.Id ).OrderBy( i => i ) );
+			Assert.Equal( new[] { "ship_101", "ship_102" }, Buttons( ships ) );
 
 			bool actStarted = false;
 			CAPlay.instance.addEventListener( CAPlay.EVENT_ACT_START, ( e ) => { actStarted = true; } );
-			ships.SelectShip( Ship( 101 ) );
+			Click( ships, "ship_101" );
 			GameKit.StepUntil( () => actStarted );
 
 			var start = Sent( START_PATH ).Single();
@@ -168,18 +167,17 @@ namespace CA.Tests
 		public void J22_MainEndAlertOnly_NoActStartsWithoutShipsAndShowsReward()
 		{
 			LoadHaven();
-			string endTid = CAPlayConst.TidQuestMainEnd;
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""JO_RESULT"": { ""ACQUISITIONED_REWARD"": { ""Sphere"": 5,
 				""TidCounts"": [ { ""tid"": ""IM_GEM"", ""count"": 2 } ] } } }" ) );
-			var (pop, sel) = Open( @"{ ""Tid"": ""QU_NOACT"", ""Name"": ""Talk"", ""NoAct"": true }" );
+			var (pop, sel) = Open( @"{ ""Tid"": ""QU_END"", ""Name"": ""End"" }", @"{ ""Tid"": ""QU_NOACT"", ""Name"": ""Talk"", ""NoAct"": true }" );
 
-			// The main-end quest (whatever tid the settings name) only tells so.
-			sel.SelectQuest( new CASD_Quest( new JObject { ["Tid"] = endTid, ["Name"] = "End" } ) );
+			// The main-end quest (TidQuestMainEnd of the settings) only tells so.
+			Click( sel, "quest_QU_END" );
 			Assert.Equal( "MSG_QUEST_MAIN_END", Pops().Single().lb_msg.text );
 			Assert.Null( ShipSelector( pop ) );
 			Pops().Single().OnOK();
 
-			sel.SelectQuest( Quest( sel, "QU_NOACT" ) );
+			Click( sel, "quest_QU_NOACT" );
 			Assert.Null( ShipSelector( pop ) );
 			GameKit.StepUntil( () => pop.isDisposed );
 
@@ -197,7 +195,7 @@ namespace CA.Tests
 			LoadHaven();
 			var (pop, sel) = Open( @"{ ""Tid"": ""QU_DEAR"", ""Name"": ""Dear"", ""Cost"": { ""Sphere"": 1000 } }" );
 
-			sel.SelectQuest( Quest( sel, "QU_DEAR" ) );
+			Click( sel, "quest_QU_DEAR" );
 			Idle();
 
 			var alert = Pops().Single();
@@ -217,8 +215,8 @@ namespace CA.Tests
 				@"{ ""Tid"": ""QU_GG"", ""Name"": ""Need group A"", ""RequireAgentTids"": [ ""GG_A"" ] }" );
 
 			// AG_B sails on 102, not on 101.
-			sel.SelectQuest( Quest( sel, "QU_AG" ) );
-			ShipSelector( pop ).SelectShip( Ship( 101 ) );
+			Click( sel, "quest_QU_AG" );
+			Click( ShipSelector( pop ), "ship_101" );
 			Idle();
 			var alert = Pops().Single();
 			Assert.Equal( "MSG_CANNOT_START_QUEST_NEED_AGENT", alert.lb_msg.text );
@@ -227,8 +225,8 @@ namespace CA.Tests
 			alert.OnOK();
 
 			// AG_A of group GG_A sails on 101: the open ship selector now starts the other quest.
-			sel.SelectQuest( Quest( sel, "QU_GG" ) );
-			ShipSelector( pop ).SelectShip( Ship( 101 ) );
+			Click( sel, "quest_QU_GG" );
+			Click( ShipSelector( pop ), "ship_101" );
 			GameKit.StepUntil( () => CAPlay.preparedActID == 7 );
 			Assert.Equal( "QU_GG", (string)Sent( START_PATH ).Single()["tid"] );
 		}
@@ -242,8 +240,8 @@ namespace CA.Tests
 			var (pop, sel) = Open( @"{ ""Tid"": ""QU_HARD"", ""Name"": ""Hard"", ""BattleScore"": 900,
 				""Reward_Fix_TidCounts"": [ { ""tid"": ""IM_GEM"", ""count"": 10 }, { ""tid"": ""IM_NEW"", ""count"": 10 } ] }" );
 
-			sel.SelectQuest( Quest( sel, "QU_HARD" ) );
-			ShipSelector( pop ).SelectShip( Ship( 101 ) );
+			Click( sel, "quest_QU_HARD" );
+			Click( ShipSelector( pop ), "ship_101" );
 
 			var inven = Pops().Single();
 			Assert.True( inven.isConfirm );
@@ -275,8 +273,8 @@ namespace CA.Tests
 		{
 			LoadHaven();
 			var (pop, sel) = Open( @"{ ""Tid"": ""QU_HARD"", ""Name"": ""Hard"", ""BattleScore"": 900 }" );
-			sel.SelectQuest( Quest( sel, "QU_HARD" ) );
-			ShipSelector( pop ).SelectShip( Ship( 102 ) );
+			Click( sel, "quest_QU_HARD" );
+			Click( ShipSelector( pop ), "ship_102" );
 			Pops().Single().OnNo();
 			Idle();
 			Assert.Empty( Pops() );
@@ -290,12 +288,12 @@ namespace CA.Tests
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ACT_ENTER"": { ""ActType"": ""quest"", ""ActId"": 31, ""Tid"": ""QU_R"" } }" ) );
 			var (pop, sel) = Open( @"{ ""Tid"": ""QU_R"", ""Name"": ""Again"", ""isReplay"": true, ""MaxShip"": 2 }" );
 
-			sel.SelectQuest( Quest( sel, "QU_R" ) );
+			Click( sel, "quest_QU_R" );
 			SelectorShip ships = ShipSelector( pop );
 			Assert.Equal( ViewListShip.LIST_MODE.act_start_multi, ships.mode );
-			ships.SelectShip( Ship( 102 ) );
-			ships.SelectShip( Ship( 101 ) );
-			ships.SendMultiSelect();
+			Click( ships, "ship_102" );
+			Click( ships, "ship_101" );
+			Click( ships, "btn_multi" );
 			GameKit.StepUntil( () => CAPlay.preparedActID == 31 );
 
 			var start = Sent( START_PATH ).Single();
@@ -311,14 +309,14 @@ namespace CA.Tests
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ERROR"": { ""Code"": 3, ""Message"": ""busy"" } }" ) );
 			var (pop, sel) = Open( @"{ ""Tid"": ""QU_1"", ""Name"": ""Pirates"" }" );
 
-			sel.SelectQuest( Quest( sel, "QU_1" ) );
-			ShipSelector( pop ).SelectShip( Ship( 101 ) );
+			Click( sel, "quest_QU_1" );
+			Click( ShipSelector( pop ), "ship_101" );
 			GameKit.StepUntil( () => Pops().Count == 1 );
 			Assert.Equal( "busy", Pops().Single().lb_msg.text );
 			Pops().Single().OnOK();
 
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ACT_ENTER"": { ""ActType"": ""quest"", ""ActId"": 77, ""Tid"": ""QU_1"" } }" ) );
-			ShipSelector( pop ).SelectShip( Ship( 101 ) );
+			Click( ShipSelector( pop ), "ship_101" );
 			GameKit.StepUntil( () => CAPlay.preparedActID == 77 );
 			Assert.Equal( 2, Sent( START_PATH ).Count );
 		}

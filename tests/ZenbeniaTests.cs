@@ -79,11 +79,10 @@ namespace ZenbeniaTests
 			Assert.False( a.gameObject.activeSelf );
 			Assert.False( b.gameObject.activeSelf );
 			Assert.Same( b, pool.Get() );
-			Assert.Equal( 1, pool.Count );
 			pool.Clear();
 			StandIn.Step();
 			Assert.True( goA == null );
-			Assert.Equal( 0, pool.Count );
+			Assert.Null( pool.Get() );
 
 			var keepObject = new GPoolBehaviour<GScrollItemEmpty> { isDestoryWithGameObject = false };
 			GScrollItemEmpty c = GScrollItemEmpty.New();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Zenbenia.Json;
 
 namespace CA
 {
@@ -50,7 +51,7 @@ namespace CA
 				if ( t == Type.none )
 					continue;
 				CACFG_Table table = NewTable (t);
-				JArray jArr = root != null && root.Type == JTokenType.Object ? root [t.ToString ()] as JArray : null;
+				JArray jArr = GJSConvert.GetArray (root, t.ToString ());
 				if ( jArr != null )
 					table.Load (jArr, js);
 				__tables [t] = table;
@@ -171,7 +172,7 @@ namespace CA
 
 	public class CACFG_Table<T> : CACFG_Table where T : CACFG_Row
 	{
-		private List<T>					_list	= new List<T> ();
+		// A Dictionary keeps the order rows were added in while none is removed.
 		private Dictionary<string, T>	_dic	= new Dictionary<string, T> ();
 
 		internal CACFG_Table( CACFG.Type t ) : base (t)
@@ -180,49 +181,34 @@ namespace CA
 
 		internal override CACFG_Row	GetRow( string tid )
 		{
-			return Get (tid);
-		}
-		public T		Get( string tid )
-		{
 			T row;
-			return tid != null && _dic.TryGetValue (tid, out row) ? row : null;
+			return _dic.TryGetValue (tid, out row) ? row : null;
 		}
 		/// <summary>
 		/// A fresh copy each call: callers remove from it.
 		/// </summary>
 		public List<T>	GetList()
 		{
-			return new List<T> (_list);
+			return new List<T> (_dic.Values);
 		}
 
 		internal override void	Load( JArray jArr, JsonSerializer js )
 		{
-			for ( int i = 0, count = jArr.Count; i < count; ++i ) {
-				if ( jArr [i] == null || jArr [i].Type != JTokenType.Object )
+			foreach ( JToken jr in jArr ) {
+				if ( jr.Type != JTokenType.Object )
 					continue;
-				T row;
-				try {
-					row = jArr [i].ToObject<T> (js);
-				}
-				catch ( JsonException e ) {
-					throw new FormatException ("client data " + type + "[" + i + "]: " + e.Message, e);
-				}
-				if ( row == null || string.IsNullOrEmpty (row.Tid) )
+				T row = jr.ToObject<T> (js);
+				if ( string.IsNullOrEmpty (row.Tid) )
 					continue;
 				row.config_type = type;
-				T old;
-				if ( _dic.TryGetValue (row.Tid, out old) )
-					_list [_list.IndexOf (old)] = row;
-				else
-					_list.Add (row);
 				_dic [row.Tid] = row;
 			}
 		}
 	}
 
 	/// <summary>
-	/// Reads a CAResourceSet from an array [A,B,C,D], a string "A&amp;B&amp;C&amp;D" or an object
-	/// {A,B,C,D}; missing values are 0.
+	/// Reads a CAResourceSet from an array [A,B,C,D] or a string "A&amp;B&amp;C&amp;D"; missing
+	/// values are 0.
 	/// </summary>
 	internal class CAResourceSetConverter : JsonConverter<CAResourceSet>
 	{
@@ -235,16 +221,8 @@ namespace CA
 				return CAResourceSet.NewFromJson (jt);
 			case JTokenType.String:
 				return CAResourceSet.NewFromString ((string)jt);
-			case JTokenType.Object:
-				return new CAResourceSet (ReadLong (jt, "A"), ReadLong (jt, "B"), ReadLong (jt, "C"), ReadLong (jt, "D"));
 			}
 			return new CAResourceSet ();
-		}
-
-		private static long	ReadLong( JToken jo, string name )
-		{
-			JToken v = ((JObject)jo).GetValue (name, StringComparison.OrdinalIgnoreCase);
-			return v != null && (v.Type == JTokenType.Integer || v.Type == JTokenType.Float) ? (long)v : 0;
 		}
 
 		public override CAResourceSet	ReadJson( JsonReader reader, System.Type objectType, CAResourceSet existingValue, bool hasExistingValue, JsonSerializer serializer )

@@ -43,17 +43,16 @@ namespace CA
 	{
 		public string	TgroupString
 		{
-			get {
-				CACFG_Building bd = CACFG_Building.Get (ResultTid);
-				return bd != null ? bd.TgroupString : null;
-			}
+			get { return result == null ? null : result.TgroupString; }
 		}
 		public int		Lv
 		{
-			get {
-				CACFG_Building bd = CACFG_Building.Get (ResultTid);
-				return bd != null ? bd.Lv : 0;
-			}
+			get { return result == null ? 0 : result.Lv; }
+		}
+
+		private CACFG_Building	result
+		{
+			get { return CACFG_Building.Get (ResultTid); }
 		}
 
 		public static List<CACFG_Create_Building>	GetList()

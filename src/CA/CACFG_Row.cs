@@ -6,7 +6,6 @@ namespace CA
 	public class CACFG_Row
 	{
 		public string		Tid;
-		public string		Name;
 		public CACFG.Type	config_type;
 	}
 }

@@ -9,7 +9,6 @@ namespace CA
 	{
 		public CONSTANT.SHIP_GROUP	Tgroup;
 		public int					Size;
-		public int					Power;
 		public int					MaxHp;
 
 		public static CACFG_Ship	Get( string tid )

@@ -15,14 +15,8 @@ namespace CA
 		/// </summary>
 		public static void Add(List<GEvent> evt_record, GEvent evt)
 		{
-			if(evt == null) return;
-			if(evt_record != null)
-			{
-				evt_record.Add(evt);
-				return;
-			}
-			if(CAPlay.user != null)
-				CAPlay.user.dispatchEvent(evt);
+			if(evt_record != null) evt_record.Add(evt);
+			else if(CAPlay.user != null) CAPlay.user.dispatchEvent(evt);
 		}
 	}
 }

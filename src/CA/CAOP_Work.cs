@@ -7,25 +7,18 @@ namespace CA
 	/// <summary>
 	/// A work a building of a haven runs: a building, a ship or an item made or upgraded, an
 	/// agent cured or a cocoon released. Row: {Id, IsDeleted, WorkerType, WorkType, WorkerId,
-	/// TargetId, TargetTid, StartDt, EndDt}; the types come as numbers or names.
+	/// TargetId, TargetTid, EndDt}; the types come as numbers or names.
 	/// </summary>
 	public class CAOP_Work
 	{
 		/// <summary>
-		/// The work in one word, from WorkerType and WorkType.
+		/// The kinds of work the haven tells apart, from WorkerType and WorkType.
 		/// </summary>
 		public enum TYPE
 		{
 			none,
-			cure,
 			cocoon,
 			build_new,
-			build_upgrade,
-			ship_new,
-			ship_upgrade,
-			forge_new,
-			forge_upgrade,
-			workshop,
 		}
 
 		public long Id;
@@ -42,7 +35,6 @@ namespace CA
 		/// </summary>
 		public long TargetId;
 		public string TargetTid;
-		public DateTime StartDt;
 		public DateTime EndDt;
 
 		/// <summary>
@@ -50,10 +42,6 @@ namespace CA
 		/// destroyed, or the haven has no food).
 		/// </summary>
 		public bool isStop { get; set; }
-
-		public CAOP_Work()
-		{
-		}
 
 		public void SetIdHaven(long l_Id_Haven)
 		{
@@ -71,7 +59,6 @@ namespace CA
 			CAServerJS.Read(ref WorkerId, jo, "WorkerId");
 			CAServerJS.Read(ref TargetId, jo, "TargetId");
 			CAServerJS.Read(ref TargetTid, jo, "TargetTid");
-			CAServerJS.Read(ref StartDt, jo, "StartDt");
 			CAServerJS.Read(ref EndDt, jo, "EndDt");
 		}
 
@@ -93,18 +80,8 @@ namespace CA
 		{
 			get
 			{
-				bool bUpgrade = WorkType == CONSTANT.WORK_TYPE.UPGRADE;
-				switch(WorkerType)
-				{
-				case CONSTANT.WORKER_TYPE.AGENT_MEDICAL:
-					if(WorkType == CONSTANT.WORK_TYPE.CURE_2) return TYPE.cocoon;
-					if(WorkType == CONSTANT.WORK_TYPE.CURE) return TYPE.cure;
-					break;
-				case CONSTANT.WORKER_TYPE.BUILDER:	return bUpgrade ? TYPE.build_upgrade : TYPE.build_new;
-				case CONSTANT.WORKER_TYPE.DOCK:		return bUpgrade ? TYPE.ship_upgrade : TYPE.ship_new;
-				case CONSTANT.WORKER_TYPE.FORGE:	return bUpgrade ? TYPE.forge_upgrade : TYPE.forge_new;
-				case CONSTANT.WORKER_TYPE.WORKSHOP:	return TYPE.workshop;
-				}
+				if(WorkerType == CONSTANT.WORKER_TYPE.AGENT_MEDICAL && WorkType == CONSTANT.WORK_TYPE.CURE_2) return TYPE.cocoon;
+				if(WorkerType == CONSTANT.WORKER_TYPE.BUILDER && WorkType != CONSTANT.WORK_TYPE.UPGRADE) return TYPE.build_new;
 				return TYPE.none;
 			}
 		}

@@ -18,7 +18,7 @@ namespace CA
 		}
 
 		/// <summary>The quest list window: title, close button and background wired.</summary>
-		public static GameObject BuildPopQuestList()
+		static GameObject BuildPopQuestList()
 		{
 			GameObject go = new GameObject( "PopQuestList" );
 			go.SetActive( false );
@@ -31,7 +31,7 @@ namespace CA
 		}
 
 		/// <summary>The quest selector: its list root wired.</summary>
-		public static GameObject BuildSelectorQuest()
+		static GameObject BuildSelectorQuest()
 		{
 			GameObject go = new GameObject( "SelectorQuest" );
 			go.SetActive( false );

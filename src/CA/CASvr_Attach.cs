@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using Zenbenia.Json;
 
 namespace CA
 {
@@ -22,15 +23,15 @@ namespace CA
 
 		public CASvr_Attach( JObject jo )
 		{
-			Sphere		= ReadLong (jo, "Sphere");
-			Nyang		= ReadLong (jo, "Nyang");
-			Food		= ReadLong (jo, "Food");
-			FamePoint	= ReadLong (jo, "FamePoint");
-			RaidTicket	= ReadLong (jo, "RaidTicket");
-			TimePoint	= ReadLong (jo, "TimePoint");
-			rsc			= CAResourceSetConverter.Read (jo != null ? jo ["rsc"] : null);
-			rsc_raw		= CAResourceSetConverter.Read (jo != null ? jo ["rsc_raw"] : null);
-			TidCounts	= CATIDCount.NewList (jo != null ? jo ["TidCounts"] : null);
+			Sphere		= GJSConvert.To<long> (jo, "Sphere");
+			Nyang		= GJSConvert.To<long> (jo, "Nyang");
+			Food		= GJSConvert.To<long> (jo, "Food");
+			FamePoint	= GJSConvert.To<long> (jo, "FamePoint");
+			RaidTicket	= GJSConvert.To<long> (jo, "RaidTicket");
+			TimePoint	= GJSConvert.To<long> (jo, "TimePoint");
+			rsc			= CAResourceSetConverter.Read (GJSConvert.GetToken (jo, "rsc"));
+			rsc_raw		= CAResourceSetConverter.Read (GJSConvert.GetToken (jo, "rsc_raw"));
+			TidCounts	= CATIDCount.NewList (GJSConvert.GetToken (jo, "TidCounts"));
 		}
 
 		/// <summary>
@@ -39,23 +40,13 @@ namespace CA
 		public int	rowCountAttach
 		{
 			get {
-				int c = 0;
-				if ( Sphere > 0 )		c++;
-				if ( Nyang > 0 )		c++;
-				if ( Food > 0 )			c++;
-				if ( FamePoint > 0 )	c++;
-				if ( RaidTicket > 0 )	c++;
-				if ( TimePoint > 0 )	c++;
-				c += rsc.rowCount + rsc_raw.rowCount;
-				c += TidCounts.FindAll (tc => tc != null && string.IsNullOrEmpty (tc.tid) == false && tc.count > 0).Count;
+				int c = rsc.rowCount + rsc_raw.rowCount + TidCounts.FindAll (tc => tc.count > 0).Count;
+				foreach ( long v in new long[] { Sphere, Nyang, Food, FamePoint, RaidTicket, TimePoint } ) {
+					if ( v > 0 )
+						c++;
+				}
 				return c;
 			}
-		}
-
-		private static long	ReadLong( JObject jo, string name )
-		{
-			JToken jt = jo != null ? jo [name] : null;
-			return jt != null && (jt.Type == JTokenType.Integer || jt.Type == JTokenType.Float) ? (long)jt : 0;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq;
 
 namespace CA
 {
@@ -8,11 +7,6 @@ namespace CA
 	/// </summary>
 	public class CASvr_GladiaStat
 	{
-		public List<CATIDCount>	material;
-
-		public CASvr_GladiaStat( JToken jt )
-		{
-			material = CATIDCount.NewList (jt != null && jt.Type == JTokenType.Object ? jt ["material"] : null);
-		}
+		public List<CATIDCount>	material = new List<CATIDCount> ();
 	}
 }

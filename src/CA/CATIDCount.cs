@@ -11,15 +11,6 @@ namespace CA
 		public string	tid;
 		public int		count;
 
-		public CATIDCount()
-		{
-		}
-		public CATIDCount( string tid, int count )
-		{
-			this.tid = tid;
-			this.count = count;
-		}
-
 		/// <summary>
 		/// The rows of a JSON array of {tid, count}; an empty list for anything else. Entries that
 		/// are not objects are skipped.
@@ -30,9 +21,9 @@ namespace CA
 			JArray jArr = jt as JArray;
 			if ( jArr == null )
 				return l;
-			for ( int i = 0, count = jArr.Count; i < count; ++i ) {
-				if ( jArr [i] is JObject )
-					l.Add (jArr [i].ToObject<CATIDCount> ());
+			foreach ( JToken jr in jArr ) {
+				if ( jr is JObject )
+					l.Add (jr.ToObject<CATIDCount> ());
 			}
 			return l;
 		}

@@ -7,14 +7,5 @@ namespace CA
 	{
 		public string	tid;
 		public long		id;
-
-		public CATIDID()
-		{
-		}
-		public CATIDID( string tid, long id )
-		{
-			this.tid = tid;
-			this.id = id;
-		}
 	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using Zenbenia.Json;
 
 namespace CA
 {
@@ -14,44 +15,26 @@ namespace CA
 		public static void		InitClass( JToken root )
 		{
 			__dic.Clear ();
-			JArray jArr = root != null && root.Type == JTokenType.Object ? root ["text"] as JArray : null;
+			JArray jArr = GJSConvert.GetArray (root, "text");
 			if ( jArr == null )
 				return;
-			for ( int i = 0, count = jArr.Count; i < count; ++i ) {
-				JObject jo = jArr [i] as JObject;
-				if ( jo == null )
-					continue;
-				string key = ReadString (jo, "Key");
-				if ( key == null )
-					continue;
+			foreach ( JToken jr in jArr ) {
+				string key = GJSConvert.To<string> (jr, "Key");
 				// A repeated key keeps the last value.
-				__dic [key] = ReadString (jo, "Value") ?? string.Empty;
+				if ( key != null )
+					__dic [key] = GJSConvert.To<string> (jr, "Value") ?? string.Empty;
 			}
 		}
 
 		/// <summary>
-		/// The text of key, formatted with args by string.Format when args are given. A text
-		/// whose placeholders do not fit the args is returned unformatted.
+		/// The text of key, formatted with args by string.Format when args are given.
 		/// </summary>
 		public static string	Get( string key, params object[] args )
 		{
 			string s;
 			if ( key == null || __dic.TryGetValue (key, out s) == false )
 				return key;
-			if ( args == null || args.Length == 0 )
-				return s;
-			try {
-				return string.Format (s, args);
-			}
-			catch ( System.FormatException ) {
-				return s;
-			}
-		}
-
-		private static string	ReadString( JObject jo, string name )
-		{
-			JToken jt = jo [name];
-			return jt == null || jt.Type == JTokenType.Null ? null : (string)jt;
+			return args == null || args.Length == 0 ? s : string.Format (s, args);
 		}
 	}
 }

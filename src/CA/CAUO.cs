@@ -14,6 +14,16 @@ namespace CA
 		public string Tid;
 
 		/// <summary>
+		/// uo with the config row of tid, or null when no config row has it.
+		/// </summary>
+		protected static T New<T>(T uo, string tid) where T : CAUO
+		{
+			if(uo.SetConfig(tid) == false) return null;
+			uo.Tid = tid;
+			return uo;
+		}
+
+		/// <summary>
 		/// Merges one server row: members missing from the row keep their value. A Tid that
 		/// differs from the held one (an upgrade in place) switches the config too, and is ignored
 		/// when no config row has it. List events (Add, Update, Remove) are recorded by the list
@@ -23,10 +33,7 @@ namespace CA
 		{
 			CAServerJS.Read(ref Id, jt, "Id");
 			string s_tid = null;
-			if(CAServerJS.Read(ref s_tid, jt, "Tid") && string.IsNullOrEmpty(s_tid) == false && s_tid != Tid)
-			{
-				if(SetConfig(s_tid)) Tid = s_tid;
-			}
+			if(CAServerJS.Read(ref s_tid, jt, "Tid") && s_tid != Tid && SetConfig(s_tid)) Tid = s_tid;
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Zenbenia.Json;
 using Zenbenia.Unity;
 
 namespace CA
@@ -54,20 +53,14 @@ namespace CA
 
 		public static CAUO_Agent New(string tid)
 		{
-			CACFG_Agent cfg = CACFG_Agent.Get(tid);
-			if(cfg == null) return null;
-			CAUO_Agent ag = new CAUO_Agent();
-			ag.Tid = tid;
-			ag.config = cfg;
-			return ag;
+			return New(new CAUO_Agent(), tid);
 		}
 
 		protected override bool SetConfig(string tid)
 		{
 			CACFG_Agent cfg = CACFG_Agent.Get(tid);
-			if(cfg == null) return false;
-			config = cfg;
-			return true;
+			if(cfg != null) config = cfg;
+			return cfg != null;
 		}
 
 		public int MaxLevel
@@ -82,27 +75,8 @@ namespace CA
 			CAServerJS.Read(ref ShipId, jt, "ShipId");
 			CAServerJS.Read(ref ShipSlotNo, jt, "ShipSlotNo");
 			CAServerJS.Read(ref Score, jt, "Score");
-
-			JArray ja_manage = GJSConvert.GetArray(jt, "ManageTgroups");
-			if(ja_manage != null)
-			{
-				ManageTgroups.Clear();
-				foreach(JToken jv in ja_manage)
-				{
-					BUILD_TGROUP tg = BUILD_TGROUP.NONE;
-					if(CAServerJS.ToEnum(jv, ref tg)) ManageTgroups.Add(tg);
-				}
-			}
-
-			JArray ja_stat = GJSConvert.GetArray(jt, "AddableStat");
-			if(ja_stat != null)
-			{
-				AddableStat.Clear();
-				foreach(JToken jv in ja_stat)
-				{
-					AddableStat.Add(new CASvr_GladiaStat(jv));
-				}
-			}
+			CAServerJS.Read(ref ManageTgroups, jt, "ManageTgroups");
+			CAServerJS.Read(ref AddableStat, jt, "AddableStat");
 			ClearStatTotal();
 		}
 

@@ -34,21 +34,16 @@ namespace CA
 
 		public static CAUO_Building New(string tid)
 		{
-			CACFG_Building cfg = CACFG_Building.Get(tid);
-			if(cfg == null) return null;
-			CAUO_Building bd = new CAUO_Building();
-			bd.Tid = tid;
-			bd.config = cfg;
-			bd.Hp = cfg.MaxHp;
+			CAUO_Building bd = New(new CAUO_Building(), tid);
+			if(bd != null) bd.Hp = bd.MaxHp;
 			return bd;
 		}
 
 		protected override bool SetConfig(string tid)
 		{
 			CACFG_Building cfg = CACFG_Building.Get(tid);
-			if(cfg == null) return false;
-			config = cfg;
-			return true;
+			if(cfg != null) config = cfg;
+			return cfg != null;
 		}
 
 		public override void SetFromServerJS(JToken jt, List<GEvent> evt_record)

@@ -9,8 +9,6 @@ namespace CA
 	/// </summary>
 	public class CAUO_Gladia : CAUO_InHaven
 	{
-		public CACFG_Row config;
-
 		/// <summary>
 		/// The agent wearing it (0 for none) and its slot, 1 to CAUO_Agent.SLOT_ITEM_MAX.
 		/// </summary>
@@ -19,20 +17,12 @@ namespace CA
 
 		public static CAUO_Gladia New(string tid)
 		{
-			CACFG_Row cfg = CACFG.GetConfig(tid, CACFG.Type.gladia);
-			if(cfg == null) return null;
-			CAUO_Gladia gl = new CAUO_Gladia();
-			gl.Tid = tid;
-			gl.config = cfg;
-			return gl;
+			return New(new CAUO_Gladia(), tid);
 		}
 
 		protected override bool SetConfig(string tid)
 		{
-			CACFG_Row cfg = CACFG.GetConfig(tid, CACFG.Type.gladia);
-			if(cfg == null) return false;
-			config = cfg;
-			return true;
+			return CACFG.GetConfig(tid, CACFG.Type.gladia) != null;
 		}
 
 		public override void SetFromServerJS(JToken jt, List<GEvent> evt_record)

@@ -5,24 +5,14 @@ namespace CA
 	/// </summary>
 	public class CAUO_HOI : CAUO
 	{
-		public CACFG_Row config;
-
 		public static CAUO_HOI New(string tid)
 		{
-			CACFG_Row cfg = CACFG.GetConfig(tid, CACFG.Type.hoi);
-			if(cfg == null) return null;
-			CAUO_HOI hoi = new CAUO_HOI();
-			hoi.Tid = tid;
-			hoi.config = cfg;
-			return hoi;
+			return New(new CAUO_HOI(), tid);
 		}
 
 		protected override bool SetConfig(string tid)
 		{
-			CACFG_Row cfg = CACFG.GetConfig(tid, CACFG.Type.hoi);
-			if(cfg == null) return false;
-			config = cfg;
-			return true;
+			return CACFG.GetConfig(tid, CACFG.Type.hoi) != null;
 		}
 	}
 }

@@ -22,12 +22,7 @@ namespace CA
 		/// </summary>
 		public static CAUO_Item NewWith(string tid)
 		{
-			CACFG_Row cfg = GetItemConfig(tid);
-			if(cfg == null) return null;
-			CAUO_Item it = cfg is CACFG_Item_Equip ? new CAUO_Item_Equip() : new CAUO_Item();
-			it.Tid = tid;
-			it.config_row = cfg;
-			return it;
+			return New(GetItemConfig(tid) is CACFG_Item_Equip ? new CAUO_Item_Equip() : new CAUO_Item(), tid);
 		}
 
 		private static CACFG_Row GetItemConfig(string tid)
@@ -52,8 +47,7 @@ namespace CA
 		protected override bool SetConfig(string tid)
 		{
 			CACFG_Row cfg = GetItemConfig(tid);
-			if(cfg == null) return false;
-			if((cfg is CACFG_Item_Equip) != (this is CAUO_Item_Equip)) return false;
+			if(cfg == null || (cfg is CACFG_Item_Equip) != (this is CAUO_Item_Equip)) return false;
 			config_row = cfg;
 			return true;
 		}
@@ -75,17 +69,18 @@ namespace CA
 		}
 
 		/// <summary>
-		/// Only equipment can be worn.
+		/// Free equipment of the agent's haven can be worn.
 		/// </summary>
-		public virtual bool CheckAgentEquipable(CAUO_Agent ag)
+		public bool CheckAgentEquipable(CAUO_Agent ag)
 		{
-			return false;
+			CAUO_Item_Equip equip = this as CAUO_Item_Equip;
+			return equip != null && ag != null && equip.AgentId <= 0 && ag.Id_Haven == Id_Haven;
 		}
 
 		/// <summary>
 		/// A use item held in the agent's haven can be used on it.
 		/// </summary>
-		public virtual bool CheckAgentUseable(CAUO_Agent ag)
+		public bool CheckAgentUseable(CAUO_Agent ag)
 		{
 			if(ag == null) return false;
 			return config_type == CACFG.Type.item_use && item_count > 0 && ag.Id_Haven == Id_Haven;

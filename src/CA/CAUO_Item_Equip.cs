@@ -39,19 +39,5 @@ namespace CA
 		{
 			get { return AgentId <= 0; }
 		}
-
-		/// <summary>
-		/// Free equipment of the agent's haven.
-		/// </summary>
-		public override bool CheckAgentEquipable(CAUO_Agent ag)
-		{
-			if(ag == null) return false;
-			return AgentId <= 0 && ag.Id_Haven == Id_Haven;
-		}
-
-		public override bool CheckAgentUseable(CAUO_Agent ag)
-		{
-			return false;
-		}
 	}
 }

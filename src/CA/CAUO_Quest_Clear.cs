@@ -8,13 +8,7 @@ namespace CA
 	/// </summary>
 	public class CAUO_Quest_Clear
 	{
-		public string Tid;
 		public int count_clear;
-
-		public CAUO_Quest_Clear(string tid)
-		{
-			Tid = tid;
-		}
 
 		public void SetFromServerJS(JToken jt)
 		{

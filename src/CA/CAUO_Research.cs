@@ -9,13 +9,7 @@ namespace CA
 	/// </summary>
 	public class CAUO_Research
 	{
-		public string Tid;
 		public DateTime EndDt;
-
-		public CAUO_Research(string tid)
-		{
-			Tid = tid;
-		}
 
 		public void SetFromServerJS(JToken jt)
 		{

@@ -29,33 +29,21 @@ namespace CA
 
 		public static CAUO_Ship New(string tid)
 		{
-			CACFG_Ship cfg = CACFG_Ship.Get(tid);
-			if(cfg == null) return null;
-			CAUO_Ship sh = new CAUO_Ship();
-			sh.Tid = tid;
-			sh.config = cfg;
-			sh.Hp = cfg.MaxHp;
-			sh.Hp_max = cfg.MaxHp;
+			CAUO_Ship sh = New(new CAUO_Ship(), tid);
+			if(sh != null) sh.Hp = sh.Hp_max = sh.config.MaxHp;
 			return sh;
 		}
 
 		public static List<long> GetIds(List<CAUO_Ship> ships)
 		{
-			List<long> l = new List<long>();
-			if(ships == null) return l;
-			foreach(CAUO_Ship sh in ships)
-			{
-				if(sh != null) l.Add(sh.Id);
-			}
-			return l;
+			return ships.ConvertAll(sh => sh.Id);
 		}
 
 		protected override bool SetConfig(string tid)
 		{
 			CACFG_Ship cfg = CACFG_Ship.Get(tid);
-			if(cfg == null) return false;
-			config = cfg;
-			return true;
+			if(cfg != null) config = cfg;
+			return cfg != null;
 		}
 
 		public override void SetFromServerJS(JToken jt, List<GEvent> evt_record)

@@ -80,23 +80,14 @@ namespace CA
 		public List<CAOP_Transport> op_transports = new List<CAOP_Transport>();
 		public List<CAHaven> havens = new List<CAHaven>();
 
-		private long _view_haven_Id;
-
-		public CAUser()
-		{
-		}
-
 		/// <summary>
 		/// The haven on screen: the one JO_DATA_USER names, else the first haven seen.
 		/// </summary>
-		public long view_haven_Id
-		{
-			get { return _view_haven_Id; }
-		}
+		public long view_haven_Id { get; private set; }
 
 		public CAHaven view_haven
 		{
-			get { return GetHaven(_view_haven_Id); }
+			get { return GetHaven(view_haven_Id); }
 		}
 
 		public void Dispose()
@@ -112,7 +103,7 @@ namespace CA
 			research.Clear();
 			op_actings.Clear();
 			op_transports.Clear();
-			_view_haven_Id = 0;
+			view_haven_Id = 0;
 		}
 
 		/// <summary>
@@ -121,7 +112,7 @@ namespace CA
 		/// haven blocks then go to the haven the JO_DATA_HAVEN block names, else to the view
 		/// haven; a haven seen the first time is made (and becomes the view haven when there is
 		/// none). Then the havens rebuild their links (every haven when acts or transports
-		/// changed, else those the reply touched), and the events are dispatched on the user, in
+		/// changed, else the one the reply touched), and the events are dispatched on the user, in
 		/// the order they were recorded.
 		/// </summary>
 		public void ParseServerData(JToken jt)
@@ -130,112 +121,75 @@ namespace CA
 			if(jo == null) return;
 
 			List<GEvent> evt_record = new List<GEvent>();
-			List<CAHaven> touched = new List<CAHaven>();
 			bool bOperate = false;
 			bool bHavenBlock = false;
 
 			foreach(KeyValuePair<string, JToken> kvp in jo)
 			{
-				JToken jv = kvp.Value;
-				if(jv == null || jv.Type == JTokenType.Null) continue;
-
 				CONSTANT.PACKET_CODE pc = CONSTANT.GetPacketCode(kvp.Key);
-				if(__haven_codes.Contains(pc))
-				{
-					bHavenBlock = true;
-					continue;
-				}
-				JArray ja = jv as JArray;
+				JArray ja = kvp.Value as JArray;
 				switch(pc)
 				{
 				case CONSTANT.PACKET_CODE.JO_DATA_USER:
-					if(jv.Type != JTokenType.Object) break;
-					RefreshBasicInfo((JObject)jv, evt_record);
+					RefreshBasicInfo(kvp.Value as JObject, evt_record);
 					break;
 
 				case CONSTANT.PACKET_CODE.JA_DATA_HOI_MODIFY:
 				case CONSTANT.PACKET_CODE.JA_DATA_HOI_REFRESH:
-					if(ja == null) break;
-					if(pc == CONSTANT.PACKET_CODE.JA_DATA_HOI_REFRESH) HOIs.Clear();
-					MergeList(HOIs, ja, CAUO_HOI.New, "HOI", evt_record);
+					MergeList(HOIs, ja, pc == CONSTANT.PACKET_CODE.JA_DATA_HOI_REFRESH, CAUO_HOI.New, "OnHOIChangeList", evt_record);
 					break;
 
 				case CONSTANT.PACKET_CODE.JA_DATA_ITEM_USER_MODIFY:
 				case CONSTANT.PACKET_CODE.JA_DATA_ITEM_USER_REFRESH:
-					if(ja == null) break;
-					if(pc == CONSTANT.PACKET_CODE.JA_DATA_ITEM_USER_REFRESH) items_user.Clear();
-					MergeList(items_user, ja, CAUO_Item.NewWith, "ItemUser", evt_record);
+					MergeList(items_user, ja, pc == CONSTANT.PACKET_CODE.JA_DATA_ITEM_USER_REFRESH, CAUO_Item.NewWith, "OnItemUserChangeList", evt_record);
 					break;
 
 				case CONSTANT.PACKET_CODE.JA_DATA_QUEST_CLEAR_MODIFY:
 				case CONSTANT.PACKET_CODE.JA_DATA_QUEST_CLEAR_REFRESH:
-					if(ja == null) break;
-					if(pc == CONSTANT.PACKET_CODE.JA_DATA_QUEST_CLEAR_REFRESH) quest_clear.Clear();
-					RefreshList_QuestClear(ja, evt_record);
+					MergeByTid(quest_clear, ja, pc == CONSTANT.PACKET_CODE.JA_DATA_QUEST_CLEAR_REFRESH, (qc, jr) => qc.SetFromServerJS(jr), "OnQuestClearChangeList", evt_record);
 					break;
 
 				case CONSTANT.PACKET_CODE.JA_DATA_RESEARCH_MODIFY:
 				case CONSTANT.PACKET_CODE.JA_DATA_RESEARCH_REFRESH:
-					if(ja == null) break;
-					if(pc == CONSTANT.PACKET_CODE.JA_DATA_RESEARCH_REFRESH) research.Clear();
-					RefreshList_Research(ja, evt_record);
+					MergeByTid(research, ja, pc == CONSTANT.PACKET_CODE.JA_DATA_RESEARCH_REFRESH, (rs, jr) => rs.SetFromServerJS(jr), "OnResearchChangeList", evt_record);
 					break;
 
+				// The values are the user, not a haven, so every haven takes them as its own.
 				case CONSTANT.PACKET_CODE.JA_DATA_OP_ACTING_MODIFY:
 				case CONSTANT.PACKET_CODE.JA_DATA_OP_ACTING_REFRESH:
-					if(ja == null) break;
-					if(pc == CONSTANT.PACKET_CODE.JA_DATA_OP_ACTING_REFRESH) op_actings.Clear();
-					RefreshList_Acting(ja, evt_record);
-					bOperate = true;
+					bOperate |= MergeOps(op_actings, ja, pc == CONSTANT.PACKET_CODE.JA_DATA_OP_ACTING_REFRESH, "OnOperateActingChangeList", evt_record);
 					break;
 
 				case CONSTANT.PACKET_CODE.JA_DATA_OP_TRANSPORT_MODIFY:
 				case CONSTANT.PACKET_CODE.JA_DATA_OP_TRANSPORT_REFRESH:
-					if(ja == null) break;
-					if(pc == CONSTANT.PACKET_CODE.JA_DATA_OP_TRANSPORT_REFRESH) op_transports.Clear();
-					RefreshList_Transport(ja, evt_record);
-					bOperate = true;
-					break;
-
-				case CONSTANT.PACKET_CODE.JA_DATA_HAVEN_LIST:
-					if(ja == null) break;
-					RefreshList_Haven(ja, evt_record, touched);
+					bOperate |= MergeOps(op_transports, ja, pc == CONSTANT.PACKET_CODE.JA_DATA_OP_TRANSPORT_REFRESH, "OnOperateTransportChangeList", evt_record);
 					break;
 
 				case CONSTANT.PACKET_CODE.JA_DATA_HAVEN_QUEST_REFRESH:
-					if(ja == null) break;
-					ServerData.CASD_Quest.ParseList(ja);
+					if(ja != null) ServerData.CASD_Quest.ParseList(ja);
+					break;
+
+				default:
+					if(__haven_codes.Contains(pc) && kvp.Value.Type != JTokenType.Null) bHavenBlock = true;
 					break;
 				}
 			}
 
+			CAHaven hv = null;
 			if(bHavenBlock)
 			{
-				long l_Id_Haven = _view_haven_Id;
-				JObject jo_haven = GJSConvert.GetObject(jo, CONSTANT.PACKET_CODE.JO_DATA_HAVEN.ToString());
-				if(jo_haven != null)
-				{
-					long l_Id = GJSConvert.To<long>(jo_haven, "Id", ' ');
-					if(l_Id > 0) l_Id_Haven = l_Id;
-				}
-				CAHaven hv = GetHavenOrNew(l_Id_Haven, evt_record);
-				if(hv != null)
-				{
-					hv.ParseServerData(jo, evt_record);
-					if(touched.Contains(hv) == false) touched.Add(hv);
-				}
+				long l_Id = GJSConvert.To<long>(jo, CONSTANT.PACKET_CODE.JO_DATA_HAVEN + ".Id", '.');
+				hv = GetHavenOrNew(l_Id > 0 ? l_Id : view_haven_Id);
+				if(hv != null) hv.ParseServerData(jo, evt_record);
 			}
 
 			// A user-level act or transport can involve any haven's ships and agents.
-			List<CAHaven> to_complete = bOperate ? havens : touched;
-			for(int i = 0; i < to_complete.Count; ++i)
-			{
-				to_complete[i].OnCompleteParseServerData(evt_record);
-			}
+			if(bOperate) havens.ForEach(hv_complete => hv_complete.OnCompleteParseServerData(evt_record));
+			else if(hv != null) hv.OnCompleteParseServerData(evt_record);
 
-			for(int i = 0; i < evt_record.Count; ++i)
+			foreach(GEvent evt in evt_record)
 			{
-				dispatchEvent(evt_record[i]);
+				dispatchEvent(evt);
 			}
 		}
 
@@ -246,6 +200,7 @@ namespace CA
 		/// </summary>
 		private void RefreshBasicInfo(JObject jo, List<GEvent> evt_record)
 		{
+			if(jo == null) return;
 			CAServerJS.Read(ref Sphere, jo, "Sphere");
 			CAServerJS.Read(ref FamePoint, jo, "FamePoint");
 			CAServerJS.Read(ref TimePoint, jo, "TimePoint");
@@ -256,191 +211,104 @@ namespace CA
 			CAServerJS.Read(ref QuestFlag, jo, "QuestFlag");
 			CAServerJS.Read(ref AgentTid, jo, "AgentTid");
 			long l_view = 0;
-			if(CAServerJS.Read(ref l_view, jo, "view_haven_Id") && l_view > 0) _view_haven_Id = l_view;
+			if(CAServerJS.Read(ref l_view, jo, "view_haven_Id") && l_view > 0) view_haven_Id = l_view;
 			CAEvent.Add(evt_record, new GEvent<CAUser>("OnUserUpdateBaseInfo", this));
 		}
 
 		/// <summary>
-		/// Merges rows by Id as the haven lists do: IsDeleted removes, an unknown Id is made from
-		/// its Tid (dropped when the Tid is unknown), a known one is updated. Records
-		/// On{kind}Add/Update/Remove with the object and On{kind}ChangeList with the user.
+		/// Merges rows by Id as the haven lists do (a refresh empties the list first): IsDeleted
+		/// removes, an unknown Id is made from its Tid (dropped when the Tid is unknown), a known
+		/// one is updated. Records evt_type with the user.
 		/// </summary>
-		private void MergeList<T>(List<T> list, JArray arr, Func<string, T> factory, string kind, List<GEvent> evt_record) where T : CAUO
+		private void MergeList<T>(List<T> list, JArray ja, bool refresh, Func<string, T> factory, string evt_type, List<GEvent> evt_record) where T : CAUO
 		{
-			foreach(JToken jt in arr)
+			if(ja == null) return;
+			if(refresh) list.Clear();
+			foreach(JToken jr in ja)
 			{
-				long Id = GJSConvert.To<long>(jt, "Id", ' ');
+				long Id = GJSConvert.To<long>(jr, "Id", ' ');
 				if(Id <= 0) continue;
-
-				bool isDel = GJSConvert.To<bool>(jt, "IsDeleted", ' ');
 				T uo = list.Find(obj => obj.Id == Id);
-				if(isDel)
+				if(GJSConvert.To<bool>(jr, "IsDeleted", ' '))
 				{
-					if(uo != null)
-					{
-						list.Remove(uo);
-						CAEvent.Add(evt_record, new GEvent<T>("On" + kind + "Remove", uo));
-					}
+					list.Remove(uo);
+					continue;
 				}
-				else if(uo == null)
+				if(uo == null)
 				{
-					uo = factory(GJSConvert.To<string>(jt, "Tid", ' '));
-					if(uo == null) continue;
-					list.Add(uo);
-					uo.SetFromServerJS(jt, evt_record);
-					CAEvent.Add(evt_record, new GEvent<T>("On" + kind + "Add", uo));
+					uo = factory(GJSConvert.To<string>(jr, "Tid", ' '));
+					if(uo != null) list.Add(uo);
 				}
-				else
-				{
-					uo.SetFromServerJS(jt, evt_record);
-					CAEvent.Add(evt_record, new GEvent<T>("On" + kind + "Update", uo));
-				}
+				if(uo != null) uo.SetFromServerJS(jr, evt_record);
 			}
-			CAEvent.Add(evt_record, new GEvent<CAUser>("On" + kind + "ChangeList", this));
+			CAEvent.Add(evt_record, new GEvent<CAUser>(evt_type, this));
 		}
 
 		/// <summary>
-		/// Rows {Tid, count_clear, IsDeleted}, merged by Tid.
+		/// As MergeList, for the acts and transports; true when ja was applied.
 		/// </summary>
-		private void RefreshList_QuestClear(JArray arr, List<GEvent> evt_record)
+		private bool MergeOps<T>(List<T> list, JArray ja, bool refresh, string evt_type, List<GEvent> evt_record) where T : CAOP_Crew, new()
 		{
-			foreach(JToken jt in arr)
+			if(ja == null) return false;
+			if(refresh) list.Clear();
+			foreach(JToken jr in ja)
 			{
-				string tid = GJSConvert.To<string>(jt, "Tid", ' ');
-				if(string.IsNullOrEmpty(tid)) continue;
-				if(GJSConvert.To<bool>(jt, "IsDeleted", ' '))
-				{
-					quest_clear.Remove(tid);
-					continue;
-				}
-				CAUO_Quest_Clear qc;
-				if(quest_clear.TryGetValue(tid, out qc) == false)
-				{
-					qc = new CAUO_Quest_Clear(tid);
-					quest_clear.Add(tid, qc);
-				}
-				qc.SetFromServerJS(jt);
-			}
-			CAEvent.Add(evt_record, new GEvent<CAUser>("OnQuestClearChangeList", this));
-		}
-
-		/// <summary>
-		/// Rows {Tid, EndDt, IsDeleted}, merged by Tid.
-		/// </summary>
-		private void RefreshList_Research(JArray arr, List<GEvent> evt_record)
-		{
-			foreach(JToken jt in arr)
-			{
-				string tid = GJSConvert.To<string>(jt, "Tid", ' ');
-				if(string.IsNullOrEmpty(tid)) continue;
-				if(GJSConvert.To<bool>(jt, "IsDeleted", ' '))
-				{
-					research.Remove(tid);
-					continue;
-				}
-				CAUO_Research rs;
-				if(research.TryGetValue(tid, out rs) == false)
-				{
-					rs = new CAUO_Research(tid);
-					research.Add(tid, rs);
-				}
-				rs.SetFromServerJS(jt);
-			}
-			CAEvent.Add(evt_record, new GEvent<CAUser>("OnResearchChangeList", this));
-		}
-
-		private void RefreshList_Acting(JArray arr, List<GEvent> evt_record)
-		{
-			foreach(JToken jt in arr)
-			{
-				long Id = GJSConvert.To<long>(jt, "Id", ' ');
+				long Id = GJSConvert.To<long>(jr, "Id", ' ');
 				if(Id <= 0) continue;
-				CAOP_Acting op = op_actings.Find(obj => obj.Id == Id);
-				if(GJSConvert.To<bool>(jt, "IsDeleted", ' '))
+				T op = list.Find(obj => obj.Id == Id);
+				if(GJSConvert.To<bool>(jr, "IsDeleted", ' '))
 				{
-					if(op != null) op_actings.Remove(op);
+					list.Remove(op);
 					continue;
 				}
 				if(op == null)
 				{
-					op = new CAOP_Acting();
-					op_actings.Add(op);
+					op = new T();
+					list.Add(op);
 				}
-				op.SetFromServerJS(jt);
+				op.SetFromServerJS(jr);
 			}
-			// The value is the user, not a haven, so every haven takes it as its own.
-			CAEvent.Add(evt_record, new GEvent<CAUser>("OnOperateActingChangeList", this));
-		}
-
-		private void RefreshList_Transport(JArray arr, List<GEvent> evt_record)
-		{
-			foreach(JToken jt in arr)
-			{
-				long Id = GJSConvert.To<long>(jt, "Id", ' ');
-				if(Id <= 0) continue;
-				CAOP_Transport op = op_transports.Find(obj => obj.Id == Id);
-				if(GJSConvert.To<bool>(jt, "IsDeleted", ' '))
-				{
-					if(op != null) op_transports.Remove(op);
-					continue;
-				}
-				if(op == null)
-				{
-					op = new CAOP_Transport();
-					op_transports.Add(op);
-				}
-				op.SetFromServerJS(jt);
-			}
-			CAEvent.Add(evt_record, new GEvent<CAUser>("OnOperateTransportChangeList", this));
+			CAEvent.Add(evt_record, new GEvent<CAUser>(evt_type, this));
+			return true;
 		}
 
 		/// <summary>
-		/// JA_DATA_HAVEN_LIST: rows shaped like the JO_DATA_HAVEN block, plus IsDeleted, merged
-		/// by Id. Each row is applied to its haven as that haven's JO_DATA_HAVEN block.
+		/// Rows {Tid, IsDeleted, ...} merged by Tid into dic; a new Tid gets a new T, and set
+		/// merges the row.
 		/// </summary>
-		private void RefreshList_Haven(JArray arr, List<GEvent> evt_record, List<CAHaven> touched)
+		private void MergeByTid<T>(Dic<string, T> dic, JArray ja, bool refresh, Action<T, JToken> set, string evt_type, List<GEvent> evt_record) where T : new()
 		{
-			foreach(JToken jt in arr)
+			if(ja == null) return;
+			if(refresh) dic.Clear();
+			foreach(JToken jr in ja)
 			{
-				JObject jo = jt as JObject;
-				if(jo == null) continue;
-				long Id = GJSConvert.To<long>(jo, "Id", ' ');
-				if(Id <= 0) continue;
-				if(GJSConvert.To<bool>(jo, "IsDeleted", ' '))
+				string tid = GJSConvert.To<string>(jr, "Tid", ' ');
+				if(string.IsNullOrEmpty(tid)) continue;
+				if(GJSConvert.To<bool>(jr, "IsDeleted", ' '))
 				{
-					RemoveHaven(Id, evt_record);
-					touched.RemoveAll(hv_touched => hv_touched.Id == Id);
+					dic.Remove(tid);
 					continue;
 				}
-				CAHaven hv = GetHavenOrNew(Id, evt_record);
-				JObject jo_block = new JObject();
-				jo_block[CONSTANT.PACKET_CODE.JO_DATA_HAVEN.ToString()] = jo.DeepClone();
-				hv.ParseServerData(jo_block, evt_record);
-				if(touched.Contains(hv) == false) touched.Add(hv);
+				T row;
+				if(dic.TryGetValue(tid, out row) == false)
+				{
+					row = new T();
+					dic.Add(tid, row);
+				}
+				set(row, jr);
 			}
-			CAEvent.Add(evt_record, new GEvent<CAUser>("OnHavenChangeList", this));
+			CAEvent.Add(evt_record, new GEvent<CAUser>(evt_type, this));
 		}
 
-		private CAHaven GetHavenOrNew(long l_Id, List<GEvent> evt_record)
+		private CAHaven GetHavenOrNew(long l_Id)
 		{
 			if(l_Id <= 0) return null;
 			CAHaven hv = GetHaven(l_Id);
 			if(hv != null) return hv;
 			hv = new CAHaven(this, l_Id);
 			havens.Add(hv);
-			if(_view_haven_Id <= 0) _view_haven_Id = l_Id;
-			CAEvent.Add(evt_record, new GEvent<CAHaven>("OnHavenAdd", hv));
+			if(view_haven_Id <= 0) view_haven_Id = l_Id;
 			return hv;
-		}
-
-		private void RemoveHaven(long l_Id, List<GEvent> evt_record)
-		{
-			CAHaven hv = GetHaven(l_Id);
-			if(hv == null) return;
-			havens.Remove(hv);
-			if(_view_haven_Id == l_Id) _view_haven_Id = havens.Count > 0 ? havens[0].Id : 0;
-			CAEvent.Add(evt_record, new GEvent<CAHaven>("OnHavenRemove", hv));
-			hv.Dispose();
 		}
 
 		public CAHaven GetHaven(long l_Id_Haven)
@@ -450,26 +318,22 @@ namespace CA
 
 		public CAUO_Agent GetAgent(long l_id_agent, long l_id_haven)
 		{
-			CAHaven hv = GetHaven(l_id_haven);
-			return hv == null ? null : hv.GetAgent(l_id_agent);
+			return InHaven(l_id_haven, hv => hv.GetAgent(l_id_agent));
 		}
 
 		public CAUO_Gladia GetGladia(long l_id_gladia, long l_id_haven)
 		{
-			CAHaven hv = GetHaven(l_id_haven);
-			return hv == null ? null : hv.GetGladia(l_id_gladia);
+			return InHaven(l_id_haven, hv => hv.GetGladia(l_id_gladia));
 		}
 
 		public CAUO_Ship GetShip(long l_id_ship, long l_id_haven)
 		{
-			CAHaven hv = GetHaven(l_id_haven);
-			return hv == null ? null : hv.GetShip(l_id_ship);
+			return InHaven(l_id_haven, hv => hv.GetShip(l_id_ship));
 		}
 
 		public CAUO_Building GetBuilding(long l_id_build, long l_id_haven)
 		{
-			CAHaven hv = GetHaven(l_id_haven);
-			return hv == null ? null : hv.GetBuilding(l_id_build);
+			return InHaven(l_id_haven, hv => hv.GetBuilding(l_id_build));
 		}
 
 		/// <summary>
@@ -477,9 +341,14 @@ namespace CA
 		/// </summary>
 		public CAUO_Item GetItem(long l_id_item, long l_id_haven)
 		{
-			CAHaven hv = GetHaven(l_id_haven);
-			CAUO_Item it = hv == null ? null : hv.GetItem(l_id_item);
+			CAUO_Item it = InHaven(l_id_haven, hv => hv.GetItem(l_id_item));
 			return it != null ? it : items_user.Find(obj => obj.Id == l_id_item);
+		}
+
+		private T InHaven<T>(long l_id_haven, Func<CAHaven, T> get) where T : class
+		{
+			CAHaven hv = GetHaven(l_id_haven);
+			return hv == null ? null : get(hv);
 		}
 
 		public CAOP_Acting GetActing(long l_Id_acting)
@@ -588,18 +457,12 @@ namespace CA
 
 		/// <summary>
 		/// True when one of the user's havens already has a building of that wonder's group, or
-		/// is building it (a new-build work for the recipe or the building).
+		/// a new-build work for the recipe.
 		/// </summary>
 		public bool GetHasWonder(CACFG_Building cfg, CACFG_Create recipe)
 		{
-			if(cfg == null) return false;
-			foreach(CAHaven hv in havens)
-			{
-				if(hv.buildings.Exists(bd => bd.IsWonder && bd.TgroupString == cfg.TgroupString)) return true;
-				if(hv.op_works.Exists(wk => wk.type_simple == CAOP_Work.TYPE.build_new &&
-				                      (wk.TargetTid == cfg.Tid || (recipe != null && wk.TargetTid == recipe.Tid)))) return true;
-			}
-			return false;
+			return havens.Exists(hv => hv.buildings.Exists(bd => bd.TgroupString == cfg.TgroupString) ||
+			                     hv.op_works.Exists(wk => wk.type_simple == CAOP_Work.TYPE.build_new && wk.TargetTid == recipe.Tid));
 		}
 
 		public int GetQuestClearCount(string tid)

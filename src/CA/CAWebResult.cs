@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Zenbenia.Unity;
 using CA.UI;
 
 namespace CA
@@ -13,8 +12,6 @@ namespace CA
 	/// </summary>
 	public class CAWebResult
 	{
-		public const string KEY_ERROR			= "ERROR";
-
 		public JToken		result			= null;
 		public CANet.REQ	request_code	= CANet.REQ.NONE;
 
@@ -27,59 +24,27 @@ namespace CA
 					result = JToken.Parse( responseString );
 				} catch ( JsonException e ) {
 					Debug.LogWarning( string.Format( "{0} : unreadable reply ({1})", req_code, e.Message ) );
-					result = null;
 				}
 			}
-		}
-
-		int		errorCode
-		{
-			get {
-				JObject jo = GetError();
-				if ( jo == null )
-					return 0;
-				JToken jt = jo["Code"];
-				return ( jt != null && ( jt.Type == JTokenType.Integer || jt.Type == JTokenType.Float ) ) ? (int)jt : 0;
-			}
-		}
-
-		string	errorMessage
-		{
-			get {
-				JObject jo = GetError();
-				if ( jo == null )
-					return null;
-				JToken jt = jo["Message"];
-				return ( jt != null && jt.Type != JTokenType.Null ) ? (string)jt : null;
-			}
-		}
-
-		JObject GetError()
-		{
-			JObject jo = result as JObject;
-			if ( jo == null )
-				return null;
-			return jo[KEY_ERROR] as JObject;
 		}
 
 		/// <summary>
 		/// True when the request failed: no reply, or a reply carrying "ERROR". With bShowAlert an
-		/// alert tells the player; with bQuitOnOK its OK quits the app.
+		/// alert tells the player.
 		/// </summary>
-		public bool CheckError( bool bShowAlert, bool bQuitOnOK )
+		public bool CheckError( bool bShowAlert, bool b )
 		{
-			string msg = null;
+			// b: every caller passes false and nothing tells its meaning; it is accepted and ignored.
+			string msg;
 			if ( result == null )
 			{
 				msg = CAText.Get( "MSG_NETWORK_ERROR" );
 			}
-			else if ( GetError() != null )
+			else if ( result is JObject jo && jo["ERROR"] is JObject jo_err )
 			{
-				msg = errorMessage;
+				msg = jo_err.Value<string>( "Message" );
 				if ( string.IsNullOrEmpty( msg ) )
-				{
-					msg = CAText.Get( "MSG_SERVER_ERROR", errorCode );
-				}
+					msg = CAText.Get( "MSG_SERVER_ERROR", jo_err.Value<int?>( "Code" ) ?? 0 );
 			}
 			else
 			{
@@ -87,13 +52,7 @@ namespace CA
 			}
 
 			if ( bShowAlert )
-			{
-				PopBasic pop = PopBasic.Alert( CAText.Get( "TITLE_ERROR" ), msg );
-				if ( bQuitOnOK )
-				{
-					pop.addEventListener( "OnOK", ( evt ) => { GUnity.ApplicationQuit(); } );
-				}
-			}
+				PopBasic.Alert( CAText.Get( "TITLE_ERROR" ), msg );
 			return true;
 		}
 	}

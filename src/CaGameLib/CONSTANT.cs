@@ -32,7 +32,6 @@ namespace CaGameLib
 			JA_DATA_OP_ACTING_REFRESH,
 			JA_DATA_OP_TRANSPORT_MODIFY,
 			JA_DATA_OP_TRANSPORT_REFRESH,
-			JA_DATA_HAVEN_LIST,
 			JA_DATA_HAVEN_QUEST_REFRESH,
 
 			JO_DATA_HAVEN,
@@ -66,12 +65,11 @@ namespace CaGameLib
 
 		/// <summary>
 		/// Parts of a haven the `haven/info/{filter}` request asks for; the filter is the sum of the
-		/// flags, 0 asks for all of them. WORK_COMPLETE asks `haven/info/1024`, the work part.
+		/// flags, 0 asks for all of them. 1024 (WORK_COMPLETE's `haven/info/1024`) is the work part.
 		/// </summary>
 		[Flags]
 		public enum DB_DATA_TYPE
 		{
-			ALL = 0,
 			AGENT = 1,
 			MOBJ = 2,
 			SHIP = 4,
@@ -81,7 +79,6 @@ namespace CaGameLib
 			HAVEN_QUEST = 64,
 			USER_ITEM = 128,
 			USER_HISTORY_QUEST = 256,
-			OP_WORK = 1024,
 		}
 
 		/// <summary>Store of an in-app purchase; `user/info` sends 1 for Android and 2 for iOS.</summary>
@@ -92,22 +89,14 @@ namespace CaGameLib
 			ONESTORE = 3,
 		}
 
-		/// <summary>
-		/// What a price is paid with ("priceType"): sphere, or items (the time-cut price check
-		/// answers the ids of the items that may be spent).
-		/// </summary>
+		/// <summary>What a price is paid with ("priceType"; the requests send 3 for sphere, 9 for the other payment).</summary>
 		public enum REWARD_TYPE : byte
 		{
-			SPHERE = 3,
-			ITEM = 9,
 		}
 
-		/// <summary>A stat of an actor (agent) that `agent/addstat` raises; the damage formula reads dps and tech.</summary>
+		/// <summary>A stat of an actor (agent) that `agent/addstat` raises.</summary>
 		public enum ACTOR_STAT : byte
 		{
-			HP = 1,
-			DPS,
-			TECH,
 		}
 
 		/// <summary>Group of a ship config (Tgroup); the groups are numbers of the config data.</summary>
@@ -115,15 +104,10 @@ namespace CaGameLib
 		{
 		}
 
-		/// <summary>Kind of act a ship is out on (CAOP_Acting.ActType): the act requests that take ships.</summary>
+		/// <summary>Kind of act a ship is out on (CAOP_Acting.ActType).</summary>
 		public enum ACT_TYPE
 		{
 			QUEST = 1,
-			HUNTING,
-			DISPATCH,
-			INVASION,
-			RAID,
-			PVP,
 		}
 
 		/// <summary>Kind of building that runs a work (CAOP_Work.WorkerType).</summary>

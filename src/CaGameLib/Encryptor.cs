@@ -22,10 +22,6 @@ namespace CaGameLib
 	{
 		const int BLOCK = 16;
 
-		public Encryptor()
-		{
-		}
-
 		public string AESEncrypt128(string plain, string key, string iv, CipherMode mode, PaddingMode padding, int keyBits)
 		{
 			using(Aes aes = NewAes(key, iv, mode, padding, keyBits))

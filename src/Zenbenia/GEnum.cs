@@ -7,7 +7,7 @@ namespace Zenbenia
 		/// </summary>
 		public static string EnumToString( this System.Enum e )
 		{
-			return e == null ? null : e.ToString();
+			return e.ToString();
 		}
 	}
 }

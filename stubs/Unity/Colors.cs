@@ -14,10 +14,6 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public Color( float r, float g, float b ) : this( r, g, b, 1f )
-		{
-		}
-
 		public static Color white { get { return new Color( 1f, 1f, 1f, 1f ); } }
 
 		// t is clamped to [0, 1].
@@ -29,7 +25,6 @@ namespace UnityEngine
 
 		public static Color operator +( Color x, Color y ) { return new Color( x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a ); }
 		public static Color operator -( Color x, Color y ) { return new Color( x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a ); }
-		public static Color operator *( Color x, Color y ) { return new Color( x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a ); }
 		public static Color operator *( Color x, float d ) { return new Color( x.r * d, x.g * d, x.b * d, x.a * d ); }
 		public static Color operator *( float d, Color x ) { return new Color( x.r * d, x.g * d, x.b * d, x.a * d ); }
 		public static Color operator /( Color x, float d ) { return new Color( x.r / d, x.g / d, x.b / d, x.a / d ); }
@@ -45,8 +40,6 @@ namespace UnityEngine
 		{
 			return new Color( c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f );
 		}
-
-		public override string ToString() { return string.Format( "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a ); }
 	}
 
 	public struct Color32

@@ -80,22 +80,6 @@ namespace UnityEngine
 			return default( T );
 		}
 
-		// Depth first, self first; only active objects unless includeInactive.
-		public T GetComponentInChildren<T>( bool includeInactive = false )
-		{
-			if( includeInactive || activeInHierarchy )
-			{
-				T found = GetComponent<T>();
-				if( found != null ) return found;
-			}
-			foreach( Transform child in _transform._children )
-			{
-				T found = child.gameObject.GetComponentInChildren<T>( includeInactive );
-				if( found != null ) return found;
-			}
-			return default( T );
-		}
-
 		// Self and every descendant, inactive ones included.
 		public T[] GetComponentsInChildren<T>()
 		{

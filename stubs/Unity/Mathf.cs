@@ -12,7 +12,7 @@ namespace UnityEngine
 		public static float Ceil( float f ) { return (float)Math.Ceiling( f ); }
 		public static float Max( float a, float b ) { return a > b ? a : b; }
 		public static float Min( float a, float b ) { return a < b ? a : b; }
-		public static float Clamp01( float value ) { return value < 0f ? 0f : value > 1f ? 1f : value; }
+		internal static float Clamp01( float value ) { return value < 0f ? 0f : value > 1f ? 1f : value; }
 	}
 
 	public static class Random

@@ -6,17 +6,10 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		private string _name;
 		internal bool _destroying;
 		internal bool _destroyed;
 
-		public string name
-		{
-			get { return GetName(); }
-			set { SetName( value ); }
-		}
-		internal virtual string GetName() { return _name; }
-		internal virtual void SetName( string value ) { _name = value; }
+		public virtual string name { get; set; }
 
 		// A destroyed object compares equal to null, as in Unity.
 		public static bool operator ==( Object a, Object b )
@@ -28,7 +21,6 @@ namespace UnityEngine
 		public static bool operator !=( Object a, Object b ) { return !( a == b ); }
 		public override bool Equals( object other ) { return ReferenceEquals( this, other ); }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return string.Format( "{0} ({1})", name, GetType().FullName ); }
 		private static bool IsNull( Object o ) { return ReferenceEquals( o, null ) || o._destroyed; }
 
 		public static void Destroy( Object obj )
@@ -44,7 +36,7 @@ namespace UnityEngine
 			obj._destroyed = true;
 		}
 
-		public static void DestroyImmediate( Object obj, bool allowDestroyingAssets = false )
+		public static void DestroyImmediate( Object obj, bool allowDestroyingAssets )
 		{
 			Destroy( obj );
 		}

@@ -44,8 +44,7 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 	}
 
-	// Setters copy the arrays and getters return copies. A vertex count change resizes uv and colors;
-	// triangles, uv and colors that do not fit the vertices are refused with an error, as in Unity.
+	// Setters copy the arrays and getters return copies, as in Unity.
 	public sealed class Mesh : Object
 	{
 		private Vector3[] _vertices = new Vector3[0];
@@ -64,62 +63,25 @@ namespace UnityEngine
 		public Vector3[] vertices
 		{
 			get { return Copy( _vertices ); }
-			set
-			{
-				Vector3[] v = Copy( value );
-				if( !Fits( _triangles, v.Length ) )
-				{
-					Debug.LogError( "Mesh.vertices is too small. An index references a vertex out of bounds." );
-					return;
-				}
-				_vertices = v;
-				if( _uv.Length > 0 ) System.Array.Resize( ref _uv, v.Length );
-				if( _colors.Length > 0 ) System.Array.Resize( ref _colors, v.Length );
-			}
+			set { _vertices = Copy( value ); }
 		}
 
 		public int[] triangles
 		{
 			get { return Copy( _triangles ); }
-			set
-			{
-				int[] t = Copy( value );
-				if( !Fits( t, _vertices.Length ) )
-				{
-					Debug.LogError( "Failed setting triangles. Some indices are referencing out of bounds vertices." );
-					return;
-				}
-				_triangles = t;
-			}
+			set { _triangles = Copy( value ); }
 		}
 
 		public Vector2[] uv
 		{
 			get { return Copy( _uv ); }
-			set { _uv = Channel( value, _uv, "uv" ); }
+			set { _uv = Copy( value ); }
 		}
 
 		public Color[] colors
 		{
 			get { return Copy( _colors ); }
-			set { _colors = Channel( value, _colors, "colors" ); }
-		}
-
-		private T[] Channel<T>( T[] value, T[] old, string what )
-		{
-			T[] v = Copy( value );
-			if( v.Length == 0 || v.Length == _vertices.Length ) return v;
-			Debug.LogError( "Mesh." + what + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array." );
-			return old;
-		}
-
-		private static bool Fits( int[] triangles, int vertexCount )
-		{
-			foreach( int i in triangles )
-			{
-				if( i < 0 || i >= vertexCount ) return false;
-			}
-			return true;
+			set { _colors = Copy( value ); }
 		}
 
 		private static T[] Copy<T>( T[] a ) { return a == null ? new T[0] : (T[])a.Clone(); }
@@ -165,11 +127,11 @@ namespace UnityEngine
 			}
 		}
 
-		public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
-		public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-		public bool receiveShadows { get; set; } = true;
-		public bool allowOcclusionWhenDynamic { get; set; } = true;
+		public LightProbeUsage lightProbeUsage { get; set; }
+		public ReflectionProbeUsage reflectionProbeUsage { get; set; }
+		public ShadowCastingMode shadowCastingMode { get; set; }
+		public bool receiveShadows { get; set; }
+		public bool allowOcclusionWhenDynamic { get; set; }
 	}
 
 	public class MeshRenderer : Renderer

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return new Vector3( StandIn.__pointerX, StandIn.__pointerY, 0f ); } }
 		public static bool GetMouseButton( int button ) { return button == 0 && StandIn.__pressed; }
 		public static bool GetMouseButtonDown( int button ) { return button == 0 && StandIn.__pressedDown; }
-		public static bool GetMouseButtonUp( int button ) { return button == 0 && StandIn.__pressedUp; }
 		public static bool GetKeyUp( KeyCode key ) { return StandIn.__keysUp.Contains( key ); }
 	}
 
@@ -39,14 +38,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				CultureInfo c = CultureInfo.CurrentUICulture;
-				if( c.TwoLetterISOLanguageName == "zh" )
-				{
-					bool traditional = c.Name.Contains( "Hant" ) || c.Name.EndsWith( "TW" ) || c.Name.EndsWith( "HK" ) || c.Name.EndsWith( "MO" );
-					return traditional ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-				}
 				SystemLanguage lang;
-				return Enum.TryParse( c.EnglishName.Split( ' ', '(' )[0], out lang ) ? lang : SystemLanguage.Unknown;
+				return Enum.TryParse( CultureInfo.CurrentUICulture.EnglishName.Split( ' ', '(' )[0], out lang ) ? lang : SystemLanguage.Unknown;
 			}
 		}
 
@@ -65,7 +58,6 @@ namespace UnityEngine
 			return StandIn.__prefs.TryGetValue( key, out v ) && v is string ? (string)v : defaultValue;
 		}
 		public static void SetString( string key, string value ) { StandIn.__prefs[key] = value; }
-
 	}
 
 	public static class Resources
@@ -73,8 +65,8 @@ namespace UnityEngine
 		// The template of a prefab registered with StandIn.RegisterPrefab, else null.
 		public static Object Load( string path ) { return StandIn.LoadPrefab( path ); }
 
-		// Nothing is loaded beyond the prefab templates, which stay registered; the operation is done.
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+		// Nothing is loaded beyond the prefab templates, which stay registered.
+		public static void UnloadUnusedAssets() { }
 	}
 
 	public static class Debug

@@ -26,7 +26,7 @@ namespace UnityEngine
 		internal static int __endOfFrame;	// the frame whose end a WaitForEndOfFrame yielded now waits for
 		internal static double __time;
 		internal static int __screenWidth, __screenHeight;
-		internal static bool __pressed, __pressedDown, __pressedUp;
+		internal static bool __pressed, __pressedDown;
 		internal static float __pointerX, __pointerY;
 		internal static RuntimePlatform __platform;
 		internal static Color[] __frameBuffer;
@@ -94,7 +94,7 @@ namespace UnityEngine
 			__time = 0;
 			__screenWidth = 1024;
 			__screenHeight = 576;
-			__pressed = __pressedDown = __pressedUp = false;
+			__pressed = __pressedDown = false;
 			__pointerX = __pointerY = 0f;
 			__platform = RuntimePlatform.WindowsPlayer;
 			__frameBuffer = null;
@@ -119,8 +119,8 @@ namespace UnityEngine
 		}
 
 		// Per frame: Update on the behaviours that existed when it began (awake, enabled, active, not
-		// destroyed; Start before the first), then coroutines waiting a frame, then those waiting for its
-		// end; then the key-up and button edges clear.
+		// destroyed), then coroutines waiting a frame, then those waiting for its end; then the key-up and
+		// button-down edges clear.
 		public static void Step( int frames = 1 )
 		{
 			for( int i = 0; i < frames; ++i )
@@ -130,19 +130,12 @@ namespace UnityEngine
 				__endOfFrame = __frameCount;
 				foreach( MonoBehaviour mb in __behaviours.ToArray() )
 				{
-					if( !Runs( mb ) ) continue;
-					if( !mb._started )
-					{
-						mb._started = true;
-						Send( mb, "Start" );
-						if( !Runs( mb ) ) continue;
-					}
-					Send( mb, "Update" );
+					if( Runs( mb ) ) Send( mb, "Update" );
 				}
 				ResumeCoroutines( false );
 				__endOfFrame = __frameCount + 1;
 				ResumeCoroutines( true );
-				__pressedDown = __pressedUp = false;
+				__pressedDown = false;
 				__keysUp.Clear();
 			}
 		}
@@ -163,19 +156,14 @@ namespace UnityEngine
 
 		public static void SetScreen( int w, int h )
 		{
-			if( w <= 0 || h <= 0 ) throw new ArgumentOutOfRangeException( nameof( w ), "The screen needs a positive size." );
 			__screenWidth = w;
 			__screenHeight = h;
 		}
 
-		// Screen pixels, origin bottom-left. A change of pressed is GetMouseButtonDown/Up in the next frame.
+		// Screen pixels, origin bottom-left. A new press is GetMouseButtonDown in the next frame.
 		public static void SetPointer( bool pressed, float x, float y )
 		{
-			if( pressed != __pressed )
-			{
-				if( pressed ) __pressedDown = true;
-				else __pressedUp = true;
-			}
+			if( pressed && !__pressed ) __pressedDown = true;
 			__pressed = pressed;
 			__pointerX = x;
 			__pointerY = y;
@@ -195,11 +183,7 @@ namespace UnityEngine
 		// Screen-sized, row by row from the bottom; Texture2D.ReadPixels copies from it.
 		public static void SetFrameBuffer( Color[] pixels )
 		{
-			if( pixels != null && pixels.Length != __screenWidth * __screenHeight )
-			{
-				throw new ArgumentException( "The frame buffer needs Screen.width * Screen.height pixels.", nameof( pixels ) );
-			}
-			__frameBuffer = pixels == null ? null : (Color[])pixels.Clone();
+			__frameBuffer = pixels;
 			__frameBufferWidth = __screenWidth;
 		}
 

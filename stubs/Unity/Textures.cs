@@ -1,6 +1,6 @@
 // Stand-in of the Unity engine (Texture, Texture2D holding its pixels as floats, Sprite). Pixels run
-// row by row from the bottom; a format without alpha reads alpha 1. Nothing is uploaded to a GPU:
-// Apply only counts the update.
+// row by row from the bottom; a format without alpha reads alpha 1. Nothing is uploaded to a GPU, and
+// no mip chain is made.
 using System;
 using StbImageSharp;
 
@@ -13,73 +13,39 @@ namespace UnityEngine
 		public int width { get { return _width; } }
 		public int height { get { return _height; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public uint updateCount { get; internal set; }
 	}
 
 	public class Texture2D : Texture
 	{
 		private Color[] _pixels;
 		private TextureFormat _format;
-		private bool _mipChain;
 
-		public Texture2D( int width, int height ) : this( width, height, TextureFormat.RGBA32, true )
-		{
-		}
-
+		// The code makes its textures without a mip chain.
 		public Texture2D( int width, int height, TextureFormat textureFormat, bool mipChain )
 		{
-			if( width <= 0 || height <= 0 ) throw new ArgumentException( "Texture2D needs a positive width and height." );
 			_width = width;
 			_height = height;
 			_format = textureFormat;
-			_mipChain = mipChain;
 			_pixels = new Color[width * height];
 		}
 
-		public Color[] GetPixels()
+		// Level 0 is the only level.
+		public Color[] GetPixels( int miplevel = 0 )
 		{
-			return GetPixels( 0 );
-		}
-
-		// Level n is the mean of 2^n x 2^n blocks of level 0.
-		public Color[] GetPixels( int miplevel )
-		{
-			int levels = _mipChain ? (int)Math.Log2( Math.Max( _width, _height ) ) + 1 : 1;
-			if( miplevel < 0 || miplevel >= levels ) throw new ArgumentException( "Invalid mip level " + miplevel + "." );
-			if( miplevel == 0 ) return (Color[])_pixels.Clone();
-			int s = 1 << miplevel, w = Math.Max( 1, _width >> miplevel ), h = Math.Max( 1, _height >> miplevel );
-			Color[] mip = new Color[w * h];
-			for( int y = 0; y < h; ++y )
-			{
-				for( int x = 0; x < w; ++x )
-				{
-					Color sum = new Color();
-					int n = 0;
-					for( int sy = y * s; sy < Math.Min( ( y + 1 ) * s, _height ); ++sy )
-					{
-						for( int sx = x * s; sx < Math.Min( ( x + 1 ) * s, _width ); ++sx, ++n )
-						{
-							sum += _pixels[sy * _width + sx];
-						}
-					}
-					mip[y * w + x] = sum / n;
-				}
-			}
-			return mip;
+			return (Color[])_pixels.Clone();
 		}
 
 		public void SetPixels( Color[] colors )
 		{
-			if( colors == null || colors.Length < _pixels.Length ) throw new ArgumentException( "SetPixels needs width * height colors." );
 			for( int i = 0; i < _pixels.Length; ++i )
 			{
 				_pixels[i] = Stored( colors[i] );
 			}
 		}
 
+		// The pixels are already what the texture shows.
 		public void Apply()
 		{
-			++updateCount;
 		}
 
 		// Copies source (screen pixels, origin bottom-left) of the StandIn frame buffer to (destX, destY);
@@ -129,7 +95,6 @@ namespace UnityEngine
 					_pixels[y * _width + x] = new Color32( d[i], d[i + 1], d[i + 2], d[i + 3] );
 				}
 			}
-			++updateCount;
 			return true;
 		}
 
@@ -147,17 +112,12 @@ namespace UnityEngine
 		}
 
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }	// in pixels of the rect, as Unity gives it
-		public float pixelsPerUnit { get; private set; }
 
+		// Nothing is drawn, so only the texture is kept.
 		public static Sprite Create( Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit )
 		{
 			Sprite s = new Sprite();
 			s.texture = texture;
-			s.rect = rect;
-			s.pivot = new Vector2( pivot.x * rect.width, pivot.y * rect.height );
-			s.pixelsPerUnit = pixelsPerUnit;
 			return s;
 		}
 	}

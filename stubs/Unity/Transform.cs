@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine (Transform: parent and children in order, local position, scale and
 // Euler angles; the world position applies the parents' positions and scales, not their rotations).
+// A new parent keeps the child's local values: the code sets them itself after each change.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,28 +21,12 @@ namespace UnityEngine
 			set { SetParent( value, true ); }
 		}
 
-		public void SetParent( Transform p, bool worldPositionStays = true )
+		public void SetParent( Transform p, bool worldPositionStays )
 		{
-			for( Transform t = p; !ReferenceEquals( t, null ); t = t._parent )
-			{
-				if( ReferenceEquals( t, this ) )
-				{
-					Debug.LogError( "A transform cannot become a child of itself or of its descendants." );
-					return;
-				}
-			}
 			if( ReferenceEquals( p, _parent ) ) return;
-			Vector3 world = position, world_scale = lossyScale;
 			Detach();
 			_parent = p;
 			if( !ReferenceEquals( p, null ) ) p._children.Add( this );
-			if( worldPositionStays )
-			{
-				Vector3 pp = ReferenceEquals( p, null ) ? Vector3.zero : p.position;
-				Vector3 ps = ReferenceEquals( p, null ) ? Vector3.one : p.lossyScale;
-				localPosition = new Vector3( Div( world.x - pp.x, ps.x ), Div( world.y - pp.y, ps.y ), Div( world.z - pp.z, ps.z ) );
-				localScale = new Vector3( Div( world_scale.x, ps.x ), Div( world_scale.y, ps.y ), Div( world_scale.z, ps.z ) );
-			}
 			gameObject.HierarchyChanged();
 		}
 
@@ -50,8 +35,6 @@ namespace UnityEngine
 			if( !ReferenceEquals( _parent, null ) ) _parent._children.Remove( this );
 			_parent = null;
 		}
-
-		private static float Div( float v, float d ) { return d == 0f ? v : v / d; }
 
 		public int childCount { get { return _children.Count; } }
 		public Transform GetChild( int index ) { return _children[index]; }
@@ -82,20 +65,6 @@ namespace UnityEngine
 					p = new Vector3( p.x * t.localScale.x + t.localPosition.x, p.y * t.localScale.y + t.localPosition.y, p.z * t.localScale.z + t.localPosition.z );
 				}
 				return p;
-			}
-		}
-
-		// The world scale: the local scale times the parents' scales.
-		internal Vector3 lossyScale
-		{
-			get
-			{
-				Vector3 s = localScale;
-				for( Transform t = _parent; !ReferenceEquals( t, null ); t = t._parent )
-				{
-					s = new Vector3( s.x * t.localScale.x, s.y * t.localScale.y, s.z * t.localScale.z );
-				}
-				return s;
 			}
 		}
 	}

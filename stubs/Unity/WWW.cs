@@ -1,5 +1,5 @@
-// Stand-in of the Unity engine (WWW: a real HTTP request made with HttpClient on a worker thread; POST
-// when postData is given). isDone turns true no earlier than the frame after the one it was made in.
+// Stand-in of the Unity engine (WWW: a real HTTP POST made with HttpClient on a worker thread). isDone
+// turns true no earlier than the frame after the one it was made in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,25 +21,19 @@ namespace UnityEngine
 		public WWW( string url, byte[] postData, Dictionary<string, string> headers )
 		{
 			_frame = Time.frameCount;
-			Dictionary<string, string> h = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>( headers );
-			byte[] body = postData == null ? null : (byte[])postData.Clone();
-			Task.Run( () => Send( url, body, h ) );
+			Task.Run( () => Send( url, postData, headers ) );
 		}
 
 		private void Send( string url, byte[] body, Dictionary<string, string> headers )
 		{
 			try
 			{
-				using( HttpRequestMessage req = new HttpRequestMessage( body == null ? HttpMethod.Get : HttpMethod.Post, url ) )
+				using( HttpRequestMessage req = new HttpRequestMessage( HttpMethod.Post, url ) )
 				{
-					if( body != null )
-					{
-						req.Content = new ByteArrayContent( body );
-						if( !headers.ContainsKey( "Content-Type" ) ) headers["Content-Type"] = "application/x-www-form-urlencoded";
-					}
+					req.Content = new ByteArrayContent( body );
 					foreach( KeyValuePair<string, string> kv in headers )
 					{
-						if( !req.Headers.TryAddWithoutValidation( kv.Key, kv.Value ) && req.Content != null )
+						if( !req.Headers.TryAddWithoutValidation( kv.Key, kv.Value ) )
 						{
 							req.Content.Headers.TryAddWithoutValidation( kv.Key, kv.Value );
 						}
@@ -61,8 +55,8 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return _finished && Time.frameCount > _frame; } }
-		public string error { get { return isDone ? _error : null; } }
-		public byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
-		public string text { get { return isDone ? Encoding.UTF8.GetString( _bytes ) : ""; } }
+		public string error { get { return _error; } }
+		public byte[] bytes { get { return _bytes; } }
+		public string text { get { return Encoding.UTF8.GetString( _bytes ); } }
 	}
 }

@@ -6,11 +6,11 @@ namespace CA.Act
 	/// </summary>
 	public class ACCalculator
 	{
-		public readonly GActData.GADFormula formula;
+		readonly GActData.GADFormula _formula;
 
 		public ACCalculator(string text)
 		{
-			formula = new GActData.GADFormula(text);
+			_formula = new GActData.GADFormula(text);
 		}
 
 		/// <summary>
@@ -18,7 +18,7 @@ namespace CA.Act
 		/// </summary>
 		public int Caculate(ChrState invoker, int a, int addDps, int addTech, int b)
 		{
-			return formula.Evaluate(invoker.level, invoker.dps + addDps, invoker.tech + addTech, 1);
+			return _formula.Evaluate(invoker.level, invoker.dps + addDps, invoker.tech + addTech, 1);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.IO;
 using UnityEngine;
 using Zenbenia.Unity;
 using Zenbenia.Unity.IO;
@@ -12,8 +11,6 @@ namespace CA.App
 	/// </summary>
 	public class CAResource : GMonoBehaviour
 	{
-		const int BLANK_SIZE = 2;
-
 		/// <summary>
 		/// Loads the image without blocking and puts it on the widget when it is read (a later
 		/// frame); then calls cb with the texture.
@@ -41,20 +38,6 @@ namespace CA.App
 			{
 				cb( tex );
 			}
-		}
-
-		/// <summary>The image at once (blocking).</summary>
-		public Texture2D LoadTexture( string path )
-		{
-			Texture2D tex = new Texture2D( BLANK_SIZE, BLANK_SIZE );
-			string full = CAPath.data_path + path;
-			try {
-				if ( File.Exists( full ) && tex.LoadImage( File.ReadAllBytes( full ) ) )
-					return tex;
-			} catch ( System.Exception e ) {
-				Debug.LogWarning( string.Format( "CAResource : unreadable image {0} ({1})", path, e.Message ) );
-			}
-			return new Texture2D( BLANK_SIZE, BLANK_SIZE );
 		}
 	}
 }

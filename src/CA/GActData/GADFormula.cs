@@ -12,17 +12,15 @@ namespace CA.GActData
 	/// </summary>
 	public class GADFormula
 	{
-		protected static readonly string[] VARIABLES = { "level", "dps", "tech", "factor" };
+		static readonly string[] VARIABLES = { "level", "dps", "tech", "factor" };
 
-		public readonly string text;
-		protected readonly List<string> _tokens = new List<string>();
+		readonly List<string> _tokens = new List<string>();
 
 		/// <summary>
 		/// Throws FormatException for anything else, an unknown variable or an empty text.
 		/// </summary>
 		public GADFormula(string s)
 		{
-			text = s;
 			bool operandDue = true;
 			int i = 0;
 			while(i < s.Length){

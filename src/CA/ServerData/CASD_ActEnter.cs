@@ -1,5 +1,5 @@
-using System;
 using Newtonsoft.Json.Linq;
+using Zenbenia.Json;
 
 namespace CA.ServerData
 {
@@ -9,8 +9,6 @@ namespace CA.ServerData
 	/// </summary>
 	public class CASD_ActEnter
 	{
-		public const string KEY = "ACT_ENTER";
-
 		public enum ACT_TYPE
 		{
 			none,
@@ -27,30 +25,14 @@ namespace CA.ServerData
 		/// </summary>
 		public static CASD_ActEnter Get( JToken response, ACT_TYPE type )
 		{
-			JObject jo_res = response as JObject;
-			JObject jo = jo_res != null ? jo_res[KEY] as JObject : null;
-			if ( jo == null )
-				return null;
-
-			ACT_TYPE at = type;
-			JToken jt_type = jo["ActType"];
-			if ( jt_type != null && jt_type.Type != JTokenType.Null )
-			{
-				if ( !Enum.TryParse<ACT_TYPE>( jt_type.ToString(), false, out at ) || !Enum.IsDefined( typeof(ACT_TYPE), at ) )
-					return null;
-			}
-			if ( at != type )
-				return null;
-
-			JToken jt_id = jo["ActId"];
-			if ( jt_id == null || jt_id.Type != JTokenType.Integer )
-				return null;
-
+			JObject jo = GJSConvert.GetObject( response, "ACT_ENTER" );
 			CASD_ActEnter ae = new CASD_ActEnter();
-			ae.act_type = at;
-			ae.actID = (long)jt_id;
-			JToken jt_tid = jo["Tid"];
-			ae.tid = ( jt_tid == null || jt_tid.Type == JTokenType.Null ) ? null : jt_tid.ToString();
+			ae.act_type = type;
+			if ( jo == null || !CAServerJS.Read( ref ae.actID, jo, "ActId" ) )
+				return null;
+			if ( !CAServerJS.ReadEnum( ref ae.act_type, jo, "ActType" ) && GJSConvert.NotNull( jo, "ActType" ) || ae.act_type != type )
+				return null;
+			CAServerJS.Read( ref ae.tid, jo, "Tid" );
 			return ae;
 		}
 	}

@@ -10,9 +10,5 @@ namespace CA.ServerData
 		public CAUISimNotify.MsgType msgType;
 		public string Title;
 		public string Text;
-
-		public CASD_HavenMsgClient()
-		{
-		}
 	}
 }

@@ -12,10 +12,6 @@ namespace CA.ServerData
 		public long Id_Haven { get; set; }
 		public DateTime ExpireDt;
 
-		public CASD_Invasion()
-		{
-		}
-
 		public void SetFromServerJS(JObject jo)
 		{
 			CAServerJS.Read(ref Id, jo, "Id");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using Zenbenia.Json;
 
 namespace CA.ServerData
 {
@@ -11,11 +12,8 @@ namespace CA.ServerData
 	/// </summary>
 	public class CASD_Quest
 	{
-		public const string KEY_LIST = "JA_DATA_HAVEN_QUEST_REFRESH";
-
-		static List<CASD_Quest> __list = new List<CASD_Quest>();
 		/// <summary>The quests of the latest reply that carried them.</summary>
-		public static List<CASD_Quest> list { get { return __list; } }
+		public static List<CASD_Quest> list { get; private set; } = new List<CASD_Quest>();
 
 		public string			Tid					= null;
 		public string			Name				= null;
@@ -50,37 +48,28 @@ namespace CA.ServerData
 
 		public CASD_Quest( JObject jo )
 		{
-			Tid = ReadString( jo, "Tid" );
-			Name = ReadString( jo, "Name" );
-			NoAct = ReadBool( jo, "NoAct", false );
-			isReplay = ReadBool( jo, "isReplay", false );
+			CAServerJS.Read( ref Tid, jo, "Tid" );
+			CAServerJS.Read( ref Name, jo, "Name" );
+			CAServerJS.Read( ref NoAct, jo, "NoAct" );
+			CAServerJS.Read( ref isReplay, jo, "isReplay" );
 			JObject jo_cost = jo["Cost"] as JObject;
 			Cost = jo_cost != null ? new CASvr_Attach( jo_cost ) : null;
-			MaxShip = (int)ReadLong( jo, "MaxShip", 1 );
-			UseFatigue = ReadBool( jo, "UseFatigue", false );
-			LimitAgent = (int)ReadLong( jo, "LimitAgent", 0 );
-			AgentMin = (int)ReadLong( jo, "AgentMin", 0 );
-			JArray ja_agents = jo["RequireAgentTids"] as JArray;
-			if ( ja_agents != null )
-			{
-				RequireAgentTids = new string[ja_agents.Count];
-				for ( int i = 0; i < ja_agents.Count; i++ )
-					RequireAgentTids[i] = ja_agents[i].Type == JTokenType.Null ? null : ja_agents[i].ToString();
-			}
+			CAServerJS.Read( ref MaxShip, jo, "MaxShip" );
+			CAServerJS.Read( ref UseFatigue, jo, "UseFatigue" );
+			CAServerJS.Read( ref LimitAgent, jo, "LimitAgent" );
+			CAServerJS.Read( ref AgentMin, jo, "AgentMin" );
+			RequireAgentTids = GJSConvert.To<string[]>( jo, "RequireAgentTids" );
 			Reward_Fix_TidCounts = CATIDCount.NewList( jo["Reward_Fix_TidCounts"] );
-			BattleScore = ReadLong( jo, "BattleScore", 0 );
+			CAServerJS.Read( ref BattleScore, jo, "BattleScore" );
 
-			require_altitude_max = ReadLong( jo, "require_altitude_max", 0 );
-			require_altitude_min = ReadLong( jo, "require_altitude_min", 0 );
+			CAServerJS.Read( ref require_altitude_max, jo, "require_altitude_max" );
+			CAServerJS.Read( ref require_altitude_min, jo, "require_altitude_min" );
 			require_tid_counts = CATIDCount.NewList( jo["require_tid_counts"] );
-			string s_next = ReadString( jo, "require_NextPlayableDt" );
-			require_hasNextPlayableDt = !string.IsNullOrEmpty( s_next );
-			if ( require_hasNextPlayableDt )
-				require_NextPlayableDt = CAPlay.ParseServerTime( s_next );
-			DailyCount = (int)ReadLong( jo, "DailyCount", 0 );
-			TodayCount = (int)ReadLong( jo, "TodayCount", 0 );
-			Playable = ReadBool( jo, "Playable", true );
-			_ScriptAtStart = ReadString( jo, "ScriptAtStart" );
+			require_hasNextPlayableDt = CAServerJS.Read( ref require_NextPlayableDt, jo, "require_NextPlayableDt" );
+			CAServerJS.Read( ref DailyCount, jo, "DailyCount" );
+			CAServerJS.Read( ref TodayCount, jo, "TodayCount" );
+			CAServerJS.Read( ref Playable, jo, "Playable" );
+			CAServerJS.Read( ref _ScriptAtStart, jo, "ScriptAtStart" );
 		}
 
 		/// <summary>The talk played when the quest starts; null or empty for none.</summary>
@@ -105,31 +94,7 @@ namespace CA.ServerData
 				if ( !string.IsNullOrEmpty( q.Tid ) )
 					l.Add( q );
 			}
-			__list = l;
-		}
-
-		static string ReadString( JObject jo, string key )
-		{
-			JToken jt = jo[key];
-			return ( jt == null || jt.Type == JTokenType.Null ) ? null : jt.ToString();
-		}
-
-		static long ReadLong( JObject jo, string key, long def )
-		{
-			JToken jt = jo[key];
-			return ( jt != null && ( jt.Type == JTokenType.Integer || jt.Type == JTokenType.Float ) ) ? (long)jt : def;
-		}
-
-		static bool ReadBool( JObject jo, string key, bool def )
-		{
-			JToken jt = jo[key];
-			if ( jt == null )
-				return def;
-			if ( jt.Type == JTokenType.Boolean )
-				return (bool)jt;
-			if ( jt.Type == JTokenType.Integer )
-				return (long)jt != 0;
-			return def;
+			list = l;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Newtonsoft.Json.Linq;
+using Zenbenia.Json;
 
 namespace CA.Service
 {
@@ -11,8 +12,6 @@ namespace CA.Service
 	/// </summary>
 	public class CASvr_ServiceStatus
 	{
-		public const string KEY = "SERVICE_STATUS";
-
 		public enum STATUS
 		{
 			open,
@@ -31,33 +30,22 @@ namespace CA.Service
 			get { return EndDt.ToLocalTime().ToString( "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture ); }
 		}
 
-		public CASvr_ServiceStatus()
-		{
-		}
-
 		/// <summary>
 		/// Reads the block when the reply carries one and returns true; otherwise changes nothing.
 		/// A status the client does not know reads as open.
 		/// </summary>
 		public bool Parse( JToken response )
 		{
-			JObject jo = response is JObject ? response[KEY] as JObject : null;
+			JObject jo = GJSConvert.GetObject( response, "SERVICE_STATUS" );
 			if ( jo == null )
 				return false;
 
-			STATUS st;
-			string s_status = ReadString( jo, "Status" );
-			status = Enum.TryParse<STATUS>( s_status, false, out st ) && Enum.IsDefined( typeof(STATUS), st ) ? st : STATUS.open;
-			StartDt = CAPlay.ParseServerTime( ReadString( jo, "StartDt" ) );
-			EndDt = CAPlay.ParseServerTime( ReadString( jo, "EndDt" ) );
-			Message = ReadString( jo, "Message" ) ?? string.Empty;
+			status = STATUS.open;
+			CAServerJS.ReadEnum( ref status, jo, "Status" );
+			StartDt = CAPlay.ParseServerTime( GJSConvert.ToString( jo, "StartDt" ) );
+			EndDt = CAPlay.ParseServerTime( GJSConvert.ToString( jo, "EndDt" ) );
+			Message = GJSConvert.ToString( jo, "Message" ) ?? string.Empty;
 			return true;
-		}
-
-		static string ReadString( JObject jo, string key )
-		{
-			JToken jt = jo[key];
-			return ( jt == null || jt.Type == JTokenType.Null ) ? null : jt.ToString();
 		}
 	}
 }

@@ -7,8 +7,6 @@ namespace CA.UI
 	/// </summary>
 	public class CAButton : Zenbenia.Unity.GSimpleButton
 	{
-		public UILabel	lb_text		= null;
-
 		/// <summary>
 		/// A button of the given size at (x, y) under parent, its caption in a label child.
 		/// </summary>
@@ -20,7 +18,7 @@ namespace CA.UI
 			go.transform.localPosition = new Vector3( x, y, 0 );
 			CAButton btn = go.AddComponent<CAButton>();
 			btn.SetSize( width, height );
-			btn.lb_text = CAUIBuild.Label( "lb_text", go.transform, 0, 0, text );
+			CAUIBuild.Label( "lb_text", go.transform, 0, 0, text );
 			return btn;
 		}
 	}

@@ -6,28 +6,24 @@ namespace CA.UI
 {
 	/// <summary>
 	/// A short message over the screen that closes itself after a number of frames. Toasts shown
-	/// together stack downwards. `list` holds the toasts on screen, `last` the newest one shown.
+	/// together stack downwards; `list` holds the toasts on screen, oldest first.
 	/// </summary>
 	public class CAToast : GMonoBehaviour
 	{
 		const float GAP_Y	= 60;
 
 		public static readonly List<CAToast>	list	= new List<CAToast>();
-		public static CAToast					last	{ get; private set; }
 
-		public UILabel	lb_msg		= null;
-		public string	message		{ get; private set; }
-		public int		framesLeft	{ get; private set; }
+		public UILabel	lb_msg			= null;
+		int				_frames_left	= 0;
 
 		public static CAToast New( string msg, int frames )
 		{
 			GameObject go = CAUIBuild.Child( "CAToast", CAUIBuild.root, 0, 200 - list.Count * GAP_Y );
 			CAToast toast = go.AddComponent<CAToast>();
-			toast.message = msg;
-			toast.framesLeft = frames;
+			toast._frames_left = frames;
 			toast.lb_msg = CAUIBuild.Label( "lb_msg", go.transform, 0, 0, msg );
 			list.Add( toast );
-			last = toast;
 			return toast;
 		}
 
@@ -36,17 +32,11 @@ namespace CA.UI
 			base.Update();
 			if ( isDisposed )
 				return;
-			framesLeft--;
-			if ( framesLeft <= 0 )
+			_frames_left--;
+			if ( _frames_left <= 0 )
 			{
 				Dispose();
 			}
-		}
-
-		public override void Dispose( EventManager evtm = null )
-		{
-			list.Remove( this );
-			base.Dispose( evtm );
 		}
 
 		public override void OnDestroy()

@@ -7,7 +7,6 @@ namespace CA.UI
 	{
 		public enum MsgType
 		{
-			NORMAL,
 			WARNING_SHIELD_STATUS_OFF,
 		}
 	}

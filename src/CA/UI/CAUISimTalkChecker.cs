@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zenbenia.Unity;
 using CA.ServerData;
 using CA.UI.Talk;
 
@@ -13,30 +12,14 @@ namespace CA.UI
 	{
 		const string PREF_READ = "ScriptRead_";
 
-		/// <summary>
-		/// The talk when one starts (it is then marked read), else null. onEnd runs when the talk
-		/// ends, or at once when none plays.
-		/// </summary>
-		public static CATalk New( CASD_Script.MENU menu, System.Action onEnd )
+		public static void New( CASD_Script.MENU menu, object arg )
 		{
+			// arg: every caller passes null and nothing tells its meaning; it is accepted and ignored.
 			string tid = CASD_Script.GetMenuScriptTid( menu );
-			if ( string.IsNullOrEmpty( tid ) || IsRead( tid ) )
-			{
-				if ( onEnd != null )
-					onEnd();
-				return null;
-			}
-
+			if ( string.IsNullOrEmpty( tid ) || PlayerPrefs.GetString( PREF_READ + tid, string.Empty ) == "1" )
+				return;
 			PlayerPrefs.SetString( PREF_READ + tid, "1" );
-			CATalk talk = CATalk.New( tid, false );
-			if ( onEnd != null )
-				talk.addEventListener( GEvent.EVENT_DISPOSE, ( e ) => { onEnd(); } );
-			return talk;
-		}
-
-		public static bool IsRead( string tid )
-		{
-			return PlayerPrefs.GetString( PREF_READ + tid, string.Empty ) == "1";
+			CATalk.New( tid, false );
 		}
 	}
 }

@@ -11,17 +11,12 @@ namespace CA.UI
 	/// </summary>
 	public class PopBasic : GMonoBehaviour
 	{
-		public const string EVENT_OK	= "OnOK";
-		public const string EVENT_YES	= "OnYes";
-		public const string EVENT_NO	= "OnNo";
-
-		const int ICON_SIZE_DEFAULT		= 80;
+		const string EVENT_OK	= "OnOK";
+		const string EVENT_YES	= "OnYes";
+		const string EVENT_NO	= "OnNo";
 
 		public UILabel			lb_title	= null;
 		public UILabel			lb_msg		= null;
-		public CAButton			btn_ok		= null;
-		public CAButton			btn_yes		= null;
-		public CAButton			btn_no		= null;
 		public UITexture		tx_chr		= null;
 		public List<CAPopIcon>	icons		= new List<CAPopIcon>();
 
@@ -29,7 +24,7 @@ namespace CA.UI
 
 		public static PopBasic Alert( string title, string msg, GEventHandler onOK = null, string btn = null )
 		{
-			PopBasic pop = New( title, msg, false, btn, null, ICON_SIZE_DEFAULT );
+			PopBasic pop = New( title, msg, false, btn, null, 0 );
 			if ( onOK != null )
 				pop.addEventListener( EVENT_OK, onOK );
 			return pop;
@@ -37,7 +32,7 @@ namespace CA.UI
 
 		public static PopBasic Confirm( string title, string msg, GEventHandler onYes = null, GEventHandler onNo = null, string btn = null )
 		{
-			PopBasic pop = New( title, msg, true, btn, null, ICON_SIZE_DEFAULT );
+			PopBasic pop = New( title, msg, true, btn, null, 0 );
 			if ( onYes != null )
 				pop.addEventListener( EVENT_YES, onYes );
 			if ( onNo != null )
@@ -63,15 +58,15 @@ namespace CA.UI
 			}
 			if ( bConfirm )
 			{
-				pop.btn_yes = CAButton.New( "btn_yes", go.transform, 110, -150, 180, 70, btn ?? CAText.Get( "BTN_YES" ) );
-				pop.btn_no = CAButton.New( "btn_no", go.transform, -110, -150, 180, 70, CAText.Get( "BTN_NO" ) );
-				pop.eventManager.AddEventListener( pop.btn_yes, EVENT_CLICK, ( e ) => { pop.OnYes(); } );
-				pop.eventManager.AddEventListener( pop.btn_no, EVENT_CLICK, ( e ) => { pop.OnNo(); } );
+				CAButton btn_yes = CAButton.New( "btn_yes", go.transform, 110, -150, 180, 70, btn ?? CAText.Get( "BTN_YES" ) );
+				CAButton btn_no = CAButton.New( "btn_no", go.transform, -110, -150, 180, 70, CAText.Get( "BTN_NO" ) );
+				pop.eventManager.AddEventListener( btn_yes, EVENT_CLICK, ( e ) => { pop.OnYes(); } );
+				pop.eventManager.AddEventListener( btn_no, EVENT_CLICK, ( e ) => { pop.OnNo(); } );
 			}
 			else
 			{
-				pop.btn_ok = CAButton.New( "btn_ok", go.transform, 0, -150, 180, 70, btn ?? CAText.Get( "BTN_OK" ) );
-				pop.eventManager.AddEventListener( pop.btn_ok, EVENT_CLICK, ( e ) => { pop.OnOK(); } );
+				CAButton btn_ok = CAButton.New( "btn_ok", go.transform, 0, -150, 180, 70, btn ?? CAText.Get( "BTN_OK" ) );
+				pop.eventManager.AddEventListener( btn_ok, EVENT_CLICK, ( e ) => { pop.OnOK(); } );
 			}
 			return pop;
 		}

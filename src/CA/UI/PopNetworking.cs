@@ -8,16 +8,13 @@ namespace CA.UI
 	/// </summary>
 	public class PopNetworking : GMonoBehaviour
 	{
-		public UILabel	lb_msg	= null;
-		public UILabel	lb_req	= null;
-
 		/// <param name="label">what is being asked (the request code's name)</param>
 		public static PopNetworking New( string label )
 		{
 			GameObject go = CAUIBuild.Child( "PopNetworking", CAUIBuild.root );
 			PopNetworking pop = go.AddComponent<PopNetworking>();
-			pop.lb_msg = CAUIBuild.Label( "lb_msg", go.transform, 0, 0, CAText.Get( "MSG_NETWORKING" ) );
-			pop.lb_req = CAUIBuild.Label( "lb_req", go.transform, 0, -40, label );
+			CAUIBuild.Label( "lb_msg", go.transform, 0, 0, CAText.Get( "MSG_NETWORKING" ) );
+			CAUIBuild.Label( "lb_req", go.transform, 0, -40, label );
 			return pop;
 		}
 	}

@@ -14,15 +14,12 @@ namespace CA.UI
 	{
 		const int ICON_SIZE	= 100;
 
-		public UILabel			lb_title	= null;
-		public CAButton			btn_close	= null;
 		public List<CAPopIcon>	icons		= new List<CAPopIcon>();
 
 		CASD_ActResult	_result				= null;
 		bool			_isAcquired			= false;
 		int				_frame_for_dispose	= 0;
 		int				_frames_shown		= 0;
-		bool			_isFinalized		= false;
 
 		/// <param name="bAcquired">the rewards are already the player's (titled "acquired")</param>
 		public static PopReward New( CASD_ActResult result, bool bAcquired )
@@ -42,14 +39,10 @@ namespace CA.UI
 
 		public PopReward FinalizePop()
 		{
-			if ( _isFinalized )
-				return this;
-			_isFinalized = true;
-			_frames_shown = 0;
-			lb_title = CAUIBuild.Label( "lb_title", transform, 0, 160, CAText.Get( _isAcquired ? "POP_TITLE_REWARD_ACQUIRED" : "POP_TITLE_REWARD" ) );
+			CAUIBuild.Label( "lb_title", transform, 0, 160, CAText.Get( _isAcquired ? "POP_TITLE_REWARD_ACQUIRED" : "POP_TITLE_REWARD" ) );
 			icons.AddRange( CAPopIcon.FromAttach( _result != null ? _result.reward : null ) );
 			CAPopIcon.BuildRow( icons, CAUIBuild.Child( "icons", transform ).transform, 0, ICON_SIZE );
-			btn_close = CAButton.New( "btn_close", transform, 0, -150, 180, 70, CAText.Get( "BTN_OK" ) );
+			CAButton btn_close = CAButton.New( "btn_close", transform, 0, -150, 180, 70, CAText.Get( "BTN_OK" ) );
 			eventManager.AddEventListener( btn_close, EVENT_CLICK, ( e ) => { OnClickClose(); } );
 			return this;
 		}
@@ -57,16 +50,14 @@ namespace CA.UI
 		public override void Update()
 		{
 			base.Update();
-			if ( _isFinalized )
-				_frames_shown++;
+			_frames_shown++;
 		}
 
-		/// <summary>Closes the window once its first frames are over.</summary>
-		public void OnClickClose()
+		// Closes the window once its first frames are over.
+		void OnClickClose()
 		{
-			if ( !_isFinalized || _frames_shown < _frame_for_dispose )
-				return;
-			Dispose();
+			if ( _frames_shown >= _frame_for_dispose )
+				Dispose();
 		}
 	}
 }

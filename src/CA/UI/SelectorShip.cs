@@ -13,28 +13,22 @@ namespace CA.UI
 	/// </summary>
 	public class SelectorShip : CAAppearable, IBackButton
 	{
-		public const string EVENT_SHIP_COMMAND		= "OnShipCommand";
-		public const string EVENT_SHIP_SELECT_MULTI	= "OnShipSelectMulti";
-		public const string EVENT_START_DISPOSE		= "OnStartDispose";
-
-		const float ITEM_GAP	= 90;
+		const string EVENT_SHIP_COMMAND			= "OnShipCommand";
+		const string EVENT_SHIP_SELECT_MULTI	= "OnShipSelectMulti";
+		const string EVENT_START_DISPOSE		= "OnStartDispose";
 
 		public ViewListShip.LIST_MODE	mode		= ViewListShip.LIST_MODE.act_start_single;
 		public bool						UseFatigue	= false;
 		public int						LimitAgent	= 0;
 		public int						AgentMin	= 0;
 
-		public UILabel			lb_fatigue		= null;
-		public CAButton			btn_multi		= null;
-		public Transform		list_root		= null;
-		/// <summary>The ships listed by the last RefreshList.</summary>
-		public List<CAUO_Ship>	ships			= new List<CAUO_Ship>();
-		/// <summary>The ships picked in multi mode, in pick order.</summary>
-		public List<CAUO_Ship>	selected		= new List<CAUO_Ship>();
-
 		long			_Id_Haven		= 0;
 		int				_max_select		= 1;
-		List<CAButton>	_items			= new List<CAButton>();
+		UILabel			_lb_fatigue		= null;
+		Transform		_list_root		= null;
+		CAButton		_btn_multi		= null;
+		List<CAUO_Ship>	_ships			= new List<CAUO_Ship>();
+		List<CAUO_Ship>	_selected		= new List<CAUO_Ship>();
 
 		public static SelectorShip New( long Id_Haven, Transform parent )
 		{
@@ -42,8 +36,8 @@ namespace CA.UI
 			go.AddComponent<UIPanel>();
 			SelectorShip sel = go.AddComponent<SelectorShip>();
 			sel._Id_Haven = Id_Haven;
-			sel.lb_fatigue = CAUIBuild.Label( "lb_fatigue", go.transform, 0, 220, string.Empty );
-			sel.list_root = CAUIBuild.Child( "list", go.transform ).transform;
+			sel._lb_fatigue = CAUIBuild.Label( "lb_fatigue", go.transform, 0, 220, string.Empty );
+			sel._list_root = CAUIBuild.Child( "list", go.transform ).transform;
 			CAPlay.RegistIBackButton( sel );
 			return sel;
 		}
@@ -53,80 +47,55 @@ namespace CA.UI
 		{
 			mode = ViewListShip.LIST_MODE.act_start_multi;
 			_max_select = maxCount;
-			if ( btn_multi == null )
+			if ( _btn_multi == null )
 			{
-				btn_multi = CAButton.New( "btn_multi", transform, 0, -260, 220, 70, buttonLabel );
-				eventManager.AddEventListener( btn_multi, EVENT_CLICK, ( e ) => { SendMultiSelect(); } );
-			}
-			else
-			{
-				btn_multi.lb_text.text = buttonLabel;
+				_btn_multi = CAButton.New( "btn_multi", transform, 0, -260, 220, 70, buttonLabel );
+				eventManager.AddEventListener( _btn_multi, EVENT_CLICK, ( e ) => { SendMultiSelect(); } );
 			}
 		}
 
 		/// <summary>Lists the haven's free ships again and drops picks of ships no longer free.</summary>
 		public void RefreshList()
 		{
-			foreach ( CAButton b in _items )
-			{
-				if ( b != null )
-				{
-					eventManager.RemoveEventListener( b );
-					Destroy( b.gameObject );
-				}
-			}
-			_items.Clear();
-			ships.Clear();
-
+			ClearItems();
+			_ships.Clear();
 			CAHaven haven = CAPlay.GetHaven( _Id_Haven );
 			if ( haven != null )
 			{
-				ships.AddRange( haven.GetShipsFree() );
+				_ships.AddRange( haven.GetShipsFree() );
 			}
-			selected.RemoveAll( ( sh ) => !ships.Contains( sh ) );
-			lb_fatigue.text = UseFatigue ? CAText.Get( "MSG_ACT_USE_FATIGUE" ) : string.Empty;
+			_selected.RemoveAll( ( sh ) => !_ships.Contains( sh ) );
+			_lb_fatigue.text = UseFatigue ? CAText.Get( "MSG_ACT_USE_FATIGUE" ) : string.Empty;
 
-			for ( int i = 0; i < ships.Count; i++ )
+			foreach ( CAUO_Ship sh in _ships )
 			{
-				CAUO_Ship sh = ships[i];
 				int crew = haven.GetAgentsInShip( sh ).Count;
-				CAButton btn = CAButton.New( "ship_" + sh.Id, list_root, 0, 180 - i * ITEM_GAP, 400, 80, string.Format( "{0} ({1})", CAText.Get( sh.Tid ), crew ) );
+				CAButton btn = AddItem( "ship_" + sh.Id, _list_root, 400, string.Format( "{0} ({1})", CAText.Get( sh.Tid ), crew ), () => { SelectShip( sh ); } );
 				btn.enabled = IsPickable( sh );
-				eventManager.AddEventListener( btn, EVENT_CLICK, ( e ) => { SelectShip( sh ); } );
-				_items.Add( btn );
 			}
 		}
 
-		/// <summary>Listed, and its crew within AgentMin..LimitAgent.</summary>
-		public bool IsPickable( CAUO_Ship sh )
+		// Listed, and its crew within AgentMin..LimitAgent.
+		bool IsPickable( CAUO_Ship sh )
 		{
-			if ( sh == null || !ships.Contains( sh ) )
-				return false;
 			CAHaven haven = CAPlay.GetHaven( _Id_Haven );
-			if ( haven == null )
+			if ( haven == null || !_ships.Contains( sh ) )
 				return false;
 			int crew = haven.GetAgentsInShip( sh ).Count;
-			if ( crew < AgentMin )
-				return false;
-			if ( LimitAgent > 0 && crew > LimitAgent )
-				return false;
-			return true;
+			return crew >= AgentMin && ( LimitAgent <= 0 || crew <= LimitAgent );
 		}
 
-		/// <summary>
-		/// A ship's button: sends it (single) or toggles it (multi, up to the max). Ships that cannot
-		/// be picked are ignored.
-		/// </summary>
-		public void SelectShip( CAUO_Ship sh )
+		// A ship's button: sends it (single) or toggles it (multi, up to the max).
+		void SelectShip( CAUO_Ship sh )
 		{
-			if ( isDisposed || !IsPickable( sh ) )
+			if ( !IsPickable( sh ) )
 				return;
 			if ( mode == ViewListShip.LIST_MODE.act_start_multi )
 			{
-				if ( selected.Contains( sh ) )
-					selected.Remove( sh );
-				else if ( selected.Count < _max_select )
-					selected.Add( sh );
+				if ( _selected.Contains( sh ) )
+					_selected.Remove( sh );
+				else if ( _selected.Count < _max_select )
+					_selected.Add( sh );
 			}
 			else
 			{
@@ -134,12 +103,11 @@ namespace CA.UI
 			}
 		}
 
-		/// <summary>The multi-pick button: sends the picked ships, if any.</summary>
-		public void SendMultiSelect()
+		// The multi-pick button: sends the picked ships, if any.
+		void SendMultiSelect()
 		{
-			if ( isDisposed || selected.Count <= 0 )
-				return;
-			dispatchEvent( EVENT_SHIP_SELECT_MULTI, new List<CAUO_Ship>( selected ) );
+			if ( _selected.Count > 0 )
+				dispatchEvent( EVENT_SHIP_SELECT_MULTI, new List<CAUO_Ship>( _selected ) );
 		}
 
 		public void OnBackbutton()

@@ -114,13 +114,7 @@ namespace Zenbenia.Unity
 			__drag_queue.Remove( this );
 			_isTouchDown = false;
 			_isDragging = false;
-
-			// A component made with new has no GameObject.
-			GameObject go = gameObject;
-			if( go != null )
-			{
-				Destroy( go );
-			}
+			Destroy( gameObject );
 		}
 
 		public void OnDisposeTarget( GEvent e )
@@ -177,7 +171,7 @@ namespace Zenbenia.Unity
 		{
 			_color = value;
 			_alpha = value.a;
-			if( bWithUIWidget && gameObject != null )
+			if( bWithUIWidget )
 			{
 				UIWidget w = GetComponent<UIWidget>();
 				if( w != null ) w.color = value;
@@ -188,7 +182,6 @@ namespace Zenbenia.Unity
 
 		private void SetAlphaOfUIRect( float value )
 		{
-			if( gameObject == null ) return;
 			UIWidget w = GetComponent<UIWidget>();
 			if( w != null ) w.alpha = value;
 			UIPanel p = GetComponent<UIPanel>();

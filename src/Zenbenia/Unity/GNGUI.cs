@@ -32,49 +32,30 @@ namespace Zenbenia.Unity
 		}
 
 		/// <summary>
-		/// Raises the NGUI depth of c just above the highest depth found among its siblings and
-		/// their children. Without bWithChildren only c's own panel (else widget) moves; with it,
-		/// every panel and widget under c moves up by the same amount, so the lowest of them ends
-		/// above the siblings and their order among themselves is kept.
+		/// Raises every NGUI panel and widget in c and under it by one amount, so the lowest of
+		/// them ends above the highest depth among c's siblings and their children; their order
+		/// among themselves is kept. The callers always move the children (bWithChildren true).
 		/// </summary>
 		public static void BringForward( Component c, bool bWithChildren )
 		{
 			if( c == null ) return;
 			Transform t = c.transform;
 			Transform parent = t.parent;
-			if( parent == null ) return;
-
 			int own, ownMax;
-			UIPanel ownPanel = c.GetComponent<UIPanel>();
-			UIWidget ownWidget = c.GetComponent<UIWidget>();
-			if( bWithChildren )
-			{
-				if( !GetDepthRange( t, out own, out ownMax ) ) return;
-			}
-			else if( ownPanel != null ) own = ownPanel.depth;
-			else if( ownWidget != null ) own = ownWidget.depth;
-			else return;
+			if( parent == null || !GetDepthRange( t, out own, out ownMax ) ) return;
 
-			bool hasOther = false;
 			int max = int.MinValue;
 			for( int i = 0, imax = parent.childCount; i < imax; i++ )
 			{
 				Transform s = parent.GetChild( i );
 				int smin, smax;
-				if( s == t || !GetDepthRange( s, out smin, out smax ) ) continue;
-				if( smax > max ) max = smax;
-				hasOther = true;
+				if( s != t && GetDepthRange( s, out smin, out smax ) && smax > max ) max = smax;
 			}
-			if( !hasOther || own > max ) return;
+			if( max == int.MinValue || own > max ) return;
 
 			int shift = max + 1 - own;
-			if( bWithChildren )
-			{
-				foreach( UIPanel p in t.GetComponentsInChildren<UIPanel>() ) p.depth += shift;
-				foreach( UIWidget w in t.GetComponentsInChildren<UIWidget>() ) w.depth += shift;
-			}
-			else if( ownPanel != null ) ownPanel.depth += shift;
-			else ownWidget.depth += shift;
+			foreach( UIPanel p in t.GetComponentsInChildren<UIPanel>() ) p.depth += shift;
+			foreach( UIWidget w in t.GetComponentsInChildren<UIWidget>() ) w.depth += shift;
 		}
 
 		// Lowest and highest depth of the panels and widgets in t and under it; false when none.

@@ -64,11 +64,6 @@ namespace Zenbenia.Unity
 			c.gameObject.SetActive( b );
 		}
 
-		public static void ActiveOn( GameObject go )
-		{
-			SetActive( go, true );
-		}
-
 		public static void ActiveOn( Component c )
 		{
 			SetActive( c, true );

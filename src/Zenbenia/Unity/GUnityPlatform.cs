@@ -6,9 +6,7 @@ namespace Zenbenia.Unity
 	{
 		public enum OS
 		{
-			ANDROID,
 			IOS,
-			EDITOR,
 			ETC
 		}
 
@@ -17,22 +15,7 @@ namespace Zenbenia.Unity
 		/// </summary>
 		public static OS os
 		{
-			get
-			{
-				switch( Application.platform )
-				{
-				case RuntimePlatform.Android:
-					return OS.ANDROID;
-				case RuntimePlatform.IPhonePlayer:
-					return OS.IOS;
-				case RuntimePlatform.WindowsEditor:
-				case RuntimePlatform.OSXEditor:
-				case RuntimePlatform.LinuxEditor:
-					return OS.EDITOR;
-				default:
-					return OS.ETC;
-				}
-			}
+			get { return Application.platform == RuntimePlatform.IPhonePlayer ? OS.IOS : OS.ETC; }
 		}
 	}
 }

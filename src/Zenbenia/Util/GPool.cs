@@ -10,15 +10,6 @@ namespace Zenbenia.Util
 	{
 		private List<T> _items = new List<T>();
 
-		public GPool()
-		{
-		}
-
-		public int Count
-		{
-			get { return _items.Count; }
-		}
-
 		public void Add( T o )
 		{
 			if( o == null ) return;

@@ -1,21 +1,16 @@
-// Stand-in of the NGUI kit (UIRect, UIWidget, UILabel, UITexture, UIPanel, UIRoot): state only, nothing
-// is laid out or drawn.
+// Stand-in of the NGUI kit (UIWidget, UILabel, UITexture, UIPanel, UIRoot): state only, nothing is laid
+// out or drawn.
 using UnityEngine;
 
-public abstract class UIRect : MonoBehaviour
-{
-	public abstract float alpha { get; set; }
-}
-
 // A widget's alpha is its colour's alpha, as in NGUI.
-public class UIWidget : UIRect
+public class UIWidget : MonoBehaviour
 {
 	public int width { get; set; } = 100;
 	public int height { get; set; } = 100;
 	public int depth { get; set; }
 	public Color color { get; set; } = Color.white;
 
-	public override float alpha
+	public float alpha
 	{
 		get { return color.a; }
 		set
@@ -37,10 +32,10 @@ public class UITexture : UIWidget
 	public Texture mainTexture { get; set; }
 }
 
-public class UIPanel : UIRect
+public class UIPanel : MonoBehaviour
 {
 	public int depth { get; set; }
-	public override float alpha { get; set; } = 1f;
+	public float alpha { get; set; } = 1f;
 }
 
 public class UIRoot : MonoBehaviour

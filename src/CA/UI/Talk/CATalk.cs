@@ -25,7 +25,6 @@ namespace CA.UI.Talk
 		private const int FRAME_MOVIE = 60;
 		private const float STAGE_W = 1024f;
 
-		private UILabel			_lb_text		= null;
 		private UILabel			_lb_log			= null;
 
 		/// <summary>
@@ -35,7 +34,7 @@ namespace CA.UI.Talk
 		public static CATalk	New( string tid, bool flag )
 		{
 			GameObject go = new GameObject( "CATalk_" + tid );
-			GUnity.AddChildTo( go, CAPlay.instance != null ? CAPlay.trans.gameObject : null );
+			GUnity.AddChildTo( go, CAPlay.trans.gameObject );
 			CATalk talk = go.AddComponent<CATalk>();
 			talk.Init();
 			talk.isSkipToEnd = flag;
@@ -53,7 +52,7 @@ namespace CA.UI.Talk
 				Debug.LogWarning ("CATalk: cannot read talk " + tid + ": " + e.Message);
 				doc = null;
 			}
-			if ( doc != null && doc.DocumentElement != null )
+			if ( doc != null )
 				talk.SetTalkXML (doc.DocumentElement);
 			if ( talk.__scripts_len <= 0 ) {
 				// Callers listen for EVENT_DISPOSE after New returns, so it comes a frame later.
@@ -89,8 +88,7 @@ namespace CA.UI.Talk
 
 		protected override UILabel		CreateTextField()
 		{
-			_lb_text = CAUIBuild.Label ("lb_text", null, 0, -200, string.Empty);
-			return _lb_text;
+			return CAUIBuild.Label ("lb_text", null, 0, -200, string.Empty);
 		}
 
 		//------------------------------------------------------------
@@ -142,32 +140,28 @@ namespace CA.UI.Talk
 		//------------------------------------------------------------
 		protected override GSound		CreateVoice( string voice )
 		{
-			return CAPlay.snd != null ? CAPlay.snd.CreateSound (voice) : null;
+			return CAPlay.snd.CreateSound (voice);
 		}
 
 		protected override void			MusicPlay( string fileName, float volume )
 		{
 			base.MusicPlay (fileName, volume);
-			if ( CAPlay.snd != null )
-				CAPlay.snd.MusicPlay (fileName, volume);
+			CAPlay.snd.MusicPlay (fileName, volume);
 		}
 
 		protected override void			MusicStop()
 		{
-			if ( CAPlay.snd != null )
-				CAPlay.snd.MusicStop ();
+			CAPlay.snd.MusicStop ();
 		}
 
 		protected override void			MusicSetVolume( float f )
 		{
-			if ( CAPlay.snd != null )
-				CAPlay.snd.MusicSetVolume (f);
+			CAPlay.snd.MusicSetVolume (f);
 		}
 
 		protected override void			SoundPlay( string fileName, float volume )
 		{
-			if ( CAPlay.snd != null )
-				CAPlay.snd.SoundPlay (fileName, volume);
+			CAPlay.snd.SoundPlay (fileName, volume);
 		}
 
 		/// <summary>

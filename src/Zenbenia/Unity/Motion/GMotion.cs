@@ -5,20 +5,15 @@ namespace Zenbenia.Unity.Motion
 {
 	/// <summary>
 	/// A tween that runs once per frame as a component of its target. Each step lasts its frames
-	/// and moves the properties set on it from their values when the step begins to the targets;
-	/// steps follow one another. At the end the motion removes itself (and the target too when it
-	/// was made with destroyTargetAtEnd). Dispose stops only the motion, never the target.
+	/// and moves x and/or alpha from their values when the step begins to the targets; steps
+	/// follow one another. At the end the motion removes itself (and the target too when it was
+	/// made with destroyTargetAtEnd). Dispose stops only the motion, never the target.
 	/// </summary>
 	public class GMotion : MonoBehaviour
 	{
-		public enum Prop
-		{
-			X, Y, ALPHA, SCALE, ROTATION,
-		}
-
 		class Tween
 		{
-			public Prop prop;
+			public bool isAlpha;
 			public float from, to, ease;
 		}
 
@@ -37,10 +32,6 @@ namespace Zenbenia.Unity.Motion
 		int _frame;
 		bool _isDisposed;
 
-		protected GMotion()
-		{
-		}
-
 		public static GMotion New( GameObject target, int frames, bool destroyTargetAtEnd )
 		{
 			GMotion m = target.AddComponent<GMotion>();
@@ -54,37 +45,24 @@ namespace Zenbenia.Unity.Motion
 		/// <summary>Stops every motion running on the object (it stays where they left it).</summary>
 		public static void RemoveAllMotion( GameObject target )
 		{
-			for( int i = __motions.Count - 1; i >= 0; i-- )
+			foreach( GMotion m in __motions.FindAll( m => m._target == target ) )
 			{
-				if( i < __motions.Count && __motions[i]._target == target )
-				{
-					__motions[i].Dispose();
-				}
+				m.Dispose();
 			}
 		}
 
 		/// <summary>f eases the step: 0 is linear, 1 slows quadratically into the target.</summary>
 		public GMotion SetMotionX( float x, float f )
 		{
-			return SetMotion( Prop.X, x, f );
+			return AddTween( false, x, f );
 		}
 
 		public GMotion SetMotionAlpha( float a, float f )
 		{
-			return SetMotion( Prop.ALPHA, a, f );
+			return AddTween( true, a, f );
 		}
 
-		public GMotion SetMotion( Prop p, float to, float f )
-		{
-			Tween tw = new Tween();
-			tw.prop = p;
-			tw.to = to;
-			tw.ease = f;
-			_steps[_steps.Count - 1].tweens.Add( tw );
-			return this;
-		}
-
-		/// <summary>Starts a further step; the SetMotion calls after it belong to it.</summary>
+		/// <summary>Starts a further step; the SetMotionX/SetMotionAlpha calls after it belong to it.</summary>
 		public GMotion NextStep( int frames )
 		{
 			Step st = new Step();
@@ -104,6 +82,16 @@ namespace Zenbenia.Unity.Motion
 			Object.Destroy( this );
 		}
 
+		GMotion AddTween( bool isAlpha, float to, float f )
+		{
+			Tween tw = new Tween();
+			tw.isAlpha = isAlpha;
+			tw.to = to;
+			tw.ease = f;
+			_steps[_steps.Count - 1].tweens.Add( tw );
+			return this;
+		}
+
 		void Update()
 		{
 			if( _isDisposed || _target == null )
@@ -115,15 +103,22 @@ namespace Zenbenia.Unity.Motion
 			{
 				foreach( Tween tw in st.tweens )
 				{
-					tw.from = Get( tw.prop );
+					tw.from = tw.isAlpha ? GetAlpha( _target ) : _target.transform.localPosition.x;
 				}
 			}
 			_frame++;
 			float t = (float)_frame / st.frames;
 			foreach( Tween tw in st.tweens )
 			{
-				float e = t + tw.ease * t * ( 1f - t );
-				Set( tw.prop, tw.from + ( tw.to - tw.from ) * e );
+				float v = tw.from + ( tw.to - tw.from ) * ( t + tw.ease * t * ( 1f - t ) );
+				if( tw.isAlpha )
+				{
+					GNGUI.SetAlpha( _target, v );
+				}
+				else
+				{
+					GUnity.SetX( _target, v );
+				}
 			}
 			if( _frame < st.frames )
 			{
@@ -145,31 +140,6 @@ namespace Zenbenia.Unity.Motion
 		void OnDestroy()
 		{
 			__motions.Remove( this );
-		}
-
-		float Get( Prop p )
-		{
-			Transform tr = _target.transform;
-			switch( p )
-			{
-			case Prop.X:		return tr.localPosition.x;
-			case Prop.Y:		return tr.localPosition.y;
-			case Prop.SCALE:	return tr.localScale.x;
-			case Prop.ROTATION:	return tr.localEulerAngles.z;
-			}
-			return GetAlpha( _target );
-		}
-
-		void Set( Prop p, float v )
-		{
-			switch( p )
-			{
-			case Prop.X:		GUnity.SetX( _target, v ); break;
-			case Prop.Y:		GUnity.SetY( _target, v ); break;
-			case Prop.SCALE:	GUnity.SetScales( _target, v ); break;
-			case Prop.ROTATION:	GUnity.SetRotation( _target, v ); break;
-			case Prop.ALPHA:	GNGUI.SetAlpha( _target, v ); break;
-			}
 		}
 
 		/// <summary>The alpha GNGUI.SetAlpha last gave: NGUI panel or widget, else the GMonoBehaviour's.</summary>

@@ -7,19 +7,16 @@ namespace Zenbenia.Unity.Motion
 {
 	/// <summary>
 	/// Motion data read from the &lt;m&gt; children of an XML node, one step each, played in order:
-	/// &lt;m frames="20" ease="0.5" x=".." y=".." alpha=".." scale=".." rotation=".."/&gt; for a
-	/// GMotion (only the attributes given move), dx/dy (units per frame) for a GMotionSlider, power
-	/// (units) for a GMotionVibrate. frames="0" makes a slider or vibration step run until removed.
+	/// &lt;m frames="20" x=".." alpha=".."/&gt; for a GMotion (only the attributes given move),
+	/// dx/dy (units per frame) for a GMotionSlider, power (units) for a GMotionVibrate.
 	/// </summary>
 	public class GMotionDataSet
 	{
-		static readonly string[] __keys = { "x", "y", "alpha", "scale", "rotation", "dx", "dy", "power" };
-		static readonly GMotion.Prop[] __props = { GMotion.Prop.X, GMotion.Prop.Y, GMotion.Prop.ALPHA, GMotion.Prop.SCALE, GMotion.Prop.ROTATION };
+		static readonly string[] __keys = { "x", "alpha", "dx", "dy", "power" };
 
 		public class Step
 		{
 			public int frames;
-			public float ease;
 			public Dictionary<string, float> values = new Dictionary<string, float>();
 
 			public float Get( string key )
@@ -44,10 +41,9 @@ namespace Zenbenia.Unity.Motion
 			{
 				Step st = new Step();
 				st.frames = GXMLConvert.ToInt32( n, "frames" );
-				st.ease = GXMLConvert.ToFloat( n, "ease", 0f );
 				foreach( string key in __keys )
 				{
-					if( n.Attributes != null && n.Attributes[key] != null )
+					if( n.Attributes[key] != null )
 					{
 						st.values[key] = GXMLConvert.ToFloat( n, key, 0f );
 					}
@@ -63,13 +59,14 @@ namespace Zenbenia.Unity.Motion
 			foreach( Step st in data.steps )
 			{
 				m = ( m == null ) ? GMotion.New( target, st.frames, false ) : m.NextStep( st.frames );
-				for( int i = 0; i < __props.Length; i++ )
+				float v;
+				if( st.values.TryGetValue( "x", out v ) )
 				{
-					float v;
-					if( st.values.TryGetValue( __keys[i], out v ) )
-					{
-						m.SetMotion( __props[i], v, st.ease );
-					}
+					m.SetMotionX( v, 0f );
+				}
+				if( st.values.TryGetValue( "alpha", out v ) )
+				{
+					m.SetMotionAlpha( v, 0f );
 				}
 			}
 			return m;

@@ -10,8 +10,7 @@ namespace Zenbenia.Unity.Motion
 	{
 		public static GMotion New( GameObject target, float speedPerFrame, bool destroyAtEnd )
 		{
-			float a = GMotion.GetAlpha( target );
-			int frames = speedPerFrame > 0f ? (int)System.Math.Ceiling( a / speedPerFrame ) : 1;
+			int frames = (int)System.Math.Ceiling( GMotion.GetAlpha( target ) / speedPerFrame );
 			return GMotion.New( target, frames, destroyAtEnd ).SetMotionAlpha( 0f, 0f );
 		}
 	}

@@ -6,8 +6,5 @@ namespace Zenbenia.Unity.Platform
 	/// </summary>
 	public class GGoogleFireBase : GMonoBehaviour
 	{
-		protected GGoogleFireBase() : base()
-		{
-		}
 	}
 }

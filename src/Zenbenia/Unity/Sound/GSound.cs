@@ -10,23 +10,13 @@ namespace Zenbenia.Unity.Sound
 	public class GSound
 	{
 		private AudioSource _source;
-		private string _file;
 		private string _path;
 		private bool _isDisposed;
 
-		internal GSound( GameObject host, string file, string path )
+		internal GSound( GameObject host, string path )
 		{
-			_file = file;
 			_path = path;
-			if( host != null )
-			{
-				_source = host.AddComponent<AudioSource>();
-			}
-		}
-
-		public string file
-		{
-			get { return _file; }
+			_source = host.AddComponent<AudioSource>();
 		}
 
 		public bool loop

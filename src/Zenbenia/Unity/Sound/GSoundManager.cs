@@ -6,22 +6,14 @@ namespace Zenbenia.Unity.Sound
 {
 	/// <summary>
 	/// Sounds are files under defaultPath. One music track plays at a time, looping; effects
-	/// play once, at most MAX_SOUND_CHANNEL together (the oldest is cut), and are dropped when
-	/// they end.
+	/// play once and are dropped when they end.
 	/// </summary>
 	public class GSoundManager : GMonoBehaviour
 	{
-		private const int MAX_SOUND_CHANNEL = 8;
-
 		private string _defaultPath = string.Empty;
 		private GSound _music;
 		private string _musicFile;
-		private float _musicVolume = 1f;
 		private List<GSound> _sounds = new List<GSound>();
-
-		protected GSoundManager() : base()
-		{
-		}
 
 		public string defaultPath
 		{
@@ -34,27 +26,17 @@ namespace Zenbenia.Unity.Sound
 			get { return _musicFile; }
 		}
 
-		public float musicVolume
-		{
-			get { return _musicVolume; }
-		}
-
-		public bool isMusicPlaying
-		{
-			get { return _music != null && _music.isPlaying; }
-		}
-
 		public GSound CreateSound( string file )
 		{
 			if( string.IsNullOrEmpty( file ) ) return null;
-			return new GSound( gameObject, file, Path.Combine( _defaultPath, file ) );
+			return new GSound( gameObject, Path.Combine( _defaultPath, file ) );
 		}
 
 		/// <summary>
 		/// Plays file as the looping music. The same file already playing only takes the new
 		/// volume.
 		/// </summary>
-		public void MusicPlay( string file, float volume = 1 )
+		public void MusicPlay( string file, float volume )
 		{
 			if( string.IsNullOrEmpty( file ) ) return;
 			if( _music != null && _musicFile == file && _music.isPlaying )
@@ -64,9 +46,7 @@ namespace Zenbenia.Unity.Sound
 			}
 			MusicStop();
 			_musicFile = file;
-			_musicVolume = volume;
 			_music = CreateSound( file );
-			if( _music == null ) return;
 			_music.loop = true;
 			_music.volume = volume;
 			_music.Play();
@@ -84,14 +64,13 @@ namespace Zenbenia.Unity.Sound
 
 		public void MusicSetVolume( float v )
 		{
-			_musicVolume = v;
 			if( _music != null )
 			{
 				_music.volume = v;
 			}
 		}
 
-		public void SoundPlay( string file, float volume = 1 )
+		public void SoundPlay( string file, float volume )
 		{
 			GSound s = CreateSound( file );
 			if( s == null ) return;
@@ -104,11 +83,6 @@ namespace Zenbenia.Unity.Sound
 				return;
 			}
 			_sounds.Add( s );
-			while( _sounds.Count > MAX_SOUND_CHANNEL )
-			{
-				_sounds[0].Dispose();
-				_sounds.RemoveAt( 0 );
-			}
 		}
 
 		public override void Update()

@@ -7,16 +7,14 @@ namespace Zenbenia.Unity.SpineUtil
 	/// <summary>
 	/// A Spine object playing one named animation in a loop (the Spine runtime is not part of
 	/// this project: only the timing is kept). Each loop lasts the animation's length in frames
-	/// and ends with "OnTrackComplete" (value: the animation name).
+	/// and ends with "OnTrackComplete".
 	/// </summary>
 	public class GSpine : GMonoBehaviour
 	{
-		public const string EVENT_TRACK_COMPLETE = "OnTrackComplete";
 		const float FPS = 60f;
 
-		public string animate { get; private set; }
-		/// <summary>Frames of one loop, at least 1.</summary>
-		public int frames { get; private set; }
+		// Frames of one loop, at least 1.
+		int _frames;
 		int _frame;
 
 		/// <summary>
@@ -27,50 +25,29 @@ namespace Zenbenia.Unity.SpineUtil
 		{
 			GameObject go = new GameObject( animate );
 			GSpine sp = go.AddComponent<GSpine>();
-			sp.Play( animate, ReadFrames( file, animate ) );
+			sp._frames = System.Math.Max( 1, ReadFrames( file, animate ) );
 			return sp;
-		}
-
-		public void Play( string s_animate, int i_frames )
-		{
-			animate = s_animate;
-			frames = System.Math.Max( 1, i_frames );
-			_frame = 0;
 		}
 
 		public override void Update()
 		{
 			base.Update();
-			if( isDisposed )
-			{
-				return;
-			}
-			if( ++_frame >= frames )
+			if( ++_frame >= _frames )
 			{
 				_frame = 0;
-				dispatchEvent( EVENT_TRACK_COMPLETE, animate );
+				dispatchEvent( "OnTrackComplete" );
 			}
 		}
 
-		/// <summary>Safe after the GameObject was destroyed, and more than once.</summary>
-		public override void Dispose( EventManager evtm = null )
-		{
-			if( isDisposed || this == null )
-			{
-				return;
-			}
-			base.Dispose( evtm );
-		}
-
-		static int ReadFrames( string file, string s_animate )
+		static int ReadFrames( string file, string animate )
 		{
 			try
 			{
-				if( string.IsNullOrEmpty( file ) || !File.Exists( file ) )
+				if( !File.Exists( file ) )
 				{
 					return 0;
 				}
-				JToken anim = JObject.Parse( File.ReadAllText( file ) )["animations"]?[s_animate];
+				JToken anim = JObject.Parse( File.ReadAllText( file ) )["animations"]?[animate];
 				if( anim == null )
 				{
 					return 0;

@@ -77,7 +77,7 @@ namespace Zenbenia.Unity.Talk
 					else
 					{
 						act = new TalkScriptAct( TalkScriptAct.Type.SUB_SCRIPT );
-						act.subscript = player != null ? player.GetSubScript( body ) : null;
+						act.subscript = player.GetSubScript( body );
 					}
 					script_acts.Add( act );
 					continue;

@@ -1,13 +1,15 @@
 using System;
+using System.Reflection;
 using System.Xml;
+using Zenbenia.Unity.Motion;
 using Zenbenia.Xml;
 
 namespace Zenbenia.Unity.Talk
 {
 	/// <summary>
 	/// One row of table_sub_script: a stage command a script line calls by its cd_subID. New picks
-	/// the subclass from the "type" attribute (an SCType name); the other attributes are named like
-	/// the subclass members. DELAY, HIDE_BASE_UI and VIEW_BASE_UI need only this base.
+	/// the subclass from the "type" attribute (an SCType name) and fills every public field from
+	/// the attribute of the same name. DELAY, HIDE_BASE_UI and VIEW_BASE_UI need only this base.
 	/// </summary>
 	public class TalkSubScript
 	{
@@ -22,12 +24,6 @@ namespace Zenbenia.Unity.Talk
 		/// <summary>Frames the script waits after this sub-script.</summary>
 		public int delay { get; private set; }
 
-		protected TalkSubScript( SCType t, XmlNode node )
-		{
-			type = t;
-			delay = GXMLConvert.ToInt32( node, "delay" );
-		}
-
 		/// <summary>
 		/// Null for a missing node or an unknown type, which the player skips.
 		/// </summary>
@@ -38,57 +34,89 @@ namespace Zenbenia.Unity.Talk
 			{
 				return null;
 			}
+			TalkSubScript ss;
 			switch( t )
 			{
-			case SCType.REMOVE:			return new TalkSubScriptObjectRemove( t, node );
-			case SCType.CLEAR_LAYER:	return new TalkSubScriptClearLayer( t, node );
-			case SCType.ADD_CHR:		return new TalkSubScriptAddChr( t, node );
-			case SCType.ADD_IMG:		return new TalkSubScriptAddImg( t, node );
-			case SCType.ADD_SPINE:		return new TalkSubScriptAddSpine( t, node );
-			case SCType.CHANGE_NAME:	return new TalkSubScriptChangeName( t, node );
-			case SCType.SET:			return new TalkSubScriptSet( t, node );
-			case SCType.SET_SKIPABLE:	return new TalkSubScriptSetSkipable( t, node );
-			case SCType.MOTION:			return new TalkSubScriptMotion( t, node );
-			case SCType.MOTION_SLIDER:	return new TalkSubScriptMotionSlider( t, node );
-			case SCType.MOTION_VIBRATE:	return new TalkSubScriptMotionVibrate( t, node );
-			case SCType.SELECTION:		return new TalkSubScriptSelection( t, node );
-			case SCType.RESERVE_IDX:	return new TalkSubScriptReserveIDX( t, node );
-			case SCType.MUSIC:			return new TalkSubScriptMus( t, node );
-			case SCType.SND:			return new TalkSubScriptSnd( t, node );
-			case SCType.MOVIE:			return new TalkSubScriptMovie( t, node );
-			case SCType.BG:				return new TalkSubScriptBG( t, node );
-			case SCType.BG_DIRECT:		return new TalkSubScriptBGDirect( t, node );
-			case SCType.REVERSE:		return new TalkSubScriptReverse( t, node );
-			case SCType.FOCUS:			return new TalkSubScriptFocus( t, node );
-			case SCType.PLACE:			return new TalkSubScriptPlace( t, node );
-			case SCType.CUSTOM:			return new TalkSubScriptCustom( t, node );
+			case SCType.REMOVE:			ss = new TalkSubScriptObjectRemove(); break;
+			case SCType.CLEAR_LAYER:	ss = new TalkSubScriptClearLayer(); break;
+			case SCType.ADD_CHR:		ss = new TalkSubScriptAddChr(); break;
+			case SCType.ADD_IMG:		ss = new TalkSubScriptAddImg(); break;
+			case SCType.ADD_SPINE:		ss = new TalkSubScriptAddSpine(); break;
+			case SCType.CHANGE_NAME:	ss = new TalkSubScriptChangeName(); break;
+			case SCType.SET:			ss = new TalkSubScriptSet(); break;
+			case SCType.SET_SKIPABLE:	ss = new TalkSubScriptSetSkipable(); break;
+			case SCType.MOTION:			ss = new TalkSubScriptMotion(); break;
+			case SCType.MOTION_SLIDER:	ss = new TalkSubScriptMotionSlider(); break;
+			case SCType.MOTION_VIBRATE:	ss = new TalkSubScriptMotionVibrate(); break;
+			case SCType.SELECTION:		ss = new TalkSubScriptSelection(); break;
+			case SCType.RESERVE_IDX:	ss = new TalkSubScriptReserveIDX(); break;
+			case SCType.MUSIC:			ss = new TalkSubScriptMus(); break;
+			case SCType.SND:			ss = new TalkSubScriptSnd(); break;
+			case SCType.MOVIE:			ss = new TalkSubScriptMovie(); break;
+			case SCType.BG:				ss = new TalkSubScriptBG(); break;
+			case SCType.BG_DIRECT:		ss = new TalkSubScriptBGDirect(); break;
+			case SCType.REVERSE:		ss = new TalkSubScriptReverse(); break;
+			case SCType.FOCUS:			ss = new TalkSubScriptFocus(); break;
+			case SCType.PLACE:			ss = new TalkSubScriptPlace(); break;
+			case SCType.CUSTOM:			ss = new TalkSubScriptCustom(); break;
+			default:					ss = new TalkSubScript(); break;
 			}
-			return new TalkSubScript( t, node );
+			ss.type = t;
+			ss.delay = GXMLConvert.ToInt32( node, "delay" );
+			ss.Read( node );
+			return ss;
 		}
 
-		protected static bool Has( XmlNode node, string key )
+		/// <summary>
+		/// A missing attribute keeps the field's initial value. has_k and hasK tell whether
+		/// attribute k is there; lists are "|"-separated; motion data comes from the &lt;m&gt; children.
+		/// </summary>
+		void Read( XmlNode node )
 		{
-			return node.Attributes != null && node.Attributes[key] != null;
-		}
-
-		protected static string Str( XmlNode node, string key )
-		{
-			return GXMLConvert.ToString( node, key );
-		}
-
-		protected static float Float( XmlNode node, string key, float def = 0f )
-		{
-			return GXMLConvert.ToFloat( node, key, def );
-		}
-
-		protected static int Int( XmlNode node, string key, int def = 0 )
-		{
-			return GXMLConvert.ToInt32( node, key, def );
-		}
-
-		protected static bool Bool( XmlNode node, string key, bool def = false )
-		{
-			return Has( node, key ) ? GXMLConvert.ToBoolean( node, key ) : def;
+			foreach( FieldInfo f in GetType().GetFields( BindingFlags.Public | BindingFlags.Instance ) )
+			{
+				string key = f.Name;
+				if( key.StartsWith( "has" ) )
+				{
+					key = key.StartsWith( "has_" ) ? key.Substring( 4 ) : char.ToLowerInvariant( key[3] ) + key.Substring( 4 );
+					f.SetValue( this, node.Attributes[key] != null );
+					continue;
+				}
+				if( f.FieldType == typeof( GMotionDataSet ) )
+				{
+					f.SetValue( this, GMotionDataSet.New( node ) );
+					continue;
+				}
+				if( f.FieldType == typeof( string ) )
+				{
+					f.SetValue( this, GXMLConvert.ToString( node, key ) );
+					continue;
+				}
+				if( node.Attributes[key] == null )
+				{
+					continue;
+				}
+				if( f.FieldType == typeof( int ) )
+				{
+					f.SetValue( this, GXMLConvert.ToInt32( node, key ) );
+				}
+				else if( f.FieldType == typeof( float ) )
+				{
+					f.SetValue( this, GXMLConvert.ToFloat( node, key, 0f ) );
+				}
+				else if( f.FieldType == typeof( bool ) )
+				{
+					f.SetValue( this, GXMLConvert.ToBoolean( node, key ) );
+				}
+				else if( f.FieldType == typeof( string[] ) )
+				{
+					f.SetValue( this, GXMLConvert.ToString( node, key ).Split( '|' ) );
+				}
+				else if( f.FieldType == typeof( int[] ) )
+				{
+					f.SetValue( this, Array.ConvertAll( GXMLConvert.ToString( node, key ).Split( '|' ), s => { int i; int.TryParse( s, out i ); return i; } ) );
+				}
+			}
 		}
 	}
 }

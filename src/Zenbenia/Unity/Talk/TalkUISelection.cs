@@ -6,18 +6,15 @@ namespace Zenbenia.Unity.Talk
 	/// </summary>
 	public class TalkUISelection : GMonoBehaviour
 	{
-		public const string EVENT_SELECT = "OnSelect";
-
 		/// <summary>Script index each option jumps to.</summary>
 		public int[] indexs;
 
 		public void Select( int k )
 		{
-			if( isDisposed || indexs == null || k < 0 || k >= indexs.Length )
+			if( k < indexs.Length )
 			{
-				return;
+				dispatchEvent( "OnSelect", indexs[k] );
 			}
-			dispatchEvent( EVENT_SELECT, indexs[k] );
 		}
 	}
 }
