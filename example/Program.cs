@@ -19,7 +19,7 @@ public static class Program
 		// The engine's part.
 		StandIn.Reset();
 		StandIn.SetScreen( 1920, 1080 );
-		StandIn.RegisterPrefab( CAPlay.PREFAB, BuildCAPlayPrefab );
+		CAPrefabs.RegisterAll();
 
 		// The game's start.
 		CAPlay.InitClass();
@@ -61,19 +61,5 @@ public static class Program
 		Console.WriteLine( string.Format( "haven {0}: size {1}, nyang {2}, food {3}, agents {4}, buildings {5}, ships {6}, items {7}",
 			haven.Id, haven.Size, haven.Nyang, haven.Food, haven.agents.Count, haven.buildings.Count, haven.ships.Count, haven.items.Count ) );
 		return 0;
-	}
-
-	// The Scenes/Login/CAPlay prefab as the asset holds it: CAPlay with its UI root and screen mask.
-	static GameObject BuildCAPlayPrefab()
-	{
-		var go = new GameObject( "CAPlay" );
-		go.SetActive( false );
-		var play = go.AddComponent<CAPlay>();
-		var ui = new GameObject( "UIRoot" );
-		ui.transform.SetParent( go.transform, false );
-		play.root = ui.AddComponent<UIRoot>();
-		play.screen_mask = new GameObject( "screen_mask" );
-		play.screen_mask.transform.SetParent( go.transform, false );
-		return go;
 	}
 }

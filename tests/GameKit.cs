@@ -4,24 +4,13 @@ using CA;
 using UnityEngine;
 using Xunit;
 
-// What the tests do in the engine's place for the game: the CAPlay prefab as the asset holds it,
-// the game started from it, frames stepped until something is done.
+// What the tests do in the engine's place for the game: the prefabs registered, the game started
+// from its CAPlay prefab, frames stepped until something is done.
 static class GameKit
 {
-	public static void RegisterCAPlay()
+	public static void RegisterPrefabs()
 	{
-		StandIn.RegisterPrefab( CAPlay.PREFAB, () =>
-		{
-			var go = new GameObject( "CAPlay" );
-			go.SetActive( false );
-			var play = go.AddComponent<CAPlay>();
-			var ui = new GameObject( "UIRoot" );
-			ui.transform.SetParent( go.transform, false );
-			play.root = ui.AddComponent<UIRoot>();
-			play.screen_mask = new GameObject( "screen_mask" );
-			play.screen_mask.transform.SetParent( go.transform, false );
-			return go;
-		} );
+		CAPrefabs.RegisterAll();
 		// Back-button handlers are kept in a static list for the process; a test starts with none.
 		var list = (System.Collections.IList)typeof( CAPlay ).GetField( "_list_back_button", BindingFlags.NonPublic | BindingFlags.Static ).GetValue( null );
 		list.Clear();
@@ -30,7 +19,7 @@ static class GameKit
 	public static void Boot()
 	{
 		StandIn.Reset();
-		RegisterCAPlay();
+		RegisterPrefabs();
 		CAPlay.InitClass();
 	}
 

@@ -31,7 +31,7 @@ namespace CA.Tests
 		public NetTests()
 		{
 			StandIn.Reset();
-			GameKit.RegisterCAPlay();
+			GameKit.RegisterPrefabs();
 			CAPlay.InitClass();
 			CAText.InitClass( JToken.Parse( @"{ ""text"": [
 				{ ""Key"": ""MSG_SVR_STOP_RESERVE"", ""Value"": ""stop in {0} min until {1}"" },

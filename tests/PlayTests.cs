@@ -38,7 +38,7 @@ public class PlayTests
 	{
 		StandIn.Reset();
 		StandIn.SetScreen( w, h );
-		GameKit.RegisterCAPlay();
+		GameKit.RegisterPrefabs();
 		CAPlay.InitClass();
 		CAPlay first = CAPlay.instance;
 		Assert.NotNull( first );

@@ -28,8 +28,7 @@ namespace CA.Tests
 		public QuestTests()
 		{
 			StandIn.Reset();
-			GameKit.RegisterCAPlay();
-			CAPrefabs.RegisterAll();
+			GameKit.RegisterPrefabs();
 			CAPlay.InitClass();
 			JToken data = JToken.Parse( @"{
 				""app_setting"": [ { ""Key"": ""TidQuestMainEnd"", ""Value"": ""QU_END"" } ],

@@ -4,8 +4,8 @@ using CA.UI;
 namespace CA
 {
 	/// <summary>
-	/// Stands in for the game's prefab assets that the code opens by path
-	/// (GMonoBehaviour.New&lt;T&gt;(path, …)): each builder makes the inactive GameObject the asset
+	/// Stands in for the game's prefab assets that the code opens by path (Resources.Load in
+	/// CAPlay.InitClass, GMonoBehaviour.New&lt;T&gt;(path, …)): each builder makes the inactive GameObject the asset
 	/// holds, components and wired fields included. The host registers them with the engine
 	/// stand-in before the game opens them. Windows the game builds in code are not here.
 	/// </summary>
@@ -13,8 +13,20 @@ namespace CA
 	{
 		public static void RegisterAll()
 		{
+			StandIn.RegisterPrefab( CAPlay.PREFAB, BuildCAPlay );
 			StandIn.RegisterPrefab( PopQuestList.PREFAB, BuildPopQuestList );
 			StandIn.RegisterPrefab( SelectorQuest.PREFAB, BuildSelectorQuest );
+		}
+
+		/// <summary>The game controller: CAPlay with its UI root and screen mask wired.</summary>
+		static GameObject BuildCAPlay()
+		{
+			GameObject go = new GameObject( "CAPlay" );
+			go.SetActive( false );
+			CAPlay play = go.AddComponent<CAPlay>();
+			play.root = CAUIBuild.Child( "UIRoot", go.transform ).AddComponent<UIRoot>();
+			play.screen_mask = CAUIBuild.Child( "screen_mask", go.transform );
+			return go;
 		}
 
 		/// <summary>The quest list window: title, close button and background wired.</summary>
