@@ -14,7 +14,7 @@ namespace CA
 		public override void SetFromServerJS(JToken jt)
 		{
 			base.SetFromServerJS(jt);
-			CAServerJS.ReadEnum(ref ActType, jt, "ActType");
+			CAServerJS.Read(ref ActType, jt, "ActType");
 		}
 	}
 }

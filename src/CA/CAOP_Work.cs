@@ -54,8 +54,8 @@ namespace CA
 		public void SetFromServerJS(JObject jo)
 		{
 			CAServerJS.Read(ref Id, jo, "Id");
-			CAServerJS.ReadEnum(ref WorkerType, jo, "WorkerType");
-			CAServerJS.ReadEnum(ref WorkType, jo, "WorkType");
+			CAServerJS.Read(ref WorkerType, jo, "WorkerType");
+			CAServerJS.Read(ref WorkType, jo, "WorkType");
 			CAServerJS.Read(ref WorkerId, jo, "WorkerId");
 			CAServerJS.Read(ref TargetId, jo, "TargetId");
 			CAServerJS.Read(ref TargetTid, jo, "TargetTid");

@@ -23,10 +23,5 @@ namespace CA
 			v = CAPlay.ParseServerTime(GJSConvert.ToString(jt, name));
 			return true;
 		}
-
-		public static bool ReadEnum<T>(ref T v, JToken jt, string name) where T : struct, Enum
-		{
-			return Read(ref v, jt, name);
-		}
 	}
 }

@@ -30,7 +30,7 @@ namespace CA.ServerData
 			ae.act_type = type;
 			if ( jo == null || !CAServerJS.Read( ref ae.actID, jo, "ActId" ) )
 				return null;
-			if ( !CAServerJS.ReadEnum( ref ae.act_type, jo, "ActType" ) && GJSConvert.NotNull( jo, "ActType" ) || ae.act_type != type )
+			if ( !CAServerJS.Read( ref ae.act_type, jo, "ActType" ) && GJSConvert.NotNull( jo, "ActType" ) || ae.act_type != type )
 				return null;
 			CAServerJS.Read( ref ae.tid, jo, "Tid" );
 			return ae;

@@ -17,7 +17,7 @@ namespace CA.ServerData
 
 		public CASD_HavenMsgServer(JToken jt)
 		{
-			CAServerJS.ReadEnum(ref msgType, jt, "msgType");
+			CAServerJS.Read(ref msgType, jt, "msgType");
 			CAServerJS.Read(ref Title, jt, "Title");
 			CAServerJS.Read(ref Text, jt, "Text");
 			CAServerJS.Read(ref Dt, jt, "Dt");

@@ -41,7 +41,7 @@ namespace CA.Service
 				return false;
 
 			status = STATUS.open;
-			CAServerJS.ReadEnum( ref status, jo, "Status" );
+			CAServerJS.Read( ref status, jo, "Status" );
 			StartDt = CAPlay.ParseServerTime( GJSConvert.ToString( jo, "StartDt" ) );
 			EndDt = CAPlay.ParseServerTime( GJSConvert.ToString( jo, "EndDt" ) );
 			Message = GJSConvert.ToString( jo, "Message" ) ?? string.Empty;
