@@ -85,9 +85,7 @@ public class PlayTests
 		Assert.Same( b, CAPlay.GetNextReward() );
 		Assert.Null( CAPlay.GetNextReward() );
 
-		var cam = new GameObject( "cam" );
-		cam.AddComponent<Camera>();
-		cam.transform.SetParent( CAPlay.instance.transform, false );
+		GameObject cam = Assert.Single( CAPlay.instance.GetComponentsInChildren<Camera>() ).gameObject;
 		CAPlay.ToggleCamera( false );
 		Assert.False( cam.activeSelf );
 		CAPlay.ToggleCamera( true );

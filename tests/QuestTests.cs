@@ -189,6 +189,19 @@ namespace CA.Tests
 		}
 
 		[Fact]
+		public void J22_MenuTalk_FirstOpenTellsTheServerItWasRead()
+		{
+			CAPlayConst.InitClass( JToken.Parse( @"{ ""app_setting"": [ { ""Key"": ""TidScriptMenu_quest"", ""Value"": ""TK_QUEST"" } ] }" ) );
+			LoadHaven();
+			var first = Open();
+			Assert.Equal( "TK_QUEST", (string)Sent( "user/script/set" ).Single()["tid"] );
+
+			first.pop.OnClickClose();
+			Open();
+			Assert.Single( Sent( "user/script/set" ) );
+		}
+
+		[Fact]
 		public void J22_CostNotPayable_AlertAndNothingSent()
 		{
 			LoadHaven();

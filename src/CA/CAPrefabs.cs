@@ -18,13 +18,14 @@ namespace CA
 			StandIn.RegisterPrefab( SelectorQuest.PREFAB, BuildSelectorQuest );
 		}
 
-		/// <summary>The game controller: CAPlay with its UI root and screen mask wired.</summary>
+		/// <summary>The game controller: CAPlay with its UI root, UI camera and screen mask wired.</summary>
 		static GameObject BuildCAPlay()
 		{
 			GameObject go = new GameObject( "CAPlay" );
 			go.SetActive( false );
 			CAPlay play = go.AddComponent<CAPlay>();
 			play.root = CAUIBuild.Child( "UIRoot", go.transform ).AddComponent<UIRoot>();
+			CAUIBuild.Child( "Camera", go.transform ).AddComponent<Camera>();
 			play.screen_mask = CAUIBuild.Child( "screen_mask", go.transform );
 			return go;
 		}

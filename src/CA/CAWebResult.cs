@@ -36,11 +36,13 @@ namespace CA
 		{
 			// b: every caller passes false and nothing tells its meaning; it is accepted and ignored.
 			string msg;
+			JObject jo = result as JObject;
+			JObject jo_err = jo != null ? jo["ERROR"] as JObject : null;
 			if ( result == null )
 			{
 				msg = CAText.Get( "MSG_NETWORK_ERROR" );
 			}
-			else if ( result is JObject jo && jo["ERROR"] is JObject jo_err )
+			else if ( jo_err != null )
 			{
 				msg = jo_err.Value<string>( "Message" );
 				if ( string.IsNullOrEmpty( msg ) )

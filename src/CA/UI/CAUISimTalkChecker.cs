@@ -6,7 +6,7 @@ namespace CA.UI
 {
 	/// <summary>
 	/// Plays a menu's tutorial talk the first time the player opens the menu. Whether a talk was
-	/// read is kept in the prefs ("ScriptRead_&lt;tid&gt;"); a menu without a talk plays nothing.
+	/// read is kept in the prefs ("ScriptRead_&lt;tid&gt;") and sent to the server; a menu without a talk plays nothing.
 	/// </summary>
 	public static class CAUISimTalkChecker
 	{
@@ -19,6 +19,7 @@ namespace CA.UI
 			if ( string.IsNullOrEmpty( tid ) || PlayerPrefs.GetString( PREF_READ + tid, string.Empty ) == "1" )
 				return;
 			PlayerPrefs.SetString( PREF_READ + tid, "1" );
+			CAPlay.net.Req_User_ScriptRead( tid );
 			CATalk.New( tid, false );
 		}
 	}

@@ -33,7 +33,8 @@ namespace Zenbenia.Unity
 
 		public void DisposeCurrentTarget()
 		{
-			if( currentTarget is GMonoBehaviour m )
+			GMonoBehaviour m = currentTarget as GMonoBehaviour;
+			if( m != null )
 			{
 				m.Dispose();
 			}

@@ -47,7 +47,8 @@ namespace Zenbenia.Unity.SpineUtil
 				{
 					return 0;
 				}
-				JToken anim = JObject.Parse( File.ReadAllText( file ) )["animations"]?[animate];
+				JToken anims = JObject.Parse( File.ReadAllText( file ) )["animations"];
+				JToken anim = anims != null ? anims[animate] : null;
 				if( anim == null )
 				{
 					return 0;
