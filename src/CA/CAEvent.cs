@@ -10,13 +10,11 @@ namespace CA
 	public static class CAEvent
 	{
 		/// <summary>
-		/// Appends evt to the batch. Without a batch (a change made outside packet parsing) the
-		/// event goes straight to CAPlay.user, as RemoveReport does.
+		/// Appends evt to the batch.
 		/// </summary>
 		public static void Add(List<GEvent> evt_record, GEvent evt)
 		{
-			if(evt_record != null) evt_record.Add(evt);
-			else if(CAPlay.user != null) CAPlay.user.dispatchEvent(evt);
+			evt_record.Add(evt);
 		}
 	}
 }

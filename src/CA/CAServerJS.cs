@@ -19,9 +19,9 @@ namespace CA
 
 		public static bool Read(ref DateTime v, JToken jt, string name)
 		{
-			if(!GJSConvert.NotNull(jt, name)) return false;
-			v = CAPlay.ParseServerTime(GJSConvert.ToString(jt, name));
-			return true;
+			bool bHas = false;
+			CAPlay.ParseServerTime(ref bHas, ref v, jt, name);
+			return bHas;
 		}
 	}
 }

@@ -77,7 +77,6 @@ namespace CA
 			CAServerJS.Read(ref Score, jt, "Score");
 			CAServerJS.Read(ref ManageTgroups, jt, "ManageTgroups");
 			CAServerJS.Read(ref AddableStat, jt, "AddableStat");
-			ClearStatTotal();
 		}
 
 		/// <summary>

@@ -9,7 +9,8 @@ namespace CA
 	{
 		public string						path		= null;
 		public object						query		= null;
-		public bool							hasQuery	= false;
+		// A request without a query is sent as a plain "{}".
+		public bool							hasQuery	{ get { return query != null; } }
 		public CANet.REQ					req_code	= CANet.REQ.NONE;
 		public bool							isViewLoading	= true;
 		public long							Id_haven	= 0;
@@ -20,8 +21,6 @@ namespace CA
 		{
 			this.path = path;
 			this.query = query;
-			// A request without a query is sent as a plain "{}".
-			this.hasQuery = query != null;
 			this.req_code = req_code;
 			this.isViewLoading = isViewLoading;
 			this.Id_haven = Id_haven;

@@ -12,13 +12,9 @@ namespace CA.UI
 		/// </summary>
 		public static CAButton New( string name, Transform parent, float x, float y, float width, float height, string text )
 		{
-			GameObject go = new GameObject( name );
-			if ( parent != null )
-				go.transform.SetParent( parent, false );
-			go.transform.localPosition = new Vector3( x, y, 0 );
-			CAButton btn = go.AddComponent<CAButton>();
+			CAButton btn = CAUIBuild.Child( name, parent, x, y ).AddComponent<CAButton>();
 			btn.SetSize( width, height );
-			CAUIBuild.Label( "lb_text", go.transform, 0, 0, text );
+			CAUIBuild.Label( "lb_text", btn.transform, 0, 0, text );
 			return btn;
 		}
 	}

@@ -16,10 +16,8 @@ namespace CA.UI
 		List<CAPopIcon>		_icons		= new List<CAPopIcon>();
 
 		/// <summary>USER_ITEM_SIMPLE, the one style there is: icons with their counts.</summary>
-		public CAPopFactory( string title, string msg, POP_ICONS icons )
+		public CAPopFactory( string title, string msg, POP_ICONS icons ) : this( title, msg, ICON_SIZE_DEFAULT )
 		{
-			_title = title;
-			_msg = msg;
 		}
 
 		/// <summary>Icons of iconSize pixels (the server's popups use small ones).</summary>

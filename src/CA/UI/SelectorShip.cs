@@ -71,17 +71,22 @@ namespace CA.UI
 			{
 				int crew = haven.GetAgentsInShip( sh ).Count;
 				CAButton btn = AddItem( "ship_" + sh.Id, _list_root, 400, string.Format( "{0} ({1})", CAText.Get( sh.Tid ), crew ), () => { SelectShip( sh ); } );
-				btn.enabled = IsPickable( sh );
+				btn.enabled = CrewFits( crew );
 			}
 		}
 
-		// Listed, and its crew within AgentMin..LimitAgent.
+		// Listed, and its crew fits.
 		bool IsPickable( CAUO_Ship sh )
 		{
 			CAHaven haven = CAPlay.GetHaven( _Id_Haven );
 			if ( haven == null || !_ships.Contains( sh ) )
 				return false;
-			int crew = haven.GetAgentsInShip( sh ).Count;
+			return CrewFits( haven.GetAgentsInShip( sh ).Count );
+		}
+
+		// A crew within AgentMin..LimitAgent (no upper limit when LimitAgent <= 0).
+		bool CrewFits( int crew )
+		{
 			return crew >= AgentMin && ( LimitAgent <= 0 || crew <= LimitAgent );
 		}
 

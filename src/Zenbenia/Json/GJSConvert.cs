@@ -86,10 +86,9 @@ namespace Zenbenia.Json
 		/// </summary>
 		public static bool To<T>( ref T v, JToken jt, string name, bool bKeepWhenNull )
 		{
-			JObject jo = jt as JObject;
-			if( jo == null || name == null || !jo.ContainsKey( name ) ) return false;
+			if( !Has( jt, name ) ) return false;
 			T nv;
-			if( TryConvert<T>( jo[name], out nv ) )
+			if( TryConvert<T>( Member( jt, name ), out nv ) )
 			{
 				v = nv;
 				return true;

@@ -30,7 +30,6 @@ namespace Zenbenia.Unity
 		private EventDispatcher _dispatcher;
 		private EventManager _eventManager = new EventManager();
 		private bool _isDisposed;
-		private float _alpha = 1f;
 		protected Color _color = new Color( 1f, 1f, 1f, 1f );
 
 		public GScreenArea areaGTouch;
@@ -59,12 +58,12 @@ namespace Zenbenia.Unity
 
 		public float alpha
 		{
-			get { return _alpha; }
+			get { return _color.a; }
 		}
 
 		public float aly
 		{
-			get { return _alpha; }
+			get { return _color.a; }
 		}
 
 		//------------------------------------------------------------
@@ -155,11 +154,10 @@ namespace Zenbenia.Unity
 		/// </summary>
 		public virtual void SetAlpha( float value, bool bWithUIWidget = true )
 		{
-			_alpha = value;
 			_color.a = value;
 			if( bWithUIWidget )
 			{
-				SetAlphaOfUIRect( value );
+				GNGUI.SetAlphaOfUIRect( gameObject, value );
 			}
 		}
 
@@ -170,7 +168,6 @@ namespace Zenbenia.Unity
 		public virtual void SetColor( Color value, bool bWithUIWidget = true )
 		{
 			_color = value;
-			_alpha = value.a;
 			if( bWithUIWidget )
 			{
 				UIWidget w = GetComponent<UIWidget>();
@@ -178,14 +175,6 @@ namespace Zenbenia.Unity
 				UIPanel p = GetComponent<UIPanel>();
 				if( p != null ) p.alpha = value.a;
 			}
-		}
-
-		private void SetAlphaOfUIRect( float value )
-		{
-			UIWidget w = GetComponent<UIWidget>();
-			if( w != null ) w.alpha = value;
-			UIPanel p = GetComponent<UIPanel>();
-			if( p != null ) p.alpha = value;
 		}
 
 		//------------------------------------------------------------

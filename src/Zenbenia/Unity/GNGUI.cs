@@ -23,12 +23,18 @@ namespace Zenbenia.Unity
 		public static void SetAlpha( GameObject go, float a )
 		{
 			if( go == null ) return;
+			SetAlphaOfUIRect( go, a );
+			GMonoBehaviour m = go.GetComponent<GMonoBehaviour>();
+			if( m != null ) m.SetAlpha( a, false );
+		}
+
+		/// <summary>Sets the alpha of the object's NGUI widget and panel only.</summary>
+		internal static void SetAlphaOfUIRect( GameObject go, float a )
+		{
 			UIWidget w = go.GetComponent<UIWidget>();
 			if( w != null ) w.alpha = a;
 			UIPanel p = go.GetComponent<UIPanel>();
 			if( p != null ) p.alpha = a;
-			GMonoBehaviour m = go.GetComponent<GMonoBehaviour>();
-			if( m != null ) m.SetAlpha( a, false );
 		}
 
 		/// <summary>

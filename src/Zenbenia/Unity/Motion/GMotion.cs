@@ -25,7 +25,6 @@ namespace Zenbenia.Unity.Motion
 
 		static List<GMotion> __motions = new List<GMotion>();
 
-		GameObject _target;
 		bool _destroyTargetAtEnd;
 		List<Step> _steps = new List<Step>();
 		int _step;
@@ -35,7 +34,6 @@ namespace Zenbenia.Unity.Motion
 		public static GMotion New( GameObject target, int frames, bool destroyTargetAtEnd )
 		{
 			GMotion m = target.AddComponent<GMotion>();
-			m._target = target;
 			m._destroyTargetAtEnd = destroyTargetAtEnd;
 			m.NextStep( frames );
 			__motions.Add( m );
@@ -45,7 +43,7 @@ namespace Zenbenia.Unity.Motion
 		/// <summary>Stops every motion running on the object (it stays where they left it).</summary>
 		public static void RemoveAllMotion( GameObject target )
 		{
-			foreach( GMotion m in __motions.FindAll( m => m._target == target ) )
+			foreach( GMotion m in __motions.FindAll( m => m.gameObject == target ) )
 			{
 				m.Dispose();
 			}
@@ -94,7 +92,7 @@ namespace Zenbenia.Unity.Motion
 
 		void Update()
 		{
-			if( _isDisposed || _target == null )
+			if( _isDisposed )
 			{
 				return;
 			}
@@ -103,7 +101,7 @@ namespace Zenbenia.Unity.Motion
 			{
 				foreach( Tween tw in st.tweens )
 				{
-					tw.from = tw.isAlpha ? GetAlpha( _target ) : _target.transform.localPosition.x;
+					tw.from = tw.isAlpha ? GetAlpha( gameObject ) : transform.localPosition.x;
 				}
 			}
 			_frame++;
@@ -113,11 +111,11 @@ namespace Zenbenia.Unity.Motion
 				float v = tw.from + ( tw.to - tw.from ) * ( t + tw.ease * t * ( 1f - t ) );
 				if( tw.isAlpha )
 				{
-					GNGUI.SetAlpha( _target, v );
+					GNGUI.SetAlpha( gameObject, v );
 				}
 				else
 				{
-					GUnity.SetX( _target, v );
+					GUnity.SetX( gameObject, v );
 				}
 			}
 			if( _frame < st.frames )
@@ -128,7 +126,7 @@ namespace Zenbenia.Unity.Motion
 			_step++;
 			if( _step >= _steps.Count )
 			{
-				GameObject target = _target;
+				GameObject target = gameObject;
 				Dispose();
 				if( _destroyTargetAtEnd )
 				{

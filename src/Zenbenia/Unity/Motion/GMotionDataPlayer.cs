@@ -6,7 +6,7 @@ namespace Zenbenia.Unity.Motion
 	/// Base of GMotionSlider and GMotionVibrate: runs the steps of a GMotionDataSet, one Move a
 	/// frame, as a component of its object, and removes itself after the last step.
 	/// </summary>
-	public abstract class GMotionDataPlayer : GMonoBehaviour
+	public abstract class GMotionDataPlayer : MonoBehaviour
 	{
 		GMotionDataSet _data;
 		int _step;
@@ -21,9 +21,8 @@ namespace Zenbenia.Unity.Motion
 
 		protected abstract void Move( GMotionDataSet.Step st );
 
-		public override void Update()
+		void Update()
 		{
-			base.Update();
 			GMotionDataSet.Step st = _data.steps[_step];
 			Move( st );
 			if( ++_frame >= st.frames )
