@@ -17,7 +17,6 @@ public static class Program
 		}
 
 		// The engine's part.
-		StandIn.Reset();
 		StandIn.SetScreen( 1920, 1080 );
 		CAPrefabs.RegisterAll();
 

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using CA;
+using CA.UI;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +24,12 @@ static class GameKit
 		StandIn.Reset();
 		RegisterPrefabs();
 		CAPlay.InitClass();
+	}
+
+	// The message windows open under the UI root.
+	public static List<PopBasic> OpenPops()
+	{
+		return CAPlay.trans.GetComponentsInChildren<PopBasic>().Where( p => !p.isDisposed ).ToList();
 	}
 
 	public static void StepUntil( Func<bool> cond, int maxFrames = 3000 )

@@ -43,7 +43,7 @@ public class HavenTests
 					'require': { 'PriceNyang': 100, 'PriceRefine': [ 5, 5, 5, 5 ] } },
 				{ 'Tid': 'CBOK', 'ResultTid': 'BDSTO1', 'Tier': 2, 'build_tgroup_work': 'BUILDER', 'MinBdLv': 1,
 					'require': { 'PriceNyang': 100, 'PriceSphere': 50, 'PriceMaTidCount': [ { 'tid': 'IM001', 'count': 7 } ] } } ]
-		}".Replace( '\'', '"' ) );
+		}" );
 	}
 
 	// The first reply: user, haven, storage, agents, buildings, items (one equip), a ship, works.
@@ -68,7 +68,7 @@ public class HavenTests
 				{ 'Id': 41, 'WorkerType': 'BUILDER', 'WorkType': 'NEW', 'WorkerId': 22, 'TargetTid': 'CBOK' },
 				{ 'Id': 42, 'WorkerType': WTMED, 'WorkType': 'CURE', 'WorkerId': 23, 'TargetId': 2 },
 				{ 'Id': 43, 'WorkerType': 'AGENT_MEDICAL', 'WorkType': 'CURE_2', 'WorkerId': 23, 'TargetId': 77 } ]
-		}".Replace( '\'', '"' ).Replace( "UPD", Hex( NOW ) ).Replace( "END", Hex( NOW.AddMinutes( 5 ) ) )
+		}".Replace( "UPD", Hex( NOW ) ).Replace( "END", Hex( NOW.AddMinutes( 5 ) ) )
 			.Replace( "WTMED", ( (int)CONSTANT.WORKER_TYPE.AGENT_MEDICAL ).ToString() ) );
 	}
 
@@ -102,7 +102,7 @@ public class HavenTests
 		return seen;
 	}
 
-	static JObject Json( string s ) { return JObject.Parse( s.Replace( '\'', '"' ) ); }
+	static JObject Json( string s ) { return JObject.Parse( s ); }
 
 	[Fact]
 	public void J16_FirstReplyBuildsUserAndHaven()

@@ -30,9 +30,7 @@ namespace CA.Tests
 
 		public NetTests()
 		{
-			StandIn.Reset();
-			GameKit.RegisterPrefabs();
-			CAPlay.InitClass();
+			GameKit.Boot();
 			CAText.InitClass( JToken.Parse( @"{ ""text"": [
 				{ ""Key"": ""MSG_SVR_STOP_RESERVE"", ""Value"": ""stop in {0} min until {1}"" },
 				{ ""Key"": ""MSG_SVR_STOP"", ""Value"": ""stopped until {0}: {1}"" } ] }" ) );
@@ -54,21 +52,6 @@ namespace CA.Tests
 			StandIn.Reset();
 		}
 
-		int RequestCount()
-		{
-			lock ( _svr.requests ) return _svr.requests.Count;
-		}
-
-		(string path, JObject query, Dictionary<string, string> headers) Request( int i )
-		{
-			lock ( _svr.requests ) return _svr.requests[i];
-		}
-
-		static List<PopBasic> OpenPops()
-		{
-			return CAPlay.trans.GetComponentsInChildren<PopBasic>().Where( p => !p.isDisposed ).ToList();
-		}
-
 		static string Decrypt( string s )
 		{
 			return new Encryptor().AESDecrypt128( s, TOKEN, USER_ID.ToString(), System.Security.Cryptography.CipherMode.CBC, System.Security.Cryptography.PaddingMode.PKCS7, 128 );
@@ -87,7 +70,7 @@ namespace CA.Tests
 				var wr = e.GetValue<CAWebResult>();
 				responses.Add( wr.request_code );
 				if ( responses.Count == 1 )
-					sentAtFirstAnswer = RequestCount();
+					sentAtFirstAnswer = _svr.Requests().Length;
 			});
 			CAWebResult renamed = null;
 			CAPlay.net.Req_User_Get( null );
@@ -99,9 +82,9 @@ namespace CA.Tests
 
 			Assert.Equal( new[] { CANet.REQ.USER_GET, CANet.REQ.USER_CHANGE_NAME }, responses );
 			Assert.Equal( 1, sentAtFirstAnswer );
-			Assert.Equal( 2, RequestCount() );
+			Assert.Equal( 2, _svr.Requests().Length );
 
-			var first = Request( 0 );
+			var first = _svr.Requests()[0];
 			Assert.Equal( "user/info", first.path );
 			Assert.Equal( 1417, (int)first.query["clientVersion"] );
 			Assert.False( string.IsNullOrEmpty( (string)first.query["tick"] ) );
@@ -110,7 +93,7 @@ namespace CA.Tests
 			Assert.Equal( CAPlay.view_haven_Id.ToString(), Decrypt( first.headers["CA-HolId"] ) );
 			Assert.StartsWith( "application/json", first.headers["Content-Type"] );
 
-			var second = Request( 1 );
+			var second = _svr.Requests()[1];
 			Assert.Equal( "user/rename", second.path );
 			Assert.Equal( "neo", (string)second.query["name"] );
 
@@ -130,22 +113,22 @@ namespace CA.Tests
 				""POPUP"": [ { ""Message"": ""popup one"", ""Sphere"": 3 }, { ""Message"": ""popup two"" } ] }" ) );
 			bool answered = false;
 			CAPlay.net.Req_User_NameChange( "neo" ).Add( ( wr ) => { answered = true; } );
-			GameKit.StepUntil( () => answered && OpenPops().Count > 0 );
+			GameKit.StepUntil( () => answered && GameKit.OpenPops().Count > 0 );
 
 			Assert.Equal( new[] { "first toast", "second toast" }, CAToast.list.Select( t => t.lb_msg.text ) );
 
-			var pops = OpenPops();
+			var pops = GameKit.OpenPops();
 			Assert.Single( pops );
 			Assert.Equal( "popup one", pops[0].lb_msg.text );
 			Assert.Contains( pops[0].icons, ic => ic.tid == "sphere" && ic.count == 3 );
 
 			// The second opens when the first closes.
 			pops[0].OnOK();
-			pops = OpenPops();
+			pops = GameKit.OpenPops();
 			Assert.Single( pops );
 			Assert.Equal( "popup two", pops[0].lb_msg.text );
 			pops[0].OnOK();
-			Assert.Empty( OpenPops() );
+			Assert.Empty( GameKit.OpenPops() );
 
 			// A toast closes itself after its frames.
 			StandIn.Step( 241 );
@@ -160,12 +143,12 @@ namespace CA.Tests
 				""StartDt"": ""edf067c80"", ""EndDt"": ""edf068a90"", ""Message"": ""maintenance"" } }" ) );
 			bool called = false;
 			CAPlay.net.Req_User_NameChange( "neo" ).Add( ( wr ) => { called = true; } );
-			GameKit.StepUntil( () => OpenPops().Count > 0 );
+			GameKit.StepUntil( () => GameKit.OpenPops().Count > 0 );
 			StandIn.Step( 3 );
 
 			Assert.False( called );
 			Assert.Equal( CASvr_ServiceStatus.STATUS.stop, CAPlay.svr_status.status );
-			var pop = OpenPops().Single();
+			var pop = GameKit.OpenPops().Single();
 			Assert.Equal( "stopped until " + CAPlay.svr_status.EndDtAsText + ": maintenance", pop.lb_msg.text );
 			Assert.Equal( new DateTime( 2025, 1, 1, 1, 0, 0, DateTimeKind.Utc ), CAPlay.svr_status.EndDt );
 		}
@@ -182,7 +165,7 @@ namespace CA.Tests
 
 			Assert.Equal( CASvr_ServiceStatus.STATUS.stop_reserve, CAPlay.svr_status.status );
 			Assert.Equal( "stop in 90 min until " + CAPlay.svr_status.EndDtAsText, CAToast.list.Single().lb_msg.text );
-			Assert.Empty( OpenPops() );
+			Assert.Empty( GameKit.OpenPops() );
 		}
 
 		[Fact]
@@ -193,9 +176,9 @@ namespace CA.Tests
 			CAPlay.net.Req_User_NameChange( "neo" ).Add( ( wr ) => { res = wr; } );
 			GameKit.StepUntil( () => res != null );
 
-			Assert.Empty( OpenPops() );
+			Assert.Empty( GameKit.OpenPops() );
 			Assert.True( res.CheckError( true, false ) );
-			Assert.Equal( "name taken", OpenPops().Single().lb_msg.text );
+			Assert.Equal( "name taken", GameKit.OpenPops().Single().lb_msg.text );
 
 			// A reply that never came (nothing listens there) is an error too.
 			var none = new CAWebResult( null, CANet.REQ.USER_GET, string.Empty );
@@ -216,8 +199,8 @@ namespace CA.Tests
 
 			Assert.True( JToken.DeepEquals( JToken.Parse( @"{ ""stage"": 1, ""mobs"": [ ""a"", ""b"" ] }" ), JToken.Parse( got[0] ) ) );
 			Assert.Equal( string.Empty, got[1] );
-			Assert.Equal( "file/actdata", Request( 0 ).path );
-			Assert.Equal( "quest/stage1.json", (string)Request( 0 ).query["path"] );
+			Assert.Equal( "file/actdata", _svr.Requests()[0].path );
+			Assert.Equal( "quest/stage1.json", (string)_svr.Requests()[0].query["path"] );
 		}
 
 		[Fact]

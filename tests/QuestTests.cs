@@ -27,9 +27,7 @@ namespace CA.Tests
 
 		public QuestTests()
 		{
-			StandIn.Reset();
-			GameKit.RegisterPrefabs();
-			CAPlay.InitClass();
+			GameKit.Boot();
 			JToken data = JToken.Parse( @"{
 				""app_setting"": [ { ""Key"": ""TidQuestMainEnd"", ""Value"": ""QU_END"" } ],
 				""text"": [ { ""Key"": ""POP_TITLE_QUEST_SELECT_SHIP"", ""Value"": ""Ships for {0}"" } ],
@@ -105,14 +103,9 @@ namespace CA.Tests
 			return owner.GetComponentsInChildren<CAButton>().Select( b => b.name ).OrderBy( n => n );
 		}
 
-		static List<PopBasic> Pops()
-		{
-			return CAPlay.trans.GetComponentsInChildren<PopBasic>().Where( p => !p.isDisposed ).ToList();
-		}
-
 		List<JObject> Sent( string path )
 		{
-			lock ( _svr.requests ) return _svr.requests.Where( r => r.path == path ).Select( r => r.query ).ToList();
+			return _svr.Requests().Where( r => r.path == path ).Select( r => r.query ).ToList();
 		}
 
 		// Steps a few frames and the round trip of a request that should not exist.
@@ -172,9 +165,9 @@ namespace CA.Tests
 
 			// The main-end quest (TidQuestMainEnd of the settings) only tells so.
 			Click( sel, "quest_QU_END" );
-			Assert.Equal( "MSG_QUEST_MAIN_END", Pops().Single().lb_msg.text );
+			Assert.Equal( "MSG_QUEST_MAIN_END", GameKit.OpenPops().Single().lb_msg.text );
 			Assert.Null( ShipSelector( pop ) );
-			Pops().Single().OnOK();
+			GameKit.OpenPops().Single().OnOK();
 
 			Click( sel, "quest_QU_NOACT" );
 			Assert.Null( ShipSelector( pop ) );
@@ -210,7 +203,7 @@ namespace CA.Tests
 			Click( sel, "quest_QU_DEAR" );
 			Idle();
 
-			var alert = Pops().Single();
+			var alert = GameKit.OpenPops().Single();
 			Assert.Equal( "TITLE_ACT_CANNOT_START", alert.lb_title.text );
 			Assert.False( alert.isConfirm );
 			Assert.Contains( alert.icons, ic => ic.tid == "sphere" && ic.count == 1000 );
@@ -230,7 +223,7 @@ namespace CA.Tests
 			Click( sel, "quest_QU_AG" );
 			Click( ShipSelector( pop ), "ship_101" );
 			Idle();
-			var alert = Pops().Single();
+			var alert = GameKit.OpenPops().Single();
 			Assert.Equal( "MSG_CANNOT_START_QUEST_NEED_AGENT", alert.lb_msg.text );
 			Assert.Equal( new[] { "AG_B" }, alert.icons.Select( ic => ic.tid ) );
 			Assert.Empty( Sent( START_PATH ) );
@@ -255,28 +248,28 @@ namespace CA.Tests
 			Click( sel, "quest_QU_HARD" );
 			Click( ShipSelector( pop ), "ship_101" );
 
-			var inven = Pops().Single();
+			var inven = GameKit.OpenPops().Single();
 			Assert.True( inven.isConfirm );
 			Assert.Equal( "TITLE_CONFIRM_QUEST_INVEN_FULL", inven.lb_title.text );
 			Assert.NotNull( inven.tx_chr );
 			inven.OnYes();
 
 			// 95 held + 10 > 100; IM_NEW is not held, so not listed.
-			var stack = Pops().Single();
+			var stack = GameKit.OpenPops().Single();
 			Assert.Equal( "TITLE_CONFIRM_QUEST_USER_ITEM_FULL", stack.lb_title.text );
 			Assert.Equal( new[] { "IM_GEM" }, stack.icons.Select( ic => ic.tid ) );
 			Assert.Equal( 10, stack.icons[0].count );
 			stack.OnYes();
 
 			// Ship 101 has power 500 < 900.
-			var power = Pops().Single();
+			var power = GameKit.OpenPops().Single();
 			Assert.Equal( "TITLE_CONFIRM_QUEST_TO_HARD", power.lb_title.text );
 			Idle();
 			Assert.Empty( Sent( START_PATH ) );
 			power.OnYes();
 
 			GameKit.StepUntil( () => CAPlay.preparedActID == 55 );
-			Assert.Empty( Pops() );
+			Assert.Empty( GameKit.OpenPops() );
 			Assert.Single( Sent( START_PATH ) );
 		}
 
@@ -287,9 +280,9 @@ namespace CA.Tests
 			var (pop, sel) = Open( @"{ ""Tid"": ""QU_HARD"", ""Name"": ""Hard"", ""BattleScore"": 900 }" );
 			Click( sel, "quest_QU_HARD" );
 			Click( ShipSelector( pop ), "ship_102" );
-			Pops().Single().OnNo();
+			GameKit.OpenPops().Single().OnNo();
 			Idle();
-			Assert.Empty( Pops() );
+			Assert.Empty( GameKit.OpenPops() );
 			Assert.Empty( Sent( START_PATH ) );
 		}
 
@@ -323,9 +316,9 @@ namespace CA.Tests
 
 			Click( sel, "quest_QU_1" );
 			Click( ShipSelector( pop ), "ship_101" );
-			GameKit.StepUntil( () => Pops().Count == 1 );
-			Assert.Equal( "busy", Pops().Single().lb_msg.text );
-			Pops().Single().OnOK();
+			GameKit.StepUntil( () => GameKit.OpenPops().Count == 1 );
+			Assert.Equal( "busy", GameKit.OpenPops().Single().lb_msg.text );
+			GameKit.OpenPops().Single().OnOK();
 
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ACT_ENTER"": { ""ActType"": ""quest"", ""ActId"": 77, ""Tid"": ""QU_1"" } }" ) );
 			Click( ShipSelector( pop ), "ship_101" );

@@ -42,11 +42,7 @@ public class TalkTests
 	static void Tap( Component talk, string name )
 	{
 		Vector3 p = Find( talk, name ).transform.position;
-		float x = p.x + Screen.width / 2f, y = p.y + Screen.height / 2f;
-		StandIn.SetPointer( true, x, y );
-		StandIn.Step();
-		StandIn.SetPointer( false, x, y );
-		StandIn.Step();
+		ZenbeniaTests.Kit.Tap( p.x, p.y );
 	}
 
 	[Fact]

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 using Zenbenia.Unity;
@@ -27,17 +26,6 @@ namespace ZenbeniaTests
 			StandIn.Step();
 			Pointer( false, stageX, stageY );
 			StandIn.Step();
-		}
-
-		// Steps frames until cond holds; worker threads get a moment between frames.
-		public static void StepUntil( Func<bool> cond, int maxFrames = 2000 )
-		{
-			for( int i = 0; i < maxFrames && !cond(); i++ )
-			{
-				StandIn.Step();
-				Thread.Sleep( 1 );
-			}
-			Assert.True( cond() );
 		}
 
 		public static void Near( Color expected, Color actual, float eps = 1e-3f )

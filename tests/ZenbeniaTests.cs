@@ -282,7 +282,7 @@ namespace ZenbeniaTests
 			var events = new List<string>();
 			cap.addEventListener( GScreenCaptureBlur.EVENT_JOB_START, e => events.Add( e.type ) );
 			cap.addEventListener( GScreenCaptureBlur.EVENT_JOB_END, e => events.Add( e.type ) );
-			Kit.StepUntil( () => events.Count == 2 );
+			GameKit.StepUntil( () => events.Count == 2 );
 			Assert.Equal( new[] { "OnJobStart", "OnJobEnd" }, events );
 
 			UITexture ui = cap.GetComponent<UITexture>();
@@ -310,7 +310,7 @@ namespace ZenbeniaTests
 			string png = Kit.Png( "t.png", 3, 2, Rgba );
 			GTextureObject to = GTextureObject.NewWith( new GLoaderTexture( png ), "pic", 10, true );
 			Assert.Equal( 0.1f, to.sprite_object.transform.localScale.x, 5 );
-			Kit.StepUntil( () => to.hasTextureSet );
+			GameKit.StepUntil( () => to.hasTextureSet );
 			Assert.Equal( 3, to.width );
 			Assert.Equal( 2, to.height );
 			Texture2D tx = to.sprite_renderer.sprite.texture;
@@ -325,7 +325,7 @@ namespace ZenbeniaTests
 
 			// Missing art loads as a blank 2x2 placeholder.
 			GTextureObject none = GTextureObject.NewWith( new GLoaderTexture( Path.Combine( Application.persistentDataPath, "none.png" ) ) );
-			Kit.StepUntil( () => none.hasTextureSet );
+			GameKit.StepUntil( () => none.hasTextureSet );
 			Assert.Equal( 2, none.width );
 			Assert.All( none.sprite_renderer.sprite.texture.GetPixels(), c => Assert.Equal( 0f, c.a ) );
 		}
@@ -337,7 +337,7 @@ namespace ZenbeniaTests
 			string png = Kit.Png( "m.png", 4, 2, Rgba );
 			var loader = new GLoaderTexture( png );
 			GMesh2D m = GMesh2D.NewWith( loader, "mesh", 2 );
-			Kit.StepUntil( () => m.hasTextureSet );
+			GameKit.StepUntil( () => m.hasTextureSet );
 			Assert.Equal( 4, m.width );
 			Assert.Equal( 2, m.height );
 			Assert.Same( loader.texture, m.mesh_renderer.material.mainTexture );
@@ -363,7 +363,7 @@ namespace ZenbeniaTests
 			var events = new List<string>();
 			cake.addEventListener( GCake.EVENT_MOTION_GRAVITY, e => events.Add( e.type ) );
 			cake.addEventListener( GCake.EVENT_MOTION_ACC, e => events.Add( e.type ) );
-			Kit.StepUntil( () => cake.hasTextureSet );
+			GameKit.StepUntil( () => cake.hasTextureSet );
 			// 40x20 in cells of 10: 4x2 cells, 5x3 vertices.
 			Assert.Equal( 15, cake.count_vertex );
 			StandIn.Step();
@@ -377,10 +377,7 @@ namespace ZenbeniaTests
 			cake.ExcuteSoftBrush( xml.DocumentElement, "brush" );
 
 			// A tap on the picture's centre pulls the soft vertex (10,10), 10 away, onto it.
-			Kit.Pointer( true, 0, 0 );
-			StandIn.Step();
-			Kit.Pointer( false, 0, 0 );
-			StandIn.Step();
+			Kit.Tap( 0, 0 );
 			int v10 = 1 * 5 + 1;
 			Assert.Equal( 20f, mesh.vertices[v10].x, 3 );
 			Assert.Equal( new[] { "OnMotionGravity" }, events );

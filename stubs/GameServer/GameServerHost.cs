@@ -19,16 +19,20 @@ namespace GameServer
 {
 	/// <summary>
 	/// The server stand-in, in process. Requests are served one at a time on a thread of its own.
-	/// A request is added to `requests` before it is answered; lock `requests` to read it while the
-	/// client may still send.
+	/// A request is recorded before it is answered; Requests() gives a copy of those recorded so far.
 	/// </summary>
 	public class GameServerHost : IDisposable
 	{
 		const string FILE_ACTDATA = "file/actdata";
 		const string FILE_ACTDATAS = "file/actdatas";
 
-		public readonly List<(string path, JObject query, Dictionary<string, string> headers)> requests = new List<(string path, JObject query, Dictionary<string, string> headers)>();
+		readonly List<(string path, JObject query, Dictionary<string, string> headers)> _requests = new List<(string path, JObject query, Dictionary<string, string> headers)>();
 		public string url { get; private set; }
+
+		public (string path, JObject query, Dictionary<string, string> headers)[] Requests()
+		{
+			lock(_requests) return _requests.ToArray();
+		}
 
 		readonly Dictionary<string, JObject> _responses = new Dictionary<string, JObject>();
 		readonly string _actDataFolder;
@@ -137,7 +141,7 @@ namespace GameServer
 				}
 			}
 			Console.WriteLine(string.Format("POST /{0} {1}", path, query == null ? "{}" : query.ToString(Formatting.None)));
-			lock(requests) requests.Add((path, query, headers));
+			lock(_requests) _requests.Add((path, query, headers));
 
 			if(path == FILE_ACTDATA || path == FILE_ACTDATAS)
 			{
@@ -145,15 +149,15 @@ namespace GameServer
 				return;
 			}
 
-			JObject response;
+			string text;
 			lock(_responses)
 			{
-				if(!_responses.TryGetValue(path, out response)) response = new JObject();
-				response = (JObject)response.DeepClone();
+				JObject response;
+				text = _responses.TryGetValue(path, out response) ? response.ToString(Formatting.None) : "{}";
 			}
 			// The client decrypts with (token, userId) when it holds a token, else with ("0", "0").
 			string rkey = string.IsNullOrEmpty(key) ? "0" : key, riv = string.IsNullOrEmpty(key) ? "0" : iv;
-			var enc = new JObject { ["Enc"] = _enc.AESEncrypt128(response.ToString(Formatting.None), rkey, riv, CipherMode.CBC, PaddingMode.PKCS7, 128) };
+			var enc = new JObject { ["Enc"] = _enc.AESEncrypt128(text, rkey, riv, CipherMode.CBC, PaddingMode.PKCS7, 128) };
 			Answer(ctx, 200, Encoding.UTF8.GetBytes(enc.ToString(Formatting.None)));
 		}
 

@@ -35,13 +35,11 @@ namespace UnityEngine
 		{
 			shader = source.shader;
 			mainTexture = source.mainTexture;
-			color = source.color;
 			name = source.name + " (Instance)";
 		}
 
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	// Setters copy the arrays and getters return copies, as in Unity.
@@ -89,18 +87,7 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		private Mesh _mesh;
-
-		// A mesh is made on first read when none was set.
-		public Mesh mesh
-		{
-			get
-			{
-				if( _mesh == null ) _mesh = new Mesh();
-				return _mesh;
-			}
-			set { _mesh = value; }
-		}
+		public Mesh mesh { get; } = new Mesh();
 	}
 
 	public class Renderer : Component

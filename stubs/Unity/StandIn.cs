@@ -32,22 +32,13 @@ namespace UnityEngine
 		internal static Color[] __frameBuffer;
 		internal static int __frameBufferWidth;
 		private static string __ownDataPath;
-		private static string __persistentDataPath;
 
 		static StandIn()
 		{
 			Init();
 		}
 
-		public static string persistentDataPath
-		{
-			get { return __persistentDataPath; }
-			set
-			{
-				Directory.CreateDirectory( value );
-				__persistentDataPath = value;
-			}
-		}
+		public static string persistentDataPath { get { return __ownDataPath; } }
 
 		// Set by Application.Quit.
 		public static bool quitRequested { get; set; }
@@ -102,7 +93,7 @@ namespace UnityEngine
 
 			string old = __ownDataPath;
 			__ownDataPath = Path.Combine( Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString( "N" ) );
-			persistentDataPath = __ownDataPath;
+			Directory.CreateDirectory( __ownDataPath );
 			if( old != null && Directory.Exists( old ) )
 			{
 				try
