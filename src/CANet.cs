@@ -283,8 +283,8 @@ public class CANet : GMonoBehaviour
 			double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
 
 			str_uid = string.Concat(Application.systemLanguage
-				, "-", string.Format("{0:X}",System.Convert.ToInt32(timestamp))
-				, "-", string.Format("{0:X}",System.Convert.ToInt32(Time.time * 1000000))
+				, "-", string.Format("{0:X}",System.Convert.ToInt64(timestamp))
+				, "-", string.Format("{0:X}",System.Convert.ToInt64(Time.time * 1000000))
 				, "-", string.Format("{0:X}",rnd));
 
 			CA.common.security.CAEnc.SaveStringEnc(prefix, str_uid);
@@ -459,7 +459,7 @@ public class CANet : GMonoBehaviour
 				var enc = new CaGameLib.Encryptor();
 				af.actFiles = enc.DecryptFiles(decomped, enc.MD5Hash(CAPlay.user.view_haven_Id) + CAAccount.accessToken, false);
 				try {
-					foreach (string key in af.actFiles.Keys) {
+					foreach (string key in new List<string>(af.actFiles.Keys)) {
 						af.actFiles[key] = CorrectJSON(af.actFiles[key]);
 					}
 				} catch {}

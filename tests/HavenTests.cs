@@ -91,7 +91,7 @@ public class HavenTests
 		"OnHavenUpdateStorageLimit", "OnHavenUpdateRaidExist", "OnHavenUpdateShopExist", "OnHavenUpdateStorage",
 		"OnAgentAdd", "OnAgentUpdate", "OnAgentRemove", "OnAgentChangeList", "OnBuildAdd", "OnBuildUpdate", "OnBuildRemove",
 		"OnBuildChangeList", "OnItemAdd", "OnItemUpdate", "OnItemRemove", "OnItemChangeList", "OnItemUserChangeList",
-		"OnShipUpdate", "OnShipChangeList", "OnOperateWorkAdd", "OnOperateWorkChangeList", "OnOperateActingChangeList" };
+		"OnShipAdd", "OnShipUpdate", "OnShipChangeList", "OnOperateWorkAdd", "OnOperateWorkChangeList", "OnOperateActingChangeList" };
 
 	// Records the events the user dispatches, in order.
 	static List<GEvent> Listen()
@@ -160,6 +160,7 @@ public class HavenTests
 		Assert.Contains( "OnItemUserChangeList", types );
 		Assert.Same( hv, seen.Find( e => e.type == "OnHavenUpdateStorage" ).GetValue<CAHaven>() );
 		Assert.Equal( 1, seen.Find( e => e.type == "OnAgentAdd" ).GetValue<CAUO_Agent>().Id );
+		Assert.Same( hv.GetShip( 100 ), seen.Find( e => e.type == "OnShipAdd" ).GetValue<CAUO_Ship>() );
 		Assert.Equal( new int[] { 1, 1, 1, 1 }, worksAtDispatch );
 	}
 
@@ -290,6 +291,8 @@ public class HavenTests
 		Assert.Equal( 1, hv.GetOwnCount( "BDBLD2" ) );
 		Assert.False( hv.HasOwn( "BDBLD3" ) );
 		Assert.Equal( 0, hv.GetOwnCount( "BDBLD3" ) );
+		// All three are free; only 24 is of level 2 or more.
+		Assert.Equal( new long[] { 24 }, hv.GetBuildsFree( BUILD_TGROUP.BUILDER, 2 ).Select( b => b.Id ) );
 
 		Assert.True( hv.HasOwn( "QU001" ) );
 		Assert.Equal( 2, hv.GetOwnCount( "QU001" ) );

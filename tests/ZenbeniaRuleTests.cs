@@ -34,8 +34,7 @@ namespace ZenbeniaTests
 		public void CakeReboundsShrinkingAndSettles()
 		{
 			StandIn.Reset();
-			GCake cake = new GameObject( "cake" ).AddComponent<GCake>();
-			cake.InitGrid( 10, 10 );
+			GCake cake = GCake.NewWith( 10, 10 );
 			cake.SetTexture( new Texture2D( 40, 20, TextureFormat.RGBA32, false ) );
 			float elastic = 0.5f, resist = 0.2f;
 			// Only the vertex (20,10) is soft.

@@ -141,6 +141,22 @@ namespace ZenbeniaTests
 			Assert.Equal( max, sv.current_position );
 			Assert.Equal( 1f, bar.pos, 4 );
 			Assert.True( cells.All( c => c.shown == 1 ) );
+
+			// A horizontal list scrolls negative: focused on its fourth column, that column stays
+			// at the left.
+			var row = new GameObject( "row" ).AddComponent<GScrollView>();
+			row.isVertical = false;
+			row.Set( 100, 50, 200, 50 );
+			var items = new List<GScrollItemEmpty>();
+			for( int i = 0; i < 6; i++ )
+			{
+				items.Add( GScrollItemEmpty.New() );
+				row.AddLine( items[i] );
+			}
+			row.Focus( items[3] );
+			StandIn.Step( 20 );
+			Assert.Equal( -300f, row.current_position );
+			Assert.Equal( 0f, items[3].transform.localPosition.x );
 		}
 
 		[Fact]
@@ -343,6 +359,13 @@ namespace ZenbeniaTests
 			Assert.Same( loader.texture, m.mesh_renderer.material.mainTexture );
 			Assert.Equal( new Vector3( -2, -1, 0 ), m.mesh_object.transform.localPosition );
 			Assert.Equal( 0.5f, m.mesh_object.transform.localScale.x );
+
+			// A grid made by New draws its 2x1 cells on its mesh each frame.
+			GMesh2DGrid grid = GMesh2DGrid.New( 10, 10 );
+			grid.SetTexture( new Texture2D( 20, 10, TextureFormat.RGBA32, false ) );
+			grid.InitPolygon();
+			StandIn.Step();
+			Assert.Equal( 2 * 6, grid.mesh_object.GetComponent<MeshFilter>().mesh.triangles.Length );
 
 			Mesh mesh = m.mesh_object.GetComponent<MeshFilter>().mesh;
 			mesh.vertices = new[] { new Vector3( 0, 0, 0 ), new Vector3( 4, 0, 0 ), new Vector3( 0, 2, 0 ), new Vector3( 4, 2, 0 ) };

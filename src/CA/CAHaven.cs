@@ -923,7 +923,7 @@ namespace CA
 
 							ships.Add(uo);
 							uo.SetFromServerJS(jt, evt_record);
-							CAEvent.Add(evt_record, new GEvent<CAUO_Ship>("OnItemAdd", uo));
+							CAEvent.Add(evt_record, new GEvent<CAUO_Ship>("OnShipAdd", uo));
 						}
 					}
 					else
@@ -2056,7 +2056,7 @@ namespace CA
 		public List<CAUO_Building> GetBuildsFree(BUILD_TGROUP tgroup, int iMinLv)
 		{
 			return buildings.FindAll(
-				(CAUO_Building d) => { return d.Tgroup == tgroup && d.isWorking == false; }
+				(CAUO_Building d) => { return d.Tgroup == tgroup && d.config.Lv >= iMinLv && d.isWorking == false; }
 			);
 		}
 

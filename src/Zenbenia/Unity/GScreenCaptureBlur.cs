@@ -83,6 +83,7 @@ namespace Zenbenia.Unity
 			// No resize and no blur means the raw capture is used as it is, with no worker
 			// threads.
 			if (_scaleForResize == 1.0f && _blurSize == 0) {
+				tx_org.Apply ();
 				OnComplete (tx_org);
 			} else {
 				Vector2 vNewSize = GTextureUtil.GetSizeNew (tx_org, _scaleForResize);
@@ -130,6 +131,8 @@ namespace Zenbenia.Unity
 						_bitmap = _bitmap_org;
 					}
 				}
+				// Only its pixels were used; OnComplete shows a new texture.
+				UnityEngine.Object.Destroy (tx_org);
 			}
 
 			OnComplete ();

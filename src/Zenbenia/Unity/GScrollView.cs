@@ -308,9 +308,10 @@ namespace Zenbenia.Unity
 				return;
 			}
 
-			// Integer division gives the row index. Example: index 7 with 3 per row is row 2. This
-			// writes the field directly, so the scroll bar is not updated.
-			_current_position = i / ColumnPerRow * (isVertical ? CellHeight : CellWidth) + f_pos_add;
+			// Integer division gives the row index (the column of a horizontal list, which scrolls
+			// negative). Example: index 7 with 3 per row is row 2. This writes the field directly,
+			// so the scroll bar is not updated.
+			_current_position = i / ColumnPerRow * (isVertical ? CellHeight : -CellWidth) + f_pos_add;
 		}
 
 		public void Refresh() {

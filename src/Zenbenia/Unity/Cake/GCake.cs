@@ -125,7 +125,7 @@ namespace Zenbenia.Unity.Cake
 
 		static public GCake NewWith( int iGridW, int iGridH )
 		{
-			GCake m = new GCake();
+			GCake m = new GameObject( NAME_OBJECT ).AddComponent<GCake>();
 			m.InitGrid(iGridW, iGridH);
 			return m;
 		}

@@ -71,7 +71,7 @@ namespace Zenbenia.Unity.Cake
 
 		static public GMesh2DGrid New( int iGridW, int iGridH )
 		{
-			GMesh2DGrid m = new GMesh2DGrid();
+			GMesh2DGrid m = new GameObject().AddComponent<GMesh2DGrid>();
 			m.InitGrid(iGridW, iGridH);
 			return m;
 		}

@@ -85,7 +85,7 @@ namespace Zenbenia.Unity.Talk
 		protected int[] __scripts_indexs;
 		protected int __scripts_len;
 		protected List<XmlNode> __sub_scripts;
-		protected static string[] __sub_scripts_ids;
+		protected string[] __sub_scripts_ids;
 		protected int __sub_scripts_len;
 
 		int __index_playing_script;
@@ -233,8 +233,6 @@ namespace Zenbenia.Unity.Talk
 			XmlNode xml_sub_scripts = GXMLConvert.SelectSingleNode(xml, "table_sub_script");
 			__sub_scripts = GXMLConvert.SelectNodesAll(xml_sub_scripts);
 			__sub_scripts_len = __sub_scripts.Count;
-			// Sub-script ids are kept in a static array, so all players share them and the last
-			// SetTalkXML call wins.
 			__sub_scripts_ids = new string[__sub_scripts_len];
 			for (int i = 0; i < __sub_scripts_len; i++)
 			{
@@ -621,8 +619,8 @@ namespace Zenbenia.Unity.Talk
 			GUnity.SetActive(_touch_help, true);
 			bool isAutoPlayNext = (_display_script != null && _display_script.isAutoPlayNext);
 			// EndTalk runs while the last script is still shown, so the next tap (or auto-play)
-			// exits instead of advancing.
-			if (__index_playing_script + 1 >= __scripts_len)
+			// exits instead of advancing, unless the script reserved a jump.
+			if (__index_playing_script + 1 >= __scripts_len && _reserved_script_index <= 0)
 			{
 				EndTalk();
 			}
@@ -979,13 +977,16 @@ namespace Zenbenia.Unity.Talk
 					break;
 				case TalkScriptAct.Type.SUB_SCRIPT:
 					RunSubScript(script_act);
-					// Runs the next acts right away inside the sub-script step. This matters when
-					// the sub-script set no delay and the act after it is meant to show in the
-					// same frame.
-					RunScript();
+					// Runs the next acts right away inside the sub-script step when the sub-script
+					// set no delay, so the act after it shows in the same frame. A delay is left
+					// whole for the next frames to count.
+					if (_display_script_delay <= 0)
+					{
+						RunScript();
+					}
 					break;
 				case TalkScriptAct.Type.CUSTOM:
-					_display_script_delay = RunScriptActCustom(script_act.custom);
+					_display_script_delay += RunScriptActCustom(script_act.custom);
 					break;
 				}
 			}
@@ -1169,7 +1170,7 @@ namespace Zenbenia.Unity.Talk
 				break;
 			case TalkSubScript.SCType.CUSTOM:
 				TalkSubScriptCustom ss_custom = (TalkSubScriptCustom)ssc;
-				_display_script_delay = RunScriptActCustom(ss_custom.cmd, ss_custom.text);
+				_display_script_delay += RunScriptActCustom(ss_custom.cmd, ss_custom.text);
 				break;
 			}
 		}
