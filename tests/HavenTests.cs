@@ -216,6 +216,10 @@ public class HavenTests
 		Assert.Same( ag2, seen[2].GetValue<CAUO_Agent>() );
 		Assert.Equal( 22, seen[4].GetValue<CAUO_Building>().Id );
 		Assert.Equal( new string[] { "20,21,23" }, buildsAtDispatch );
+
+		// A building refresh alone makes new buildings; they find their works again.
+		CAPlay.user.ParseServerData( Json( "{ 'JO_DATA_HAVEN': { 'Id': 10 }, 'JA_DATA_BUILD_REFRESH': [ { 'Id': 21, 'Tid': 'BDBLD1' } ] }" ) );
+		Assert.Equal( new long[] { 40 }, hv.GetBuilding( 21 ).works.Select( w => w.Id ) );
 	}
 
 	// J17 state: the first reply without works, so both builders (level 1) are free.

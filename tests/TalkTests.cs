@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using CA;
 using CA.UI.Talk;
@@ -144,6 +145,24 @@ public class TalkTests
 		Assert.Equal( "One line\nTwo line\nYes line\n", Text( talk, "lb_log" ) );
 	}
 
+	[Fact]
+	public void Selection_OnTheLastLineWaitsForThePick()
+	{
+		GameKit.Boot();
+		CATalk talk = Play( "TK_SEL_END", "<r index='1' text='Go?'/><r index='3' text='{sel}'/>", SEL.Replace( "10|20", "1|20" ) );
+		int disposed = 0;
+		talk.addEventListener( GEvent.EVENT_DISPOSE, ( e ) => { disposed++; } );
+		StandIn.Step( 10 );
+		Tap( talk, "btn_next" );
+		StandIn.Step( 2 );
+		Assert.Equal( 0, disposed );
+		// The first choice goes back to the first line.
+		Tap( talk, "select_0" );
+		StandIn.Step( 30 );
+		Assert.Equal( "Go?", Text( talk ) );
+		Assert.Null( Find( talk, "selection" ) );
+	}
+
 	static void WriteData( string file )
 	{
 		string path = CAPath.data_path + file;
@@ -163,11 +182,14 @@ public class TalkTests
 		WriteData( "se/ok" );
 		WriteData( "bgm/town" );
 		CATalk talk = Play( "TK_CMD",
-			"<r index='1' text='{!BGDIRECT bg/room}{!CHRADD alice/alice01/1/4}{!CHRADD bob/bob01/3/4}{!SND se/ok}{!MUSON bgm/town}{!RESERVE 5}A'/>" +
+			"<r index='1' text='{!BGDIRECT bg/room}{!CHRADD alice/alice01/1/4}{!CHRADD bob/bob01/3/4}{!SND se/ok}{!MUSON bgm/town}{!MUSVOL 0.5}{!RESERVE 5}A'/>" +
 			"<r index='2' text='skipped'/>" +
 			"<r index='5' text='{!FOCUS alice}{!BG bg/sky}B'/>" +
 			"<r index='6' text='{!REMOVE bob}C'/>" );
+		// A decimal comma in the device's culture does not change the volume's reading.
+		CultureInfo.CurrentCulture = new CultureInfo( "de-DE" );
 		StandIn.Step( 30 );
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Assert.Equal( "A", Text( talk ) );
 		Assert.Equal( "layer_bg", Find( talk, "background" ).transform.parent.name );
 		Assert.Equal( -307.2f, Find( talk, "alice" ).transform.localPosition.x, 3 );
@@ -177,6 +199,7 @@ public class TalkTests
 		Assert.Equal( "bgm/town", CAPlay.snd.musicFile );
 		Assert.True( talk.hasMusicFromTalkPlayer );
 		Assert.Contains( CAPlay.snd.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && !s.loop );
+		Assert.Contains( CAPlay.snd.GetComponentsInChildren<AudioSource>(), s => s.loop && s.volume == 0.5f );
 
 		Tap( talk, "btn_next" );
 		StandIn.Step( 5 );

@@ -126,15 +126,16 @@ namespace ZenbeniaTests
 			Assert.Equal( 5f, free.transform.localPosition.x );
 			Assert.Equal( -200f - 25f, free.transform.localPosition.y );
 
-			Kit.Pointer( true, 0, 0 );
+			// A drag from the view's lower right, which runs right and down from the origin.
+			Kit.Pointer( true, 150, -75 );
 			StandIn.Step();
-			Kit.Pointer( true, 0, 20 );
+			Kit.Pointer( true, 150, -55 );
 			StandIn.Step();
-			Kit.Pointer( true, 0, 40 );
+			Kit.Pointer( true, 150, -35 );
 			StandIn.Step();
 			Assert.Equal( 40f, sv.current_position, 3 );
 			Assert.True( bar.shows >= 2 );
-			Kit.Pointer( false, 0, 40 );
+			Kit.Pointer( false, 150, -35 );
 			StandIn.Step( 3 );
 			Assert.True( sv.current_position > 40 + 20 );
 			StandIn.Step( 200 );

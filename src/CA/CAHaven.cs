@@ -1114,7 +1114,7 @@ namespace CA
 		/// </summary>
 		public void OnCompleteParseServerData(List<GEvent> evt_record)
 		{
-			if(this.GetHasEventType(evt_record, "OnOperateWorkChangeList") == true)
+			if(this.GetHasEventType(evt_record, "OnOperateWorkChangeList") == true || this.GetHasEventType(evt_record, "OnBuildChangeList") == true)
 			{
 				int i = buildings.Count;
 				while(i-->0)

@@ -619,8 +619,8 @@ namespace Zenbenia.Unity.Talk
 			GUnity.SetActive(_touch_help, true);
 			bool isAutoPlayNext = (_display_script != null && _display_script.isAutoPlayNext);
 			// EndTalk runs while the last script is still shown, so the next tap (or auto-play)
-			// exits instead of advancing, unless the script reserved a jump.
-			if (__index_playing_script + 1 >= __scripts_len && _reserved_script_index <= 0)
+			// exits instead of advancing, unless the script reserved a jump or shows a choice.
+			if (__index_playing_script + 1 >= __scripts_len && _reserved_script_index <= 0 && !_isShowSelection)
 			{
 				EndTalk();
 			}
@@ -1328,7 +1328,7 @@ namespace Zenbenia.Unity.Talk
 				{
 					string f = custom.Substring(7);
 					float fV = 0F;
-					float.TryParse(f, out fV);
+					float.TryParse(f, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out fV);
 					MusicSetVolume(fV);
 				}
 				catch
