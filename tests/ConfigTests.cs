@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J13: CAPlayConst read from a client-data root, its getters and the gates on the user.
+	/// CAPlayConst read from a client-data root, its getters and the gates on the user.
 	/// </summary>
 	public class PlayConstTests : IDisposable
 	{
@@ -95,7 +95,7 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// J14: CAResourceSet and CAResourceSetBool.
+	/// CAResourceSet and CAResourceSetBool.
 	/// </summary>
 	public class ResourceSetTests
 	{
@@ -168,7 +168,7 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// J15: CAHavenReport.Parse of a spy report.
+	/// CAHavenReport.Parse of a spy report.
 	/// </summary>
 	public class HavenReportTests
 	{

@@ -8,7 +8,7 @@ using Zenbenia.Unity;
 using CA;
 using CaGameLib;
 
-// J16 (haven state) and J17 (haven rules): the user and haven model fed with server replies the
+// Haven state and haven rules: the user and haven model fed with server replies the
 // way CANet does it, CAPlay.user.ParseServerData(reply), over config tables of client data.
 public class HavenTests
 {
@@ -105,7 +105,7 @@ public class HavenTests
 	static JObject Json( string s ) { return JObject.Parse( s ); }
 
 	[Fact]
-	public void J16_FirstReplyBuildsUserAndHaven()
+	public void FirstReplyBuildsUserAndHaven()
 	{
 		List<GEvent> seen = Setup();
 		List<int> worksAtDispatch = new List<int>();
@@ -165,7 +165,7 @@ public class HavenTests
 	}
 
 	[Fact]
-	public void J16_SecondReplyModifiesDeletesAndRefreshes()
+	public void SecondReplyModifiesDeletesAndRefreshes()
 	{
 		Setup();
 		CAPlay.user.ParseServerData( Reply1() );
@@ -222,7 +222,7 @@ public class HavenTests
 		Assert.Equal( new long[] { 40 }, hv.GetBuilding( 21 ).works.Select( w => w.Id ) );
 	}
 
-	// J17 state: the first reply without works, so both builders (level 1) are free.
+	// State for the rule tests: the first reply without works, so both builders (level 1) are free.
 	static CAHaven RulesHaven()
 	{
 		Setup();
@@ -235,7 +235,7 @@ public class HavenTests
 	static CACFG_Create Recipe( string tid ) { return (CACFG_Create)CACFG.GetConfig( tid ); }
 
 	[Fact]
-	public void J17_CheckCreationReachesEachStatus()
+	public void CheckCreationReachesEachStatus()
 	{
 		CAHaven hv = RulesHaven();
 		// Tier 9 above the haven's 2; a third builder over MaxBuildConstruct 2; research RS001 not
@@ -261,7 +261,7 @@ public class HavenTests
 	}
 
 	[Fact]
-	public void J17_CheckRequirePriceAttachShortOfOnePriceType()
+	public void CheckRequirePriceAttachShortOfOnePriceType()
 	{
 		CAHaven hv = RulesHaven();
 		// Exactly what the user and haven hold.
@@ -281,7 +281,7 @@ public class HavenTests
 	}
 
 	[Fact]
-	public void J17_OwnCountsForHigherLevelBuildingAndQuestClearedTwice()
+	public void OwnCountsForHigherLevelBuildingAndQuestClearedTwice()
 	{
 		CAHaven hv = RulesHaven();
 		CAPlay.user.ParseServerData( Json( @"{ 'JO_DATA_HAVEN': { 'Id': 10 },
@@ -308,7 +308,7 @@ public class HavenTests
 	}
 
 	[Fact]
-	public void J17_CheckBuildDeleteableKeepsTheLastBuilder()
+	public void CheckBuildDeleteableKeepsTheLastBuilder()
 	{
 		CAHaven hv = RulesHaven();
 		CAPlay.user.ParseServerData( Json( "{ 'JO_DATA_HAVEN': { 'Id': 10 }, 'JA_DATA_BUILD_MODIFY': [ { 'Id': 25, 'Tid': 'BDSTO1' } ] }" ) );

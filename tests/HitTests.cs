@@ -28,7 +28,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J21_HitFromFrameEvent_TakesEventFieldsElementAndFormulaDamage()
+		public void HitFromFrameEvent_TakesEventFieldsElementAndFormulaDamage()
 		{
 			FRAME_EVENT fe = Event();
 			ChrState cs = Chr(23, 3, 100, 40);

@@ -15,7 +15,7 @@ namespace CA.Tests
 {
 	/// <summary>
 	/// CANet's request path against the server stand-in, in process on a free loopback port, with
-	/// CAPlay started from its prefab as the engine would (J23 requests, J24 act data, J25 device id).
+	/// CAPlay started from its prefab as the engine would (requests, act data, device id).
 	/// </summary>
 	public class NetTests : IDisposable
 	{
@@ -58,7 +58,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J23_TwoRequestsGoOneAfterTheOther_ReplyApplied_EventsAndCallbacksRun()
+		public void TwoRequestsGoOneAfterTheOther_ReplyApplied_EventsAndCallbacksRun()
 		{
 			_svr.SetResponse( "user/info", JObject.Parse( @"{ ""APP_VERSION"": { ""ServerDt"": """ + DT_2025 + @""" },
 				""JO_DATA_USER"": { ""Sphere"": 321, ""FamePoint"": 12 } }" ) );
@@ -107,7 +107,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J23_ToastsAndPopupsOneAfterAnother()
+		public void ToastsAndPopupsOneAfterAnother()
 		{
 			_svr.SetResponse( "user/rename", JObject.Parse( @"{ ""TOAST"": [ ""first toast"", ""second toast"" ],
 				""POPUP"": [ { ""Message"": ""popup one"", ""Sphere"": 3 }, { ""Message"": ""popup two"" } ] }" ) );
@@ -136,7 +136,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J23_ServiceStop_ShowsAlertAndDropsCallbacksWhenLoggedIn()
+		public void ServiceStop_ShowsAlertAndDropsCallbacksWhenLoggedIn()
 		{
 			CAAccount.isLogin = true;
 			_svr.SetResponse( "user/rename", JObject.Parse( @"{ ""SERVICE_STATUS"": { ""Status"": ""stop"",
@@ -154,7 +154,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J23_ServiceStopReserve_ToastsTheMinutesLeft()
+		public void ServiceStopReserve_ToastsTheMinutesLeft()
 		{
 			// Server time 2025-01-01 00:00, stop from 01:30:30.
 			_svr.SetResponse( "user/rename", JObject.Parse( @"{ ""APP_VERSION"": { ""ServerDt"": """ + DT_2025 + @""" },
@@ -169,7 +169,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J23_ErrorReply_CheckErrorTrueWithAlert()
+		public void ErrorReply_CheckErrorTrueWithAlert()
 		{
 			_svr.SetResponse( "user/rename", JObject.Parse( @"{ ""ERROR"": { ""Code"": 41, ""Message"": ""name taken"" } }" ) );
 			CAWebResult res = null;
@@ -187,7 +187,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J24_ActDataFile_DecryptedJsonOrEmptyForMissingFile()
+		public void ActDataFile_DecryptedJsonOrEmptyForMissingFile()
 		{
 			File.WriteAllText( Path.Combine( _act_folder, "quest", "stage1.json" ), @"{ ""stage"": 1, ""mobs"": [ ""a"", ""b"" ] }" );
 			var got = new List<string>();
@@ -204,7 +204,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J24_ActDataFiles_EveryFileOfTheFolder()
+		public void ActDataFiles_EveryFileOfTheFolder()
 		{
 			File.WriteAllText( Path.Combine( _act_folder, "quest", "a.json" ), @"{ ""a"": 1 }" );
 			File.WriteAllText( Path.Combine( _act_folder, "quest", "b.json" ), @"[ 2, 3 ]" );
@@ -220,7 +220,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J25_UniqueId_MadeOnceKeptEncrypted()
+		public void UniqueId_MadeOnceKeptEncrypted()
 		{
 			string id = CAPlay.net.GetUniqueID();
 			string stored = PlayerPrefs.GetString( "UID" );

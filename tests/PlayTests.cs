@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using Zenbenia.Unity;
 
-// J18 game controller, J19 back button, J20 server time.
+// Game controller, back button, server time.
 public class PlayTests
 {
 	class BackPop : GMonoBehaviour, IBackButton
@@ -34,7 +34,7 @@ public class PlayTests
 	[Theory]
 	[InlineData( 1920, 1080, false )]
 	[InlineData( 1920, 1200, true )]
-	public void J18_GameControllerStartsFromItsPrefabWithItsServices( int w, int h, bool maskKept )
+	public void GameControllerStartsFromItsPrefabWithItsServices( int w, int h, bool maskKept )
 	{
 		StandIn.Reset();
 		StandIn.SetScreen( w, h );
@@ -61,7 +61,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void J18_PreparedActRaisesActStart_RewardsQueueInOrder_CamerasToggle()
+	public void PreparedActRaisesActStart_RewardsQueueInOrder_CamerasToggle()
 	{
 		GameKit.Boot();
 		var seen = new List<string>();
@@ -93,7 +93,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void J19_BackKeyGoesToTheNewestHandlerElseOneQuitConfirm()
+	public void BackKeyGoesToTheNewestHandlerElseOneQuitConfirm()
 	{
 		GameKit.Boot();
 		StandIn.SetPlatform( RuntimePlatform.Android );
@@ -134,7 +134,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void J20_ServerTimeFollowsTheServer()
+	public void ServerTimeFollowsTheServer()
 	{
 		// 0x10 seconds after year 1; a bad string reads as 0.
 		Assert.Equal( new DateTime( 160000000L, DateTimeKind.Utc ), CAPlay.ParseServerTime( "10" ) );
@@ -152,7 +152,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void J20_SetDateTimeSetOnNullChangedAndMissing()
+	public void SetDateTimeSetOnNullChangedAndMissing()
 	{
 		bool isNull = false;
 		DateTime dt = DateTime.MinValue;

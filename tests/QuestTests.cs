@@ -13,7 +13,7 @@ using Zenbenia.Unity;
 namespace CA.Tests
 {
 	/// <summary>
-	/// J22: the quest list popup, opened from its prefab as the game opens it, against the server
+	/// The quest list popup, opened from its prefab as the game opens it, against the server
 	/// stand-in: quests asked and listed, a quest picked, ships picked, the start sent, and the
 	/// branches of the checks in between.
 	/// </summary>
@@ -118,7 +118,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_QuestPickedShipPicked_StartSent_ActPrepared()
+		public void QuestPickedShipPicked_StartSent_ActPrepared()
 		{
 			LoadHaven();
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ACT_ENTER"": { ""ActType"": ""quest"", ""ActId"": 9001, ""Tid"": ""QU_1"" } }" ) );
@@ -156,7 +156,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_MainEndAlertOnly_NoActStartsWithoutShipsAndShowsReward()
+		public void MainEndAlertOnly_NoActStartsWithoutShipsAndShowsReward()
 		{
 			LoadHaven();
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""JO_RESULT"": { ""ACQUISITIONED_REWARD"": { ""Sphere"": 5,
@@ -182,7 +182,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_MenuTalk_FirstOpenTellsTheServerItWasRead()
+		public void MenuTalk_FirstOpenTellsTheServerItWasRead()
 		{
 			CAPlayConst.InitClass( JToken.Parse( @"{ ""app_setting"": [ { ""Key"": ""TidScriptMenu_quest"", ""Value"": ""TK_QUEST"" } ] }" ) );
 			LoadHaven();
@@ -195,7 +195,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_CostNotPayable_AlertAndNothingSent()
+		public void CostNotPayable_AlertAndNothingSent()
 		{
 			LoadHaven();
 			var (pop, sel) = Open( @"{ ""Tid"": ""QU_DEAR"", ""Name"": ""Dear"", ""Cost"": { ""Sphere"": 1000 } }" );
@@ -212,7 +212,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_RequiredAgentMissing_Blocks_GroupTidAboard_Starts()
+		public void RequiredAgentMissing_Blocks_GroupTidAboard_Starts()
 		{
 			LoadHaven();
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ACT_ENTER"": { ""ActType"": ""quest"", ""ActId"": 7, ""Tid"": ""QU_GG"" } }" ) );
@@ -237,7 +237,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_InventoryStackAndPower_EachAsksThenGoesOnAfterYes()
+		public void InventoryStackAndPower_EachAsksThenGoesOnAfterYes()
 		{
 			// Item limit 3 with one stack held: 1 >= 3 - 2 asks.
 			LoadHaven( 3, 1 );
@@ -274,7 +274,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_DeclinedCheck_SendsNothing()
+		public void DeclinedCheck_SendsNothing()
 		{
 			LoadHaven();
 			var (pop, sel) = Open( @"{ ""Tid"": ""QU_HARD"", ""Name"": ""Hard"", ""BattleScore"": 900 }" );
@@ -287,7 +287,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_ReplayWithTwoShips_SendsIsReplayAndBothShips()
+		public void ReplayWithTwoShips_SendsIsReplayAndBothShips()
 		{
 			LoadHaven();
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ACT_ENTER"": { ""ActType"": ""quest"", ""ActId"": 31, ""Tid"": ""QU_R"" } }" ) );
@@ -308,7 +308,7 @@ namespace CA.Tests
 		}
 
 		[Fact]
-		public void J22_ErrorReply_AlertsAndLetsASecondStartGo()
+		public void ErrorReply_AlertsAndLetsASecondStartGo()
 		{
 			LoadHaven();
 			_svr.SetResponse( START_PATH, JObject.Parse( @"{ ""ERROR"": { ""Code"": 3, ""Message"": ""busy"" } }" ) );

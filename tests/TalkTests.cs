@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Zenbenia.Unity;
 
-// J12: a talk file played by CATalk.New over TalkPlayer, driven by frames and taps.
+// A talk file played by CATalk.New over TalkPlayer, driven by frames and taps.
 public class TalkTests
 {
 	// Stage units are screen pixels centred on the screen (GScreen is not initialised here).

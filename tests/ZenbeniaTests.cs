@@ -13,7 +13,7 @@ using Zenbenia.Unity.IO;
 
 namespace ZenbeniaTests
 {
-	// One test per job J1-J11 of JOBS.md, run the way the engine runs the framework.
+	// One test per job of the framework, run the way the engine runs it.
 	public class ZenbeniaTests
 	{
 		public class Cell : GScrollItem
@@ -32,7 +32,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J1_StageFitFollowsScreenOnce()
+		public void StageFitFollowsScreenOnce()
 		{
 			StandIn.Reset();
 			// GScreen keeps its first fit for the process; this test starts and ends it unfitted so
@@ -68,7 +68,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J2_PoolParksHandsBackAndClears()
+		public void PoolParksHandsBackAndClears()
 		{
 			StandIn.Reset();
 			var pool = new GPoolBehaviour<GScrollItemEmpty>();
@@ -96,7 +96,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J3_ScrollListLaysOutDragsWithInertiaAndSpringsBack()
+		public void ScrollListLaysOutDragsWithInertiaAndSpringsBack()
 		{
 			StandIn.Reset();
 			var sv = new GameObject( "list" ).AddComponent<GScrollView>();
@@ -161,7 +161,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J4_TouchInvokerReportsPressDragRelease()
+		public void TouchInvokerReportsPressDragRelease()
 		{
 			StandIn.Reset();
 			var go = new GameObject( "target" );
@@ -187,7 +187,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J5_ShaderCacheLooksUpOncePerNameUntilCleared()
+		public void ShaderCacheLooksUpOncePerNameUntilCleared()
 		{
 			StandIn.Reset();
 			GShader.Clear();
@@ -204,7 +204,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J6_ResizeNearestBilinearAverage()
+		public void ResizeNearestBilinearAverage()
 		{
 			StandIn.Reset();
 			var src = new Color[16];
@@ -231,7 +231,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J7_GaussianBlurColorAndPacked()
+		public void GaussianBlurColorAndPacked()
 		{
 			StandIn.Reset();
 			// Colour path: sigma 2 uses one box of radius 1, so a lone pixel spreads over 3x3.
@@ -286,7 +286,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J8_ScreenCaptureIsResizedBlurredAndShown()
+		public void ScreenCaptureIsResizedBlurredAndShown()
 		{
 			StandIn.Reset();
 			StandIn.SetScreen( 8, 6 );
@@ -321,7 +321,7 @@ namespace ZenbeniaTests
 		static byte[] Rgba( int x, int y ) => new byte[] { (byte)( x * 100 ), (byte)( y * 200 ), 50, 255 };
 
 		[Fact]
-		public void J9_SpriteObjectShowsLoadedTextureWithAlphaAndColour()
+		public void SpriteObjectShowsLoadedTextureWithAlphaAndColour()
 		{
 			StandIn.Reset();
 			string png = Kit.Png( "t.png", 3, 2, Rgba );
@@ -348,7 +348,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J10_MeshObjectShowsLoadedTextureWithColoursOnMesh()
+		public void MeshObjectShowsLoadedTextureWithColoursOnMesh()
 		{
 			StandIn.Reset();
 			string png = Kit.Png( "m.png", 4, 2, Rgba );
@@ -379,7 +379,7 @@ namespace ZenbeniaTests
 		}
 
 		[Fact]
-		public void J11_CakeGridBrushTapAndReservedMotion()
+		public void CakeGridBrushTapAndReservedMotion()
 		{
 			StandIn.Reset();
 			string png = Kit.Png( "cake.png", 40, 20, Rgba );
