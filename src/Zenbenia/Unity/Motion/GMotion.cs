@@ -49,15 +49,15 @@ namespace Zenbenia.Unity.Motion
 			}
 		}
 
-		/// <summary>f eases the step: 0 is linear, 1 slows quadratically into the target.</summary>
-		public GMotion SetMotionX( float x, float f )
+		/// <summary>ease: 0 is linear, 1 slows quadratically into the target.</summary>
+		public GMotion SetMotionX( float x, float ease )
 		{
-			return AddTween( false, x, f );
+			return AddTween( false, x, ease );
 		}
 
-		public GMotion SetMotionAlpha( float a, float f )
+		public GMotion SetMotionAlpha( float a, float ease )
 		{
-			return AddTween( true, a, f );
+			return AddTween( true, a, ease );
 		}
 
 		/// <summary>Starts a further step; the SetMotionX/SetMotionAlpha calls after it belong to it.</summary>
@@ -80,12 +80,12 @@ namespace Zenbenia.Unity.Motion
 			Object.Destroy( this );
 		}
 
-		GMotion AddTween( bool isAlpha, float to, float f )
+		GMotion AddTween( bool isAlpha, float to, float ease )
 		{
 			Tween tw = new Tween();
 			tw.isAlpha = isAlpha;
 			tw.to = to;
-			tw.ease = f;
+			tw.ease = ease;
 			_steps[_steps.Count - 1].tweens.Add( tw );
 			return this;
 		}
