@@ -28,16 +28,16 @@ namespace CA.UI.Talk
 		private UILabel			_lb_log			= null;
 
 		/// <summary>
-		/// Never null. flag: the skip button ends the whole talk at once (isSkipToEnd). A talk
+		/// Never null. bSkipToEnd: the skip button ends the whole talk at once (isSkipToEnd). A talk
 		/// that cannot be read or has no line disposes on the next frame.
 		/// </summary>
-		public static CATalk	New( string tid, bool flag )
+		public static CATalk	New( string tid, bool bSkipToEnd )
 		{
 			GameObject go = new GameObject( "CATalk_" + tid );
 			GUnity.AddChildTo( go, CAPlay.trans.gameObject );
 			CATalk talk = go.AddComponent<CATalk>();
 			talk.Init();
-			talk.isSkipToEnd = flag;
+			talk.isSkipToEnd = bSkipToEnd;
 			talk.isAutoDispose = true;
 			talk.BuildUI();
 
