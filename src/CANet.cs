@@ -641,10 +641,10 @@ public class CANet : GMonoBehaviour
 		var query = NewClientReq();
 		if(!string.IsNullOrEmpty(pushId)) {
 			if ( GUnityPlatform.os == GUnityPlatform.OS.IOS ) {
-				query.Add( "platform", (byte)2 );	
+				query.Add( "platform", (byte)DEVICE_PLATFORM.APPLE );
 			}
 			else {
-				query.Add( "platform", (byte)1 );
+				query.Add( "platform", (byte)DEVICE_PLATFORM.GOOGLE );
 			}
 			query.Add( "pushId", pushId);
 		}
@@ -1627,7 +1627,7 @@ public class CANet : GMonoBehaviour
 	{
 		var query = NewClientReq();
 		query.Add( "tier", tier );
-		query.Add( "isReplay", (int)1 );
+		query.Add( "isReplay", 1 );
 		return Request( "/act/quest/list", query, REQ.QUEST_REPLAY_LIST );
 	}
 
@@ -1650,7 +1650,7 @@ public class CANet : GMonoBehaviour
 		var query = NewClientReq();
 		query.Add( "tid", questTid );
 		query.Add( "shipId", GetInt64ArrayToString( shipIds, "," ) );
-		query.Add( "isReplay", (int)1 );
+		query.Add( "isReplay", 1 );
 		return Request( "/act/quest/start", query, REQ.QUEST_REPLAY_START );
 	}
 
@@ -1836,7 +1836,7 @@ public class CANet : GMonoBehaviour
 	{
 		var query = NewClientReq();
 		query.Add( "id", id_agentshop );
-		query.Add( "priceType", (int)(byte)(type) );
+		query.Add( "priceType", (int)type );
 		
 		return Request(string.Format("agent/shop/purchase"), query, REQ.SHOP_AGENT_BUY_AGENT);
 	}
