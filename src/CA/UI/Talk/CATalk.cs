@@ -125,9 +125,9 @@ namespace CA.UI.Talk
 			return NewImage (fileName);
 		}
 
-		protected override GameObject	GetTexture( string s_custom )
+		protected override GameObject	GetTexture( string s_filename )
 		{
-			return NewImage (s_custom);
+			return NewImage (s_filename);
 		}
 
 		protected override GSpine		CreateSpine( string filePath, string animate )

@@ -542,8 +542,7 @@ namespace Zenbenia.Unity.Talk
 			bool isClear = true;
 			if(script.isSingleSubScript)
 			{
-				TalkSubScript.SCType tSSCType = script.singleSubScriptType;
-				if(tSSCType == TalkSubScript.SCType.SELECTION)
+				if(script.singleSubScriptType == TalkSubScript.SCType.SELECTION)
 				{
 					isClear = false;
 				}
@@ -660,7 +659,7 @@ namespace Zenbenia.Unity.Talk
 
 		protected abstract void HideLog();
 
-		protected abstract GameObject GetTexture(string s_custom);
+		protected abstract GameObject GetTexture(string s_filename);
 
 		protected abstract TalkUISelection CreateSelectionUI(string sTitle, int count, string[] select_texts, int[] indexs);
 
@@ -1479,23 +1478,23 @@ namespace Zenbenia.Unity.Talk
 			{
 				return 0;
 			}
-			List<Transform> grandchildren = new List<Transform>();
-			for (int nChildren = 0,imax = parent.childCount;nChildren < imax;nChildren ++) 
+			List<Transform> children = new List<Transform>();
+			for (int i = 0,imax = parent.childCount;i < imax;i ++) 
 			{
-				grandchildren.Add(parent.GetChild(nChildren));
+				children.Add(parent.GetChild(i));
 			}
 			
-			if (grandchildren.Count <= 0)
+			if (children.Count <= 0)
 			{
 				return 0;
 			}
 			
 			// Sorting is only used to find the minimum Z, ascending.
-			grandchildren.Sort(delegate(Transform s1,Transform s2) 
+			children.Sort(delegate(Transform s1,Transform s2) 
 			                   {
 				return GUnity.z(s1).CompareTo(GUnity.z(s2));
 			});
-			return GUnity.z(grandchildren[0]);
+			return GUnity.z(children[0]);
 		}
 
 		protected void ClearLayer(string s_layer, float speed)
@@ -1835,10 +1834,9 @@ namespace Zenbenia.Unity.Talk
 			eventManager.RemoveEventListener(e.currentTarget);
 			e.DisposeCurrentTarget();
             _isShowSelection = false;
-            int v = e.GetValue<int>();
 			// The chosen value is a script index to jump to. The jump happens in StartNextScript,
 			// which runs right away.
-			_reserved_script_index = v;
+			_reserved_script_index = e.GetValue<int>();
 			StartNextScript();
 		}
 	}
