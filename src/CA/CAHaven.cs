@@ -204,11 +204,10 @@ namespace CA
 			get
 			{
 				if (!this.Shield || this.isNull_ShieldExpireDt) return false;
-				// Blocks neutral only while more than 24 hours of shield remain. For example, a
-				// shield ending 30 hours from now gives true, and one ending in 10 hours gives
-				// false. The limit is written out here instead of using NUETRAL_LIMIT_HOUR, so
-				// both must change together.
-				return (this.ShieldExpireDt - CAPlay.server_time).TotalHours > 24;
+				// Blocks neutral only while more than NUETRAL_LIMIT_HOUR hours of shield remain. For
+				// example, a shield ending 30 hours from now gives true, and one ending in 10 hours
+				// gives false.
+				return (this.ShieldExpireDt - CAPlay.server_time).TotalHours > NUETRAL_LIMIT_HOUR;
 			}
 		}
 
@@ -518,17 +517,17 @@ namespace CA
 			bb = GJSConvert.To(ref Nyang, jo, "Nyang") || bb;
 			bb = GJSConvert.To(ref Food, jo, "Food") || bb;
 
-			JObject ja_rsc = GJSConvert.GetObject(jo, "Resource");
-			if(ja_rsc != null)
+			JObject jo_rsc = GJSConvert.GetObject(jo, "Resource");
+			if(jo_rsc != null)
 			{
-				JToken rscRaw = GJSConvert.GetToken(ja_rsc, "Raw");
+				JToken rscRaw = GJSConvert.GetToken(jo_rsc, "Raw");
 				if(rscRaw != null)
 				{
 					rsc_Raw.ParseJson(rscRaw);
 					bb = true;
 				}
 
-				JToken rscRefined = GJSConvert.GetToken(ja_rsc, "Refined");
+				JToken rscRefined = GJSConvert.GetToken(jo_rsc, "Refined");
 				if(rscRefined != null)
 				{
 					rsc.ParseJson(rscRefined);
@@ -1380,13 +1379,12 @@ namespace CA
 
 		public CAUO_Item_Equip GetItemEquipInAgent(long id, int slotNo_1_to_6)
 		{
-			CAUO_Item_Equip item = (CAUO_Item_Equip)items.Find(
+			return (CAUO_Item_Equip)items.Find(
 				it => {
 				if(it is CAUO_Item_Equip == false) return false;
 				CAUO_Item_Equip equip = (CAUO_Item_Equip)it;
 				return equip.AgentId == id && equip.AgentSlotNo == slotNo_1_to_6;
 			});
-			return item;
 		}
 
 		public List<CAUO_Item_Equip> GetItemsEquipInAgent (long id_Agent)
@@ -1470,13 +1468,11 @@ namespace CA
 
 		public CAUO_Gladia GetGladiaInAgent(long id, int slotNo_1_to_6)
 		{
-			CAUO_Gladia item = (CAUO_Gladia)gladias.Find(
+			return gladias.Find(
 				it => {
 				if(it == null) return false;
-				CAUO_Gladia equip = (CAUO_Gladia)it;
-				return equip.AgentId == id && equip.AgentSlotNo == slotNo_1_to_6;
+				return it.AgentId == id && it.AgentSlotNo == slotNo_1_to_6;
 			});
-			return item;
 		}
 
 		public List<CAUO_Gladia> GetGladiasInAgent (long id_Agent)
@@ -1610,29 +1606,29 @@ namespace CA
 			
 			if(ag.Level >= ag.MaxLevel)
 			{
-				CACFG_Create_Agent ccjc = arr.Find((cag) => {
+				CACFG_Create_Agent upgradeRecipe = arr.Find((cag) => {
 					return cag.JobChange == 0 &&
 						cag.BeforeTid == ag.Tid && 
 						(this.CheckCreation(cag, ag) == CAHaven.ExcuteStatus.S6_EXCUTEABLE);
 				});
-				if(ccjc != null) return true;
+				if(upgradeRecipe != null) return true;
 			}
 			
-			CACFG_Create_Agent jcccjc = arr.Find((cag) => {
+			CACFG_Create_Agent jobChangeRecipe = arr.Find((cag) => {
 				return cag.JobChange == 1 &&
 					cag.BeforeTid == ag.Tid && 
 					(this.CheckCreation(cag, ag) == CAHaven.ExcuteStatus.S6_EXCUTEABLE);
 			});
-			if(jcccjc != null) return true;
+			if(jobChangeRecipe != null) return true;
 			
 			if(bIncludeJobChangeFree)
 			{
-				CACFG_Create_Agent fjcccjc = arr.Find((cag) => {
+				CACFG_Create_Agent freeJobChangeRecipe = arr.Find((cag) => {
 					return cag.JobChange == 2 &&
 						cag.BeforeTid == ag.Tid && 
 						(this.CheckCreation(cag, ag) == CAHaven.ExcuteStatus.S6_EXCUTEABLE);
 				});
-				if(fjcccjc != null) return true;
+				if(freeJobChangeRecipe != null) return true;
 			}
 
 			return false;
@@ -2521,8 +2517,7 @@ namespace CA
 			CACFG_Building cfg_bd = CACFG_Building.Get(tid);
 			if(cfg_bd == null) return 0;
 
-			int i = buildings.Count(bd => bd.TgroupString == cfg_bd.TgroupString && bd.config.Lv >= cfg_bd.Lv);
-			return i;
+			return buildings.Count(bd => bd.TgroupString == cfg_bd.TgroupString && bd.config.Lv >= cfg_bd.Lv);
 		}
 
 		public CAUO_Cocoon GetCocoon(long id)
