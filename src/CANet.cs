@@ -250,7 +250,7 @@ public class CANet : GMonoBehaviour
 	
 	public static string NowTick()
 	{
-		return (CAPlay.server_tick / 10000000L).ToString("x");
+		return (CAPlay.server_tick / TimeSpan.TicksPerSecond).ToString("x");
 	}
 
 	public static JObject NewClientReq()

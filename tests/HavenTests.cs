@@ -14,7 +14,7 @@ public class HavenTests
 {
 	static readonly DateTime NOW = new DateTime( 2026, 3, 1, 12, 0, 0, DateTimeKind.Utc );
 
-	static string Hex( DateTime dt ) { return ( dt.Ticks / 10000000 ).ToString( "X" ); }
+	static string Hex( DateTime dt ) { return ( dt.Ticks / TimeSpan.TicksPerSecond ).ToString( "X" ); }
 
 	static JObject ClientData()
 	{

@@ -317,8 +317,7 @@ namespace CA
 		{
 			// Seconds are turned into ticks, where 1 second is 10,000,000 ticks. For example, 0x10
 			// gives 16 s, which is 160,000,000 ticks after year 1.
-			var dt = new DateTime (utc*10000000, DateTimeKind.Utc);
-			return dt;
+			return new DateTime (utc*TimeSpan.TicksPerSecond, DateTimeKind.Utc);
 		}
 
 		public static int GetRemainSecServerTime( DateTime dt )

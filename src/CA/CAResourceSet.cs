@@ -196,19 +196,19 @@ namespace CA {
 		public void		SetAt( int idx, long v )
 		{
 			switch ( idx ) {
-			case 0:	A = v; break;
-			case 1:	B = v; break;
-			case 2:	C = v; break;
-			case 3:	D = v; break;
+			case IDX_A:	A = v; break;
+			case IDX_B:	B = v; break;
+			case IDX_C:	C = v; break;
+			case IDX_D:	D = v; break;
 			}
 		}
 		public long		GetAt( int idx )
 		{
 			switch ( idx ) {
-			case 0:	return A;
-			case 1:	return B;
-			case 2:	return C;
-			case 3:	return D;
+			case IDX_A:	return A;
+			case IDX_B:	return B;
+			case IDX_C:	return C;
+			case IDX_D:	return D;
 			}
 			return 0;
 		}

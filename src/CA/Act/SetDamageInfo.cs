@@ -91,7 +91,7 @@ namespace CA.Act
 
 				// The frame event's flat damage replaces i_damage; GetDamage still prefers the
 				// formula when both it and the invoker are set.
-				_damage = (int)fe.damage;
+				_damage = fe.damage;
 			}
 		}
 
@@ -215,7 +215,7 @@ namespace CA.Act
 			float sum = 0f;
 			while(true){
 				
-				n_push -= (float)Math.Abs((Math.Max((float)Math.Abs(n_push), 4f) * 0.2f));
+				n_push -= Math.Abs(Math.Max(Math.Abs(n_push), 4f) * 0.2f);
 				sum += n_push;
 				if(sum <= 0.5){
 					n_push = 0;
@@ -268,7 +268,7 @@ namespace CA.Act
 
 
 			this.subType = fe.subType;
-			this.Pull = !!fe.isPulling;
+			this.Pull = fe.isPulling;
 			this.victimLv = victimLv;
 
 
@@ -391,7 +391,7 @@ namespace CA.Act
 		public int GetPulse(ChrState atk_cs, ChrState def_cs){
 			// Unlike the static GetPulse, level is added even when pulse is 0.
 			int ifinal_pulse = (atk_cs != null)?
-				((int)(pulse) + (int)(atk_cs.level / 5.0))
+				(pulse + (int)(atk_cs.level / 5.0))
 				:pulse;
 
 			// In PVP, flinch is always zeroed before the armor check.

@@ -84,7 +84,7 @@ namespace CA.Act
 
 			this.frame_event = null;
 			this.subType = string.Empty;
-			this.Pull = !!gfa.is_pull;
+			this.Pull = gfa.is_pull;
 			this.victimLv = victimLv;
 			
 			
@@ -94,10 +94,10 @@ namespace CA.Act
 			this.impactType = IMPACT_TYPE.Normal;
 			this.headAche = 1;
 
-			this.pauseTime = (gfa.time_pause != null)?gfa.time_pause.Caculate(cs, of, true):(int)0;
-			this.hitRotate = (int)0;
-			this.hitRotateRandom = (int)0;
-			this.hitPositionRandom = (int)0;
+			this.pauseTime = (gfa.time_pause != null)?gfa.time_pause.Caculate(cs, of, true):0;
+			this.hitRotate = 0;
+			this.hitRotateRandom = 0;
+			this.hitPositionRandom = 0;
 			this.effect = EFFECT.NONE;
 
 			int el_type = (gfa.damage != null)?gfa.damage.el:0;
@@ -106,9 +106,9 @@ namespace CA.Act
 			}
 			this.el_type = el_type;
 			
-			this.stiffTime = (gfa.time_stiff != null)?gfa.time_stiff.Caculate(cs, of, true):(int)0;
-			this.superArmorBreak = (int)gfa.absolute_super_armor_break_lv;
-			this.hitAllPause = (int)gfa.time_all_pause;
+			this.stiffTime = (gfa.time_stiff != null)?gfa.time_stiff.Caculate(cs, of, true):0;
+			this.superArmorBreak = gfa.absolute_super_armor_break_lv;
+			this.hitAllPause = gfa.time_all_pause;
 			
 			this.pgEffectNum = 0;
 			// This reads fx, not gfa; the two are the same only when called from the constructor.
@@ -117,13 +117,13 @@ namespace CA.Act
 			if(pgEffectSize == 0) pgEffectSize = 1f;
 			this.sound = null;
 			this.dmFontSize = 1;
-			this.absolutePulseLv = (int)gfa.absolute_pulse_lv;
-			this.absolutePushLv = (int)gfa.absolute_push_lv;
-			this.specialSkAdd = (int)0;
-			this.absoluteStiffLv = (int)gfa.absolute_stiff_lv;
+			this.absolutePulseLv = gfa.absolute_pulse_lv;
+			this.absolutePushLv = gfa.absolute_push_lv;
+			this.specialSkAdd = 0;
+			this.absoluteStiffLv = gfa.absolute_stiff_lv;
 			this.guardCrashLv = gfa.absolute_guard_crush_lv;
 			
-			this.hitAllPauseButMyFx = (int)0;
+			this.hitAllPauseButMyFx = 0;
 			
 			pushX = (gfa.push_x != null)?gfa.push_x.Caculate(cs, of, true):0;
 			pushY = (gfa.push_y != null)?gfa.push_y.Caculate(cs, of, true):0;
@@ -131,7 +131,7 @@ namespace CA.Act
 			attractX = (gfa.is_attract)?position.x:0f;
 			
 			
-			sizeSpecial = (SizeSpecial[])null;
+			sizeSpecial = null;
 			this.skillNum = 0;
 			
 			

@@ -50,7 +50,7 @@ namespace CA.UI
           _sel_quest.Dispose();
         }
         _sel_quest = null;
-        _sel_quest = GMonoBehaviour.New<SelectorQuest>("Scenes/Sim/Selector/SelectorQuest", this.transform, null);
+        _sel_quest = GMonoBehaviour.New<SelectorQuest>(SelectorQuest.PREFAB, this.transform, null);
         _sel_quest.mode = SelectorQuest.MODE.QUEST_START;
         GNGUI.BringForward(_sel_quest, true);
         _sel_quest.StartAppear(true);
@@ -59,7 +59,7 @@ namespace CA.UI
 
       // A build request that succeeds anywhere closes this popup on the next Update rather than
       // while the event is being handled.
-      eventManager.AddEventListener(CAPlay.net, "OnWebResponse", OnRecvWebData);
+      eventManager.AddEventListener(CAPlay.net, CANet.EVENT_WEB_RESPONSE, OnRecvWebData);
     }
 
     public void OnRecvWebData(GEvent evt)
