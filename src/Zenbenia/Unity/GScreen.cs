@@ -31,7 +31,7 @@ namespace Zenbenia.Unity
 
             // The larger of the two design-to-screen ratios, so the whole design stage fits inside
             // the screen. Example: 720x1280 design on 1080x1920 gives max(0.667, 0.667) = 0.667.
-            ratio = (float)System.Math.Max((float)gameOriginX / Screen.width, (float)gameOriginY / Screen.height);
+            ratio = System.Math.Max((float)gameOriginX / Screen.width, (float)gameOriginY / Screen.height);
             // Guards against dividing by zero below.
             if (ratio == 0.0f) ratio = 1.0f;
 

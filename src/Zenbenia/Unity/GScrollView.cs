@@ -93,7 +93,7 @@ namespace Zenbenia.Unity
 		}
 
 		public void SetDragArea(){
-			areaGDrag = new GScreenArea ((float)AreaWidth, (float)AreaHeight, AreaWidth / 2f, AreaHeight / -2f);
+			areaGDrag = new GScreenArea (AreaWidth, AreaHeight, AreaWidth / 2f, AreaHeight / -2f);
 			// ColumnPerRow is clamped to at least 1 because it is used as a divisor and modulus.
 			if (ColumnPerRow <= 1) {
 				ColumnPerRow = 1;
@@ -114,7 +114,7 @@ namespace Zenbenia.Unity
 				ColumnPerRow = 1;
 			}
 
-			areaGDrag = new GScreenArea ((float)AreaWidth, (float)AreaHeight, AreaWidth / 2f, AreaHeight / -2f);
+			areaGDrag = new GScreenArea (AreaWidth, AreaHeight, AreaWidth / 2f, AreaHeight / -2f);
 		}
 
 		public GScrollItemFreeSize AddLineFreeSize(GameObject go, float line_size, float paddingX, float paddingY, bool isRunResetPos){

@@ -162,7 +162,7 @@ namespace Zenbenia.Unity
 		{
 			// 12*sigma*sigma/n is integer division. For sigma=2, n=3: 48/3+1=17, sqrt about 4.12,
 			// wl=4 becomes 3, wu=5.
-			double wIdeal = Math.Sqrt((double)(12 * sigma * sigma / n + 1));
+			double wIdeal = Math.Sqrt(12 * sigma * sigma / n + 1);
 			int wl = (int)Math.Floor(wIdeal);
 			// Box widths must be odd so each box centres on a pixel.
 			if( wl % 2 == 0 )

@@ -7,7 +7,7 @@ namespace Zenbenia.Unity
     {
         public delegate void TouchDownListener(Vector2 pos);
         public delegate void TouchUpListener(Vector2 pos);
-        public delegate void DragListener(Vector2 pos);
+        public delegate void DragListener(Vector2 delta);
 
 		public const string EVENT_TOUCH_DOWN = "OnClickDown";
 		public const string EVENT_TOUCH_UP = "OnClickUp";

@@ -27,8 +27,8 @@ namespace Zenbenia.Unity.Cake
 		public const string EVENT_MOTION_GRAVITY = "OnMotionGravity";
 		public const string EVENT_MOTION_ACC = "OnMotionAcc";
 
-		public new const float MAX_SOFT = 1f;
-		public new const float MIN_SOFT = 0f;
+		public const float MAX_SOFT = 1f;
+		public const float MIN_SOFT = 0f;
 
 		private List<GCakeBrush> _brush = new List<GCakeBrush>();
 		protected float[] _indices_soft = null;
@@ -97,7 +97,7 @@ namespace Zenbenia.Unity.Cake
 
 		public new void Dispose()
 		{
-			base.Dispose((EventManager)null);
+			base.Dispose(null);
 			_indices_soft = null;
 			_indices_elastic = null;
 			_indices_resist = null;
@@ -340,7 +340,7 @@ namespace Zenbenia.Unity.Cake
 				{
 					float f = strengthMax0to1 * ( 1 - dist/radius );
 					if( bAddStrength ) f += GetVertexSoft(i);
-					if( f > 1 ) f = 1;
+					if( f > MAX_SOFT ) f = MAX_SOFT;
 					SetSoft( i, f, elastic, resist, false,   rate_h, rate_v );
 				}
 			}
@@ -592,9 +592,7 @@ namespace Zenbenia.Unity.Cake
 		public Vector2 GetPointOfCake( float f_x_local, float f_y_local )
 		{
 			if( mesh_object == null ) return Vector2.zero;
-			Vector2 p = new Vector2( f_x_local - GUnity.x(mesh_object), f_y_local - GUnity.y(mesh_object) );
-			
-			return p;
+			return new Vector2( f_x_local - GUnity.x(mesh_object), f_y_local - GUnity.y(mesh_object) );
 		}
 
 		public override void OnGTouchDown( Vector2 pos )

@@ -58,8 +58,7 @@ namespace Zenbenia.Unity.Cake
 		{
 			float dx2 = x2-x1;
 			float dy2 = y2-y1;
-			float r2 = (float)Math.Atan2(dy2, dx2);
-			return r2;
+			return (float)Math.Atan2(dy2, dx2);
 		}
 
 
@@ -68,8 +67,7 @@ namespace Zenbenia.Unity.Cake
 		/// </summary>
 		static public float GetAngle( float x1, float y1, float x2, float y2 )
 		{
-			float r = GetRaidan(x1,y1,x2,y2);
-			float a = r * TO_DEGREES;
+			float a = GetRaidan(x1,y1,x2,y2) * TO_DEGREES;
 			while( a < 0 ) a+= 360;
 			return a;
 		}
@@ -208,9 +206,9 @@ namespace Zenbenia.Unity.Cake
 
 		public float Angle()
 		{
-			float der = (float)Math.Atan2( y, x ) * GVector2.TO_DEGREES;
-			while( der < 0 ) der += 360;
-			return der;
+			float deg = (float)Math.Atan2( y, x ) * GVector2.TO_DEGREES;
+			while( deg < 0 ) deg += 360;
+			return deg;
 		}
 
 		/// <summary>
