@@ -137,7 +137,7 @@ namespace Tests
 		{
 			CAResourceSet rs = new CAResourceSet (1, 2, 3, 4) { isReadOnly = true };
 			rs.A = 100;
-			rs.SetAt (3, 100);
+			rs.SetAt (CAResourceSet.IDX_D, 100);
 			rs.ParseJson (JArray.Parse ("[9,9,9,9]"));
 			rs.ParseString ("9&9");
 			Assert.Equal (10, rs.sum);

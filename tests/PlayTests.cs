@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using CA;
 using CA.ServerData;
 using CA.UI;

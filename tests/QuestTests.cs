@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using CA.ServerData;
 using CA.UI;
 using GameServer;
 using Newtonsoft.Json.Linq;

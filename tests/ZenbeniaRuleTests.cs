@@ -7,7 +7,7 @@ using Zenbenia.Unity.Cake;
 
 namespace ZenbeniaTests
 {
-	// The rules the jobs rest on: the scroll list's spring-back, the cake's rebound, the blur's
+	// The rules the framework rests on: the scroll list's spring-back, the cake's rebound, the blur's
 	// edges.
 	public class ZenbeniaRuleTests
 	{

@@ -13,7 +13,7 @@ using Zenbenia.Unity.IO;
 
 namespace ZenbeniaTests
 {
-	// One test per job of the framework, run the way the engine runs it.
+	// One test per part of the framework, run the way the engine runs it.
 	public class ZenbeniaTests
 	{
 		public class Cell : GScrollItem
